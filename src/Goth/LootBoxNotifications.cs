@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Goth
+{
+    /// <summary>
+    /// None means no alert; OnePlus, one box; TwoPlus, two or more.
+    /// </summary>
+    public enum LootBoxNotifications
+    {
+        None,
+        OnePlus,
+        TwoPlus
+    }
+}
