@@ -1,0 +1,7 @@
+namespace CoreFramework {
+    public interface IClearable {
+        void RegisterClearable();
+
+        void ClearData();
+    }
+}

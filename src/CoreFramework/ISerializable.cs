@@ -1,0 +1,7 @@
+namespace CoreFramework {
+    public interface ISerializable {
+        object Serialize();
+
+        void Deserialize(object data);
+    }
+}

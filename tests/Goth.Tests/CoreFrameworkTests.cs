@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+
+using CoreFramework;
+using CoreFramework.Json;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Goth.Tests {
+    /// <summary>
+    /// Runs "Now" commands at once and keeps "Wait" commands running until Finish is called.
+    /// </summary>
+    public sealed class TestCommandProcessor : CommandProcessor {
+        public static TestCommandProcessor s_instance;
+        public static List<string> s_executed = new List<string>();
+        Command m_waiting;
+
+        public TestCommandProcessor() {
+            s_instance = this;
+        }
+
+        public void Finish() {
+            OnCommandExecuted(m_waiting);
+        }
+
+        protected override bool ExecuteCommandInternal(Command command) {
+            s_executed.Add(command.m_type + ":" + command.m_value);
+            m_waiting = command;
+            return command.m_type == "Now";
+        }
+    }
+
+    public sealed class CoreTestDirector : GlobalDirector {
+        protected override void OnStartAddServicesState() {
+            m_serviceProvider.RegisterService<ClearDataService>();
+            m_serviceProvider.RegisterService<CommandProcessingService<TestCommandProcessor>>();
+        }
+    }
+
+    public class CoreFrameworkTests {
+        public CoreFrameworkTests() {
+            TestScene.Reset();
+        }
+
+        static CommandProcessingService<TestCommandProcessor> StartDirector() {
+            new GameObject("Director").AddComponent<CoreTestDirector>();
+            TestScene.Frames(1);
+            return GlobalDirector.Service<CommandProcessingService<TestCommandProcessor>>();
+        }
+
+        [Fact]
+        public void CommandQueueRunsCommandsFromDataInOrderPausingOnARunningOne() {
+            CommandProcessingService<TestCommandProcessor> service = StartDirector();
+            TestCommandProcessor.s_executed.Clear();
+            var commands = new List<Command>();
+            foreach (object data in JsonWrapper.Parse("[{\"Type\":\"Now\",\"Value\":1},{\"Type\":\"Wait\",\"Parameters\":{\"Frames\":3}},{\"Type\":\"Now\",\"Value\":\"last\"}]").AsList()) {
+                Command command = new Command();
+                command.Deserialize(data);
+                commands.Add(command);
+            }
+            Assert.Equal(3, commands[1].m_parameters["Frames"].AsInt());
+            Assert.Null(commands[1].m_value);
+            Assert.Null(commands[0].Serialize());
+
+            service.QueueCommands(commands);
+            TestScene.Frames(1);
+            Assert.Empty(TestCommandProcessor.s_executed);
+
+            service.SetEnabled(true);
+            TestScene.Frames(1);
+            Assert.Equal(new[] { "Now:1", "Wait:" }, TestCommandProcessor.s_executed);
+            Assert.True(service.IsCommandBeingProcessed());
+
+            TestScene.Frames(3);
+            Assert.Equal(2, TestCommandProcessor.s_executed.Count);
+            TestCommandProcessor.s_instance.Finish();
+            TestScene.Frames(1);
+            Assert.Equal("Now:last", TestCommandProcessor.s_executed[2]);
+            Assert.False(service.IsCommandBeingProcessed());
+
+            Assert.Throws<KeyNotFoundException>(() => new Command().Deserialize(new JsonDictionary { { "Value", 1 } }));
+        }
+
+        [Fact]
+        public void ClearDataEmptiesQueuesNowOrOnTheNextUpdate() {
+            CommandProcessingService<TestCommandProcessor> service = StartDirector();
+            ClearDataService clearData = GlobalDirector.Service<ClearDataService>();
+            service.QueueCommand(new Command("Now"));
+
+            clearData.RequestClearData();
+            Assert.True(service.IsCommandBeingProcessed());
+            TestScene.Frames(1);
+            Assert.False(service.IsCommandBeingProcessed());
+
+            service.QueueCommand(new Command("Now"));
+            clearData.ClearData();
+            Assert.False(service.IsCommandBeingProcessed());
+
+            Assert.Throws<ArgumentException>(() => clearData.RegisterClearable(service));
+        }
+
+        [Fact]
+        public void SequenceComponentsLoopTheirTweensOverFrames() {
+            GameObject rotating = TestScene.Inactive("Rotating");
+            TestScene.Set(rotating.AddComponent<RotatingComponent>(), "m_startActive", true);
+            rotating.SetActive(true);
+
+            GameObject scaling = TestScene.Inactive("Scaling");
+            scaling.transform.localScale = new Vector3(1.0f, 2.0f, 1.0f);
+            ScalingComponent scaler = scaling.AddComponent<ScalingComponent>();
+            TestScene.Set(scaler, "m_proportional", true);
+            TestScene.Set(scaler, "m_startActive", true);
+            scaling.SetActive(true);
+
+            GameObject moving = TestScene.Inactive("Moving");
+            MovingComponent mover = moving.AddComponent<MovingComponent>();
+            RangeComponent startDelay = moving.AddComponent<RangeComponent>();
+            TestScene.Set(startDelay, "m_range", new RangeFloat(0.5f, 0.5f));
+            TestScene.Set(mover, "m_startDelay", startDelay);
+            moving.SetActive(true);
+
+            TestScene.Seconds(0.5f);
+            Assert.Equal(180.0f, rotating.transform.localEulerAngles.z, 1);
+            TestScene.Near(new Vector3(1.5f, 3.0f, 1.5f), scaling.transform.localScale);
+
+            mover.Play();
+            TestScene.Seconds(0.5f);
+            TestScene.Near(new Vector3(2.0f, 4.0f, 2.0f), scaling.transform.localScale);
+            Assert.Equal(0.0f, moving.transform.localPosition.x, 3);
+
+            TestScene.Seconds(0.5f);
+            Assert.Equal(0.5f, moving.transform.localPosition.x, 3);
+
+            TestScene.Seconds(0.5f);
+            TestScene.Near(new Vector3(1.0f, 2.0f, 1.0f), scaling.transform.localScale);
+
+            mover.TogglePlay();
+            float stoppedAt = moving.transform.localPosition.x;
+            TestScene.Seconds(0.5f);
+            Assert.Equal(stoppedAt, moving.transform.localPosition.x);
+
+            scaler.Pause();
+            Vector3 paused = scaling.transform.localScale;
+            TestScene.Seconds(0.5f);
+            Assert.Equal(paused, scaling.transform.localScale);
+        }
+
+        [Fact]
+        public void RangeComponentDrawsOnceUnlessAskedForANewValue() {
+            GameObject go = TestScene.Inactive("Range");
+            RangeComponent range = go.AddComponent<RangeComponent>();
+            TestScene.Set(range, "m_range", new RangeFloat(2.0f, 3.0f));
+            float value = range.GetValue();
+            Assert.InRange(value, 2.0f, 3.0f);
+            for (int i = 0; i < 20; ++i) {
+                Assert.Equal(value, range.GetValue());
+                Assert.InRange(range.GetNewValue(), 2.0f, 3.0f);
+            }
+        }
+
+        [Fact]
+        public void FollowAndLookAtTrackTheirTargetUntilItIsCleared() {
+            GameObject target = new GameObject("Target");
+            target.transform.position = new Vector3(1.0f, 0.0f, 0.0f);
+
+            GameObject follower = TestScene.Inactive("Follower");
+            FollowComponent follow = follower.AddComponent<FollowComponent>();
+            TestScene.Set(follow, "m_target", target.transform);
+            LookAtComponent look = follower.AddComponent<LookAtComponent>();
+            TestScene.Set(look, "m_target", target.transform);
+            follower.SetActive(true);
+
+            target.transform.position = new Vector3(5.0f, 0.0f, 10.0f);
+            TestScene.Frames(1);
+            TestScene.Near(new Vector3(4.0f, 0.0f, 10.0f), follower.transform.position);
+            TestScene.Near(new Vector3(1.0f, 0.0f, 0.0f), follower.transform.forward);
+
+            follow.SetTarget(null);
+            look.SetTarget(null);
+            target.transform.position = new Vector3(5.0f, 3.0f, 10.0f);
+            TestScene.Frames(1);
+            TestScene.Near(new Vector3(4.0f, 0.0f, 10.0f), follower.transform.position);
+
+            follow.SetActive(true);
+            TestScene.Frames(1);
+            TestScene.Near(new Vector3(4.0f, 3.0f, 10.0f), follower.transform.position);
+
+            GameObject lonely = TestScene.Inactive("NoTarget");
+            lonely.AddComponent<FollowComponent>();
+            lonely.AddComponent<LookAtComponent>();
+            lonely.SetActive(true);
+            TestScene.Frames(1);
+            Assert.Equal(Vector3.zero, lonely.transform.position);
+        }
+
+        static Camera MainCamera(bool orthographic) {
+            GameObject go = new GameObject("Main Camera");
+            go.tag = "MainCamera";
+            go.transform.position = new Vector3(0.0f, 0.0f, -10.0f);
+            Camera camera = go.AddComponent<Camera>();
+            camera.orthographic = orthographic;
+            return camera;
+        }
+
+        [Fact]
+        public void CameraPanFollowsADragCoastsAfterReleaseAndStaysInBounds() {
+            Camera camera = MainCamera(true);
+            GameObject surface = TestScene.Inactive("PanSurface");
+            surface.AddComponent<BoxCollider>().size = new Vector3(100.0f, 100.0f, 0.1f);
+            CameraPanComponent pan = surface.AddComponent<CameraPanComponent>();
+            TestScene.Set(pan, "m_camera", camera);
+            TestScene.Set(pan, "m_verticalVector", Vector3.up);
+            TestScene.Set(pan, "m_horizontalBounds", new RangeFloat(-3.0f, 3.0f));
+            TestScene.Set(pan, "m_dragVelocityScalar", new Vector2(0.9f, 0.9f));
+            surface.SetActive(true);
+
+            // An orthographic size of 5 on a 1920 pixel high screen: 192 pixels to a unit.
+            Vector2 start = new Vector2(540.0f, 960.0f);
+            Input.mouseHeld = true;
+            Input.mousePosition = start;
+            pan.OnPointerDown(new PointerEventData(null) { pointerId = -1, position = start });
+            for (int i = 1; i <= 2; ++i) {
+                Input.mousePosition = start + new Vector2(192.0f * i, 0.0f);
+                TestScene.Frames(1);
+            }
+            Assert.Equal(-2.0f, camera.transform.position.x, 3);
+
+            Input.mouseHeld = false;
+            TestScene.Frames(1);
+            TestScene.Frames(1);
+            Assert.InRange(camera.transform.position.x, -2.99f, -2.01f);
+            TestScene.Seconds(2.0f);
+            Assert.Equal(-3.0f, camera.transform.position.x, 3);
+
+            pan.SetHorizontalBounds(new RangeFloat(-1.0f, 1.0f));
+            Assert.Equal(-1.0f, camera.transform.position.x, 3);
+            TestScene.Near(new Vector3(2.0f, 0.0f, -10.0f), pan.GetPositionOnAxis(1.0f, 0.0f));
+        }
+
+        [Fact]
+        public void ZoomComponentsFollowAPinchAndTheScrollWheelWithinBounds() {
+            Camera perspective = MainCamera(false);
+            GameObject zoomObject = new GameObject("Zoom");
+            zoomObject.AddComponent<CameraZoomComponent>();
+            Assert.NotNull(zoomObject.GetComponent<PinchableComponent>());
+
+            GameObject orthoObject = new GameObject("OrthoZoom");
+            Camera ortho = orthoObject.AddComponent<Camera>();
+            ortho.orthographic = true;
+            orthoObject.SetActive(false);
+            TestScene.Set(orthoObject.AddComponent<OrthoCameraZoomComponent>(), "m_camera", ortho);
+            orthoObject.SetActive(true);
+
+            Input.mousePresent = false;
+            Input.touches.Add(new Touch { fingerId = 0, position = new Vector2(400.0f, 900.0f) });
+            Input.touches.Add(new Touch { fingerId = 1, position = new Vector2(500.0f, 900.0f) });
+            TestScene.Frames(1);
+            // Five pixels apart at 160 dpi: 0.079375 cm, times the scalar of 10.
+            Input.touches[1] = new Touch { fingerId = 1, position = new Vector2(505.0f, 900.0f) };
+            TestScene.Frames(1);
+            Assert.Equal(-10.0f + 0.79375f, perspective.transform.position.z, 3);
+            Assert.Equal(5.0f - 0.79375f, ortho.orthographicSize, 3);
+
+            Input.touches[1] = new Touch { fingerId = 1, position = new Vector2(900.0f, 900.0f) };
+            TestScene.Frames(1);
+            Assert.Equal(-9.0f, perspective.transform.position.z, 3);
+            Assert.Equal(2.0f, ortho.orthographicSize, 3);
+
+            Input.touches.Clear();
+            Input.mousePresent = true;
+            Input.SetAxis("Mouse ScrollWheel", -2.0f);
+            TestScene.Frames(1);
+            // A wheel step of -2 scaled by 5: ten pixels back.
+            Assert.Equal(-9.0f - 1.5875f, perspective.transform.position.z, 3);
+            Assert.Equal(2.0f + 1.5875f, ortho.orthographicSize, 3);
+        }
+    }
+}
