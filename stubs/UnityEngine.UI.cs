@@ -19,3 +19,37 @@ namespace UnityEngine.EventSystems {
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 }
+
+namespace UnityEngine.UI {
+    using UnityEngine.Events;
+
+    public class Graphic : MonoBehaviour {
+        public Color color { get; set; } = Color.white;
+    }
+
+    public class Image : Graphic {
+        public Sprite sprite { get; set; }
+    }
+
+    public class Text : Graphic {
+        public string text { get; set; } = "";
+        public Font font { get; set; }
+    }
+
+    public class Selectable : MonoBehaviour {
+        public bool interactable { get; set; } = true;
+    }
+
+    public class Button : Selectable {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+    }
+
+    public class Slider : Selectable {
+        public float value { get; set; }
+    }
+
+    public class ScrollRect : MonoBehaviour {
+        public float horizontalNormalizedPosition { get; set; }
+    }
+}

@@ -5,7 +5,7 @@ namespace Goth
     /// <summary>
     /// None means no alert; OnePlus, one box; TwoPlus, two or more.
     /// </summary>
-    public enum LootBoxNotifications
+    public enum LootBoxNotificationType
     {
         None,
         OnePlus,

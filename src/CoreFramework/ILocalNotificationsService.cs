@@ -1,0 +1,6 @@
+// shell: to be written
+using UnityEngine;
+
+namespace CoreFramework {
+    public interface ILocalNotificationsService { }
+}

@@ -1,0 +1,67 @@
+// Stand-in for Spine's runtime (Spine, Spine.Unity): skeleton animations are looked up by name
+// and set on a track; nothing is animated. The host raises animation events with RaiseEvent.
+using System.Collections.Generic;
+
+namespace Spine {
+    public sealed class Animation {
+        public Animation(string name) { Name = name; }
+        public string Name { get; }
+    }
+
+    public sealed class EventData {
+        public EventData(string name) { Name = name; }
+        public string Name { get; }
+        public string String { get; set; }
+    }
+
+    public sealed class Event {
+        public Event(EventData data) { Data = data; }
+        public EventData Data { get; }
+    }
+
+    public sealed class TrackEntry {
+        public TrackEntry(Animation animation, bool loop) { Animation = animation; Loop = loop; }
+        public Animation Animation { get; }
+        public bool Loop { get; }
+    }
+
+    public sealed class SkeletonData {
+        public Animation FindAnimation(string name) { return new Animation(name); }
+    }
+
+    public sealed class AnimationState {
+        public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
+
+        readonly Dictionary<int, TrackEntry> m_tracks = new Dictionary<int, TrackEntry>();
+
+        public event TrackEntryEventDelegate Event;
+
+        public TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop) {
+            TrackEntry entry = new TrackEntry(animation, loop);
+            m_tracks[trackIndex] = entry;
+            return entry;
+        }
+
+        public TrackEntry GetCurrent(int trackIndex) {
+            return m_tracks.TryGetValue(trackIndex, out TrackEntry entry) ? entry : null;
+        }
+
+        /// <summary>Raises an animation event on the current entry of track 0, as an animation would.</summary>
+        public void RaiseEvent(string name, string stringValue) {
+            Event?.Invoke(GetCurrent(0), new Event(new EventData(name) { String = stringValue }));
+        }
+    }
+}
+
+namespace Spine.Unity {
+    public sealed class SkeletonDataAsset : UnityEngine.Object {
+        readonly SkeletonData m_data = new SkeletonData();
+        public SkeletonData GetSkeletonData(bool quiet) { return m_data; }
+    }
+
+    public sealed class SkeletonAnimation : UnityEngine.MonoBehaviour {
+        public SkeletonDataAsset skeletonDataAsset = new SkeletonDataAsset();
+        AnimationState m_state;
+        public AnimationState state { get { return m_state ?? (m_state = new AnimationState()); } }
+    }
+}
