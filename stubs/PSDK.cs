@@ -45,13 +45,64 @@ namespace TabTale.Plugins.PSDK {
         }
     }
 
+    /// <summary>Sends nothing: records each event with its parameters.</summary>
+    public sealed class PsdkAnalytics {
+        public readonly List<KeyValuePair<string, IDictionary<string, object>>> sent = new List<KeyValuePair<string, IDictionary<string, object>>>();
+
+        public void LogEvent(string eventName, IDictionary<string, object> eventParams, bool timed) {
+            sent.Add(new KeyValuePair<string, IDictionary<string, object>>(eventName, eventParams));
+            TabTale.PsdkLog.calls.Add("LogEvent:" + eventName);
+        }
+    }
+
+    /// <summary>Fetches no ad: none is ready unless the host sets adReady, and a shown ad ends only when the host closes it.</summary>
+    public sealed class RewardedAds {
+        public bool adReady;
+        public event Action<bool> onAdClosed;
+
+        public bool IsAdReady() { return adReady; }
+
+        /// <summary>Answers whether an ad is shown.</summary>
+        public bool ShowAd() { TabTale.PsdkLog.calls.Add("ShowRewardedAd"); return adReady; }
+
+        public void RaiseAdClosed(bool rewarded) { onAdClosed?.Invoke(rewarded); }
+    }
+
+    /// <summary>Interstitial and cross-promotion locations: none is ready unless the host adds it to readyLocations.</summary>
+    public sealed class LocationManager {
+        public readonly HashSet<string> readyLocations = new HashSet<string>();
+        public event Action<string> onLocationClosed;
+
+        public bool IsLocationReady(string location) { return readyLocations.Contains(location); }
+        public void Show(string location) { TabTale.PsdkLog.calls.Add("ShowInterstitial:" + location); }
+        public void RaiseLocationClosed(string location) { onLocationClosed?.Invoke(location); }
+    }
+
+    /// <summary>The store: it sells nothing; it stays open until the host closes it.</summary>
+    public sealed class Billing {
+        public event Action onStoreClosed;
+
+        public void ShowStore(string section) { TabTale.PsdkLog.calls.Add("ShowStore:" + section); }
+        public void RaiseStoreClosed() { onStoreClosed?.Invoke(); }
+    }
+
     public sealed class PSDKMgr {
         static PSDKMgr s_instance;
         public static PSDKMgr Instance { get { return s_instance ?? (s_instance = new PSDKMgr()); } }
 
         readonly NativeCampaign m_nativeCampaign = new NativeCampaign();
+        readonly PsdkAnalytics m_analytics = new PsdkAnalytics();
+        readonly RewardedAds m_rewardedAds = new RewardedAds();
+        readonly LocationManager m_locationManager = new LocationManager();
+        readonly Billing m_billing = new Billing();
 
+        /// <summary>Starts the PSDK: the stand-in records it and answers that it started.</summary>
+        public bool Setup() { TabTale.PsdkLog.calls.Add("Setup"); return true; }
         public void AppIsReady() { TabTale.PsdkLog.calls.Add("AppIsReady"); }
         public NativeCampaign GetNativeCampaign() { return m_nativeCampaign; }
+        public PsdkAnalytics GetAnalytics() { return m_analytics; }
+        public RewardedAds GetRewardedAds() { return m_rewardedAds; }
+        public LocationManager GetLocationManager() { return m_locationManager; }
+        public Billing GetBilling() { return m_billing; }
     }
 }

@@ -16,7 +16,9 @@ namespace CoreFramework {
         Dictionary<Enum, StateBinding> m_bindings = new Dictionary<Enum, StateBinding>();
         Enum m_currentState;
 
-        public bool HasStarted { get { return m_currentState != null; } }
+        public bool HasStarted() {
+            return m_currentState != null;
+        }
 
         public void AddStateBinding(Enum state, Action onStart, Action onUpdate, Action onExit = null) {
             m_bindings[state] = new StateBinding { m_onStart = onStart, m_onUpdate = onUpdate, m_onExit = onExit };

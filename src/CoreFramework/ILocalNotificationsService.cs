@@ -1,6 +1,12 @@
-// shell: to be written
-using UnityEngine;
+using System;
 
 namespace CoreFramework {
-    public interface ILocalNotificationsService { }
+    /// <summary>
+    /// Notifications that the device shows while the game is in the background.
+    /// </summary>
+    public interface ILocalNotificationsService {
+        void CancelAllNotifications();
+
+        void ScheduleNotification(DateTime time, string message);
+    }
 }

@@ -1,6 +1,12 @@
-// shell: to be written
 using UnityEngine;
 
 namespace CoreFramework {
-    public static class RandomUtils { }
+    public static class RandomUtils {
+        /// <summary>
+        /// True with the given probability (0 to 1).
+        /// </summary>
+        public static bool IsRandomSuccess(float probability) {
+            return Random.value < probability;
+        }
+    }
 }

@@ -7,5 +7,20 @@ namespace CoreFramework {
         public static float PixelsToCentimerers(float pixels) {
             return pixels / Screen.dpi * k_centimetresPerInch;
         }
+
+        /// <summary>
+        /// Screen width over height.
+        /// </summary>
+        public static float AspectRatio() {
+            return (float)Screen.width / Screen.height;
+        }
+
+        /// <summary>
+        /// The smallest orthographic size that shows the whole of an area of this size in world
+        /// units on the screen.
+        /// </summary>
+        public static float GetMinOrthoSize(Vector2 size) {
+            return Mathf.Max(size.y, size.x / AspectRatio()) / 2;
+        }
     }
 }

@@ -1,6 +1,9 @@
-// shell: to be written
-using UnityEngine;
-
 namespace CoreFramework {
-    public enum SortingLayerName { UI }
+    /// <summary>
+    /// The project's sorting layers, by name.
+    /// </summary>
+    public enum SortingLayerName {
+        Default,
+        UI
+    }
 }

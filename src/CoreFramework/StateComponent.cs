@@ -1,6 +1,52 @@
-// shell: to be written
+using System;
 using UnityEngine;
 
 namespace CoreFramework {
-    public class StateComponent : MonoBehaviour { }
+    /// <summary>
+    /// Named states of an object: setting a state shows the objects listed for it and hides those
+    /// of every other state.
+    /// </summary>
+    public class StateComponent : MonoBehaviour {
+        [Serializable]
+        public class State {
+            public string m_name;
+            public GameObject[] m_objects;
+        }
+
+        [SerializeField] private State[] m_states;
+
+        private string m_currentState;
+
+        /// <summary>
+        /// An unknown name is logged and hides every state's objects.
+        /// </summary>
+        public void SetState(string stateName) {
+            State target = Array.Find(m_states, state => state.m_name == stateName);
+            if (target == null) {
+                Debug.LogErrorFormat("StateComponent on '{0}' has no state '{1}'", name, stateName);
+            }
+            foreach (State state in m_states) {
+                if (state != target) {
+                    SetObjectsActive(state, false);
+                }
+            }
+            if (target != null) {
+                SetObjectsActive(target, true);
+            }
+            m_currentState = stateName;
+        }
+
+        /// <summary>
+        /// Null until a state is set.
+        /// </summary>
+        public string GetCurrentState() {
+            return m_currentState;
+        }
+
+        private static void SetObjectsActive(State state, bool active) {
+            foreach (GameObject stateObject in state.m_objects) {
+                stateObject.SetActive(active);
+            }
+        }
+    }
 }

@@ -1,6 +1,7 @@
-// shell: to be written
-using UnityEngine;
-
 namespace CoreFramework {
-    public class TaggedResourceService : Service { }
+    /// <summary>
+    /// Registered by the global director; the game looks up no tagged resources through it yet.
+    /// </summary>
+    public class TaggedResourceService : Service {
+    }
 }

@@ -1,6 +1,7 @@
-// shell: to be written
-using UnityEngine;
-
 namespace CoreFramework {
-    public class TaskSchedulerService : Service { }
+    /// <summary>
+    /// Registered by the global director; the game schedules no tasks through it yet.
+    /// </summary>
+    public class TaskSchedulerService : Service {
+    }
 }

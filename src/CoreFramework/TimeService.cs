@@ -1,6 +1,11 @@
-// shell: to be written
-using UnityEngine;
+using System;
 
 namespace CoreFramework {
-    public class TimeService : Service { }
+    /// <summary>
+    /// The clock that timed game rules (renovations, box cooldowns, energy refills) are measured
+    /// against.
+    /// </summary>
+    public abstract class TimeService : Service {
+        public abstract DateTime GetUTCNow();
+    }
 }

@@ -1,8 +1,11 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class BoostDataLoader { }
+	public sealed class BoostDataLoader : MetadataLoader<BoostData>
+	{
+		public BoostDataLoader() : base("Metadata/Boosts")
+		{
+		}
+	}
 }

@@ -1,8 +1,12 @@
-// shell: to be written
-using CoreFramework;
-using UnityEngine;
-
 namespace Goth
 {
-	public enum BoostType { }
+	/// <summary>
+	/// The names are the bank ids of the boosts.
+	/// </summary>
+	public enum BoostType
+	{
+		HP,
+		Hoover,
+		Seeker
+	}
 }

@@ -1,8 +1,11 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class CrashReportService : Service { }
+	/// <summary>
+	/// Registered by the global director; nothing reports crashes through it yet.
+	/// </summary>
+	public sealed class CrashReportService : Service
+	{
+	}
 }

@@ -1,8 +1,6 @@
-// shell: to be written
-using CoreFramework;
-using UnityEngine;
-
 namespace Goth
 {
-	public class EnemyDataLoader { }
+	public sealed class EnemyDataLoader
+	{
+	}
 }

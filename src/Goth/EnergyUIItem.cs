@@ -1,8 +1,49 @@
-// shell: to be written
+using System;
 using CoreFramework;
+using TMPro;
 using UnityEngine;
 
 namespace Goth
 {
-	public class EnergyUIItem : MonoBehaviour { }
+	/// <summary>
+	/// The player's energy, "value/max", with the time left until the next energy while it is not
+	/// full. The refill button is hidden in a level.
+	/// </summary>
+	public sealed class EnergyUIItem : MonoBehaviour
+	{
+		private const string k_energyId = "Energy";
+
+		[SerializeField] private TextMeshProUGUI m_textEnergy = null;
+		[SerializeField] private TextMeshProUGUI m_textTimer = null;
+		[SerializeField] private GameObject m_buttonRefill = null;
+
+		private EnergyService m_energyService;
+
+		public void Initialise(bool inLevel)
+		{
+			m_energyService = GlobalDirector.Service<EnergyService>();
+			m_buttonRefill.SetActive(!inLevel);
+			RefreshEnergyAmmount();
+		}
+
+		public void RefreshEnergyAmmount()
+		{
+			CurrencyItem energy;
+			m_energyService.m_bankAccount.GetCurrencyItem(k_energyId, out energy);
+			m_textEnergy.text = string.Format("{0}/{1}", energy.m_value, energy.m_maxValue);
+
+			TimeSpan nextRefresh = m_energyService.GetNextRefreshTime();
+			bool refilling = nextRefresh.TotalSeconds > 0 && energy.m_value < energy.m_maxValue;
+			m_textTimer.gameObject.SetActive(refilling);
+			m_textTimer.text = TimeUtils.GetFormattedTime((float)nextRefresh.TotalSeconds);
+		}
+
+		private void Update()
+		{
+			if (m_energyService != null)
+			{
+				RefreshEnergyAmmount();
+			}
+		}
+	}
 }

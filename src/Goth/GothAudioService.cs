@@ -1,8 +1,14 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class GothAudioService : AudioService { }
+	/// <summary>
+	/// The game's audio: banks listed under Metadata/AudioBanks, clips under Audio/&lt;bank&gt;/.
+	/// </summary>
+	public sealed class GothAudioService : AudioService
+	{
+		public GothAudioService() : base("Metadata/AudioBanks/", "Audio/")
+		{
+		}
+	}
 }

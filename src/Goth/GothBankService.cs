@@ -1,8 +1,15 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class GothBankService : BankService { }
+	/// <summary>
+	/// The player's accounts ("DefaultPlayerBank", "LevelAccount"), saved to BankData.json; a
+	/// new player starts with the accounts of Metadata/StartupSaveData/DefaultBankData.
+	/// </summary>
+	public sealed class GothBankService : BankService
+	{
+		public GothBankService() : base("BankData.json", "Metadata/StartupSaveData/DefaultBankData")
+		{
+		}
+	}
 }

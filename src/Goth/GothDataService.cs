@@ -1,8 +1,11 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class GothDataService : Service { }
+	/// <summary>
+	/// Registered by the global director; the boost picker looks it up but asks nothing of it yet.
+	/// </summary>
+	public sealed class GothDataService : Service
+	{
+	}
 }

@@ -1,8 +1,14 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class GothLanguageService : LanguageService { }
+	/// <summary>
+	/// The device's language, with the game's Cyrillic font.
+	/// </summary>
+	public sealed class GothLanguageService : LanguageService
+	{
+		public GothLanguageService() : base("Fonts/CyrillicFont")
+		{
+		}
+	}
 }

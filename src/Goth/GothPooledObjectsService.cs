@@ -1,8 +1,11 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class GothPooledObjectsService : PooledObjectsService { }
+	/// <summary>
+	/// The game's pooled objects, registered as the PooledObjectsService.
+	/// </summary>
+	public sealed class GothPooledObjectsService : PooledObjectsService
+	{
+	}
 }

@@ -1,8 +1,11 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class GothSceneService : SceneService { }
+	/// <summary>
+	/// The game's scene switching, registered as the SceneService.
+	/// </summary>
+	public sealed class GothSceneService : SceneService
+	{
+	}
 }

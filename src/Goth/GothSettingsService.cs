@@ -1,8 +1,11 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class GothSettingsService : Service { }
+	/// <summary>
+	/// Registered by the global director; the settings dialog keeps no settings through it yet.
+	/// </summary>
+	public sealed class GothSettingsService : Service
+	{
+	}
 }

@@ -1,8 +1,16 @@
-// shell: to be written
+using System;
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class GothTimeService : TimeService { }
+	/// <summary>
+	/// The device's clock, in UTC.
+	/// </summary>
+	public sealed class GothTimeService : TimeService
+	{
+		public override DateTime GetUTCNow()
+		{
+			return DateTime.UtcNow;
+		}
+	}
 }

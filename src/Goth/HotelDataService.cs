@@ -206,15 +206,14 @@ namespace Goth
 			// gives (60/3540)*1770+10 = 40.
 			int rushCost = 0;
 
-			// This branch has no effect, because the next if is not chained with else, so 0
-			// seconds still falls into the "<= 60" branch and costs the second coefficient.
+			// No time left costs nothing.
 			if (secondsRemaining == 0)
 			{
 				rushCost = 0;
 			}
-			// Negative remaining time also lands here, so an overdue renovation costs the second
+			// Negative remaining time lands here, so an overdue renovation costs the second
 			// coefficient.
-			if (secondsRemaining <= 60)
+			else if (secondsRemaining <= 60)
 			{
 				rushCost = m_rushCostCoeffSecond;
 			}

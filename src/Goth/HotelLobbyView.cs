@@ -198,10 +198,8 @@ namespace Goth {
 			if ( m_roomsWithGifts.Count > 1 )
 			{
 				int randomIndex = UnityEngine.Random.Range(0, m_roomsWithGifts.Count);
+				// UnlockedGiftButtonClicked removes the room from this list itself.
 				m_roomsWithGifts[randomIndex].UnlockedGiftButtonClicked();
-				// UnlockedGiftButtonClicked already removes the room from this list, so this
-				// Remove finds the next entry that comes after it in the list.
-				m_roomsWithGifts.Remove(m_roomsWithGifts[randomIndex]);
 			}
 			else
 			{

@@ -96,8 +96,7 @@ namespace Goth
             // This instance is always replaced before returning.
             HotelRoomData newRoomData = new HotelRoomData();
 
-            // Example: with 3 layouts, calls return layouts 0, 1, 2, 0, 1, 2... On wrap the index
-            // resets to 0 but is not advanced, so the call after a wrap reuses layout 0.
+            // Example: with 3 layouts, calls return layouts 0, 1, 2, 0, 1, 2...
             if (lastUsedDecor <= (DecorData.startingRoomsDecor.Length - 1))
             {
                 newRoomData = new HotelRoomData
@@ -137,7 +136,7 @@ namespace Goth
                     m_stageThree = 0,
                     m_stageFour = 0
                 };
-
+                lastUsedDecor++;
                 return newRoomData;
             }
         }

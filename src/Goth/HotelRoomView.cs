@@ -132,7 +132,7 @@ namespace Goth {
 			UpdateGiftState(m_roomData, m_floorView);
 
 			// Saves right after the reward so the opened gift can't be claimed twice.
-			GlobalDirector.Service<HotelDataService>().Save(saveAllData: false);
+			GlobalDirector.Service<HotelDataService>().Save(false);
 		}
 
 		/// <summary>

@@ -1,8 +1,9 @@
-// shell: to be written
-using CoreFramework;
-using UnityEngine;
-
 namespace Goth
 {
-	public class IAPDataLoader { }
+	/// <summary>
+	/// The loader that GothGlobalDirector pairs with IAPData; no job reads store data from it.
+	/// </summary>
+	public sealed class IAPDataLoader
+	{
+	}
 }

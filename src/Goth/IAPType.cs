@@ -1,8 +1,18 @@
-// shell: to be written
-using CoreFramework;
-using UnityEngine;
-
 namespace Goth
 {
-	public enum IAPType { }
+	public enum IAPType
+	{
+		Grind,
+		Premium,
+		Boost,
+		BoostHP,
+		BoostHoover,
+		BoostSeeker,
+		Energy,
+		InfiniteEnergy,
+		Key,
+		NoAds,
+		Heroes,
+		Pack
+	}
 }

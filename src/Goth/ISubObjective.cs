@@ -1,8 +1,12 @@
-// shell: to be written
-using CoreFramework;
-using UnityEngine;
-
 namespace Goth
 {
-	public interface ISubObjective { }
+	/// <summary>
+	/// One objective of a level; each met objective earns a star at the end.
+	/// </summary>
+	public interface ISubObjective
+	{
+		bool IsCompleted();
+
+		string GetTargetString();
+	}
 }

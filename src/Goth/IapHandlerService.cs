@@ -1,8 +1,11 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class IapHandlerService : Service { }
+	/// <summary>
+	/// Registered by the global director; no purchase reaches it, as the game sells nothing yet.
+	/// </summary>
+	public sealed class IapHandlerService : Service
+	{
+	}
 }

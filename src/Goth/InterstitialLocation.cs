@@ -1,8 +1,10 @@
-// shell: to be written
-using CoreFramework;
-using UnityEngine;
-
 namespace Goth
 {
-	public static class InterstitialLocation { }
+	/// <summary>
+	/// The PSDK locations where an interstitial may show.
+	/// </summary>
+	public static class InterstitialLocation
+	{
+		public const string FAIL = "levelFail";
+	}
 }

@@ -1,8 +1,11 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class LevelDataLoader { }
+	public sealed class LevelDataLoader : MetadataLoader<LevelData>
+	{
+		public LevelDataLoader() : base(ProgressionService.k_levelsPath)
+		{
+		}
+	}
 }

@@ -1,8 +1,53 @@
-// shell: to be written
 using CoreFramework;
+using MoreMountains.CorgiEngine;
+using MoreMountains.Tools;
 using UnityEngine;
 
 namespace Goth
 {
-	public class LevelLocalDirector : LocalDirector { }
+	/// <summary>
+	/// The level scene's director: it holds the pause, objectives and level time services, and
+	/// on Start, once the scene's objects are awake, loads the level's sounds, makes the level controller for its level and
+	/// the Corgi level manager's player and hands them to the level UI.
+	/// </summary>
+	public sealed class LevelLocalDirector : LocalDirector
+	{
+		private const string k_audioBank = "Level";
+
+		[SerializeField] private LevelUIController m_levelUIController = null;
+		[SerializeField] private GothInputManager m_inputManager = null;
+		[SerializeField] private int m_levelNumber = 1;
+		[SerializeField] private PlayerType m_playerType = PlayerType.Hank;
+
+		private LevelController m_levelController;
+
+		protected override void AddServicesAndFactories()
+		{
+			m_serviceProvider.RegisterService<PauseService>();
+			m_serviceProvider.RegisterService<ObjectivesService>();
+			m_serviceProvider.RegisterService<LevelTimeService>();
+		}
+
+		private void Start()
+		{
+			GlobalDirector.Service<AudioService>().LoadAudioBank(k_audioBank);
+
+			LevelDataLoader levelDataLoader = GlobalDirector.Service<MetadataService>().GetLoader<LevelData>() as LevelDataLoader;
+			LevelData levelData = levelDataLoader.GetItem(m_levelNumber.ToString());
+			PlayerController player = Singleton<LevelManager>.Instance.Player.GetComponent<PlayerController>();
+
+			m_levelController = new LevelController(this, levelData, player, m_playerType, m_levelUIController);
+			GetService<ObjectivesService>().Initialise(levelData, m_levelController, GetService<LevelTimeService>());
+
+			m_levelUIController.Initialise(this);
+			m_levelUIController.InitialiseLate(this, m_levelController, m_inputManager, levelData, m_playerType);
+			m_levelController.Initialise();
+		}
+
+		protected override void OnDestroy()
+		{
+			GlobalDirector.Service<AudioService>().UnloadAudioBank(k_audioBank);
+			base.OnDestroy();
+		}
+	}
 }

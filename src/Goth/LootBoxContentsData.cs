@@ -1,8 +1,38 @@
-// shell: to be written
+using System.Collections.Generic;
 using CoreFramework;
-using UnityEngine;
+using CoreFramework.Json;
 
 namespace Goth
 {
-	public class LootBoxContentsData { }
+	/// <summary>
+	/// One entry of a loot box table: the item, how many are given and its weight in the draw.
+	/// </summary>
+	public sealed class LootBoxContentsData : ISerializable
+	{
+		private const string k_keyItemType = "ItemType";
+		private const string k_keyCount = "Count";
+		private const string k_keyWeight = "Weight";
+
+		public LootBoxData.LootBoxItem m_itemType;
+		public int m_count;
+		public int m_weight;
+
+		public object Serialize()
+		{
+			return new JsonDictionary
+			{
+				{ k_keyItemType, m_itemType.ToString() },
+				{ k_keyCount, m_count },
+				{ k_keyWeight, m_weight }
+			};
+		}
+
+		public void Deserialize(object data)
+		{
+			Dictionary<string, object> dict = JsonWrapper.AsDictionary(data);
+			m_itemType = JsonWrapper.AsEnum<LootBoxData.LootBoxItem>(JsonWrapper.GetValueOrAssert(dict, k_keyItemType));
+			m_count = JsonWrapper.AsInt(JsonWrapper.GetValueOrAssert(dict, k_keyCount));
+			m_weight = JsonWrapper.AsInt(JsonWrapper.GetValueOrAssert(dict, k_keyWeight));
+		}
+	}
 }

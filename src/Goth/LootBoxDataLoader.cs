@@ -1,8 +1,14 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class LootBoxDataLoader { }
+	/// <summary>
+	/// The loot box table, found by box id.
+	/// </summary>
+	public sealed class LootBoxDataLoader : MetadataLoader<LootBoxData>
+	{
+		public LootBoxDataLoader() : base("Metadata/LootBoxData")
+		{
+		}
+	}
 }

@@ -124,7 +124,7 @@ namespace Goth
             // Clears the room's pending box before persisting hotel data so the reward cannot be
             // claimed again after a restart.
             roomView.m_roomData.m_lootBoxAvailable = 0;
-            GlobalDirector.Service<HotelDataService>().Serialize();
+            GlobalDirector.Service<HotelDataService>().Save();
 
             LogAchievementEvent(item, roomView.m_roomNumber);
         }
@@ -223,7 +223,7 @@ namespace Goth
                     "items", new List<object>()
                     {
                         AnalyticsUtils.CreateTransactionItem(AnalyticsUtils.GetItemName(item.m_itemType, item.m_count),
-                        transactionProductId, m_keyCost)
+                        transactionProductId, item.m_count)
                     }
                 }
             };

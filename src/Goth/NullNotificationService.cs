@@ -1,8 +1,19 @@
-// shell: to be written
+using System;
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class NullNotificationService : Service, ILocalNotificationsService { }
+	/// <summary>
+	/// Local notifications that are never shown: every request is dropped, as the name says.
+	/// </summary>
+	public sealed class NullNotificationService : Service, ILocalNotificationsService
+	{
+		public void CancelAllNotifications()
+		{
+		}
+
+		public void ScheduleNotification(DateTime time, string message)
+		{
+		}
+	}
 }

@@ -1,8 +1,6 @@
-// shell: to be written
-using CoreFramework;
-using UnityEngine;
-
 namespace Goth
 {
-	public class ObstacleData { }
+	public sealed class ObstacleData
+	{
+	}
 }

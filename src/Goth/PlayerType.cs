@@ -1,8 +1,10 @@
-// shell: to be written
-using CoreFramework;
-using UnityEngine;
-
 namespace Goth
 {
-	public enum PlayerType { }
+	public enum PlayerType
+	{
+		None,
+		Hank,
+		Wendy,
+		Pedro
+	}
 }

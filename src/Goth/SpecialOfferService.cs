@@ -1,8 +1,11 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class SpecialOfferService : Service { }
+	/// <summary>
+	/// Registered by the global director; special offers are pushed as dialogs without it.
+	/// </summary>
+	public sealed class SpecialOfferService : Service
+	{
+	}
 }

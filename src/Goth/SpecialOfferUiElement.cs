@@ -1,8 +1,18 @@
-// shell: to be written
-using CoreFramework;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Goth
 {
-	public class SpecialOfferUiElement : MonoBehaviour { }
+	/// <summary>
+	/// One tile of the special offer grid: icon, description and, for loot box contents, the
+	/// rarity panel and label.
+	/// </summary>
+	public sealed class SpecialOfferUiElement : MonoBehaviour
+	{
+		public Image image;
+		public TMP_Text description;
+		public Image panel;
+		public TMP_Text rarity;
+	}
 }

@@ -1,8 +1,11 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class StoreFactory : Factory { }
+	/// <summary>
+	/// Registered with the global director's factories; nothing builds with it yet.
+	/// </summary>
+	public sealed class StoreFactory : Factory
+	{
+	}
 }

@@ -1,8 +1,11 @@
-// shell: to be written
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {
-	public class TutorialDataLoader { }
+	public sealed class TutorialDataLoader : MetadataLoader<TutorialData>
+	{
+		public TutorialDataLoader() : base("Metadata/TutorialData")
+		{
+		}
+	}
 }

@@ -1,0 +1,520 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using CoreFramework;
+using TabTale;
+using TabTale.Plugins.PSDK;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Goth.Tests {
+    /// <summary>
+    /// The hotel scene from its start, HotelLocalDirector, with the roots that the scene holds.
+    /// </summary>
+    public class HotelSceneTests : IDisposable {
+        HotelLocalDirector m_director;
+
+        /// <summary>
+        /// The hotel is a landscape scene.
+        /// </summary>
+        public HotelSceneTests() {
+            TestScene.Reset();
+            Screen.width = 1920;
+            Screen.height = 1080;
+            PSDKMgr.Instance.GetRewardedAds().adReady = false;
+            TestScene.StartGame();
+        }
+
+        public void Dispose() {
+            Screen.width = 1080;
+            Screen.height = 1920;
+        }
+
+        HotelSceneController Scene { get { return m_director.SceneController; } }
+        HotelView View { get { return Scene.m_view; } }
+        HotelUIController Ui { get { return UnityEngine.Object.FindObjectOfType<HotelUIController>(); } }
+        HotelRoomUIView RoomUI { get { return (HotelRoomUIView)TestScene.Get(Ui, "m_roomUIView"); } }
+        static HotelDataService Data { get { return GlobalDirector.Service<HotelDataService>(); } }
+        static BankAccount Bank { get { return GlobalDirector.Service<BankService>().GetAccount("DefaultPlayerBank"); } }
+
+        string State() {
+            object fsm = TestScene.Get(Scene, "m_fsm");
+            return (string)fsm.GetType().GetMethod("GetCurrentStateName").Invoke(fsm, null);
+        }
+
+        static T Add<T>(GameObject parent, string name) where T : Component {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        static CurrencyUIItem Currency(GameObject parent, string id, IAPType store) {
+            CurrencyUIItem item = Add<CurrencyUIItem>(parent, id);
+            TestScene.Set(item, "m_currencyID", id);
+            TestScene.Set(item, "m_storeType", store);
+            TestScene.Set(item, "m_textValue", Add<TextMeshProUGUI>(item.gameObject, "Value"));
+            return TestScene.Set(item, "m_button", item.gameObject.AddComponent<Button>());
+        }
+
+        static void Encounter(params string[] ids) {
+            foreach (string id in ids) {
+                GlobalDirector.Service<FirstEncounterService>().SetEncountered(id);
+            }
+        }
+
+        /// <summary>
+        /// Loads the hotel scene and creates its roots as the scene holds them, then ticks until
+        /// the director has built the hotel.
+        /// </summary>
+        void EnterHotel() {
+            GlobalDirector.Service<SceneService>().SwitchToScene("Hotel");
+            TestScene.Frames(2);
+
+            GameObject cam = TestScene.Inactive("Main Camera");
+            cam.tag = "MainCamera";
+            cam.transform.position = new Vector3(0, 0, -10);
+            Camera camera = cam.AddComponent<Camera>();
+            camera.orthographic = true;
+            cam.AddComponent<BoxCollider>();
+            CameraPanComponent pan = cam.AddComponent<CameraPanComponent>();
+            TestScene.Set(pan, "m_camera", camera);
+            TestScene.Set(pan, "m_verticalVector", Vector3.up);
+            HotelCameraController cameraController = cam.AddComponent<HotelCameraController>();
+            TestScene.Set(cameraController, "m_cameraPan", pan);
+            TestScene.Set(cameraController, "m_backgroundSprite", Add<SpriteRenderer>(cam, "Backdrop"));
+
+            GameObject ui = TestScene.Inactive("HotelUI");
+            HotelUIController uiController = ui.AddComponent<HotelUIController>();
+            foreach (string field in new[] { "m_objectMainCanvas", "m_buttonHome", "m_buttonZoomOut", "m_buttonToggleRenovations", "m_buttonSettings", "m_objectCurrenciesContainer" }) {
+                TestScene.Set(uiController, field, Add<Transform>(ui, field).gameObject);
+            }
+            TestScene.Set(uiController, "m_currencyUIGrind", Currency(ui, "Grind", IAPType.Grind));
+            TestScene.Set(uiController, "m_currencyUIPremium", Currency(ui, "Premium", IAPType.Premium));
+            StarsUIItem stars = Add<StarsUIItem>(ui, "Stars");
+            TestScene.Set(uiController, "m_starsUI", TestScene.Set(stars, "m_textStars", Add<TextMeshProUGUI>(stars.gameObject, "Value")));
+            TestScene.Set(uiController, "m_canvasGroupHotelVignette", Add<CanvasGroup>(ui, "Vignette"));
+
+            GameObject fx = TestScene.Inactive("HotelFX");
+            HotelFXController fxController = fx.AddComponent<HotelFXController>();
+            TestScene.Set(fxController, "m_particleFloorUnlock", Add<ParticleSystem>(fx, "FloorUnlock"));
+            TestScene.Set(fxController, "m_particleCongratulations", Add<ParticleSystem>(fx, "Congratulations"));
+            TestScene.Set(fxController, "m_particleItemReveal", Enumerable.Range(0, 3).Select(i => Add<ParticleSystem>(fx, "Reveal" + i)).ToList());
+
+            GameObject director = TestScene.Inactive("HotelLocalDirector");
+            m_director = director.AddComponent<HotelLocalDirector>();
+            TestScene.Set(m_director, "m_cameraController", cameraController);
+            TestScene.Set(m_director, "m_uiController", uiController);
+            TestScene.Set(m_director, "m_fxController", fxController);
+
+            foreach (GameObject root in new[] { cam, ui, fx, director }) {
+                root.SetActive(true);
+            }
+            for (int i = 0; i < 200 && m_director.SceneController == null; ++i) {
+                TestScene.Frames(1);
+            }
+            TestScene.Frames(1);
+        }
+
+        void Focus(HotelRoomView room) {
+            room.TriggerRoomClicked();
+            TestScene.Seconds(1);
+            Assert.Equal("RoomFocused", State());
+        }
+
+        List<DecorUIElementView> ShownDecor() {
+            var elements = (List<DecorUIElementView>)TestScene.Get(Ui.m_decorCatalogView, "m_decorElements");
+            return elements.Where(e => e.gameObject.activeSelf).ToList();
+        }
+
+        static string DecorName(HotelRoomView room, string slot) {
+            GameObject decor = (GameObject)TestScene.Get(room, slot);
+            return decor == null ? null : decor.name.Replace("(Clone)", "");
+        }
+
+        /// <summary>
+        /// Opens the catalog for the focused room's slot, previews the named item and confirms it.
+        /// </summary>
+        void BuyDecor(Action openCatalog, string name) {
+            openCatalog();
+            ShownDecor().Single(e => e.DecorData.m_prefabName == name).TriggerClicked();
+            RoomUI.TriggerConfirmPurchaseDecor();
+            TestScene.Frames(1);
+        }
+
+        static void FastForward() {
+            UnityEngine.Object.FindObjectOfType<HotelDebugMenu>().DebugFastForwardRenovation();
+        }
+
+        [Fact]
+        public void HotelIsBuiltFromDefaultDataThenFromItsSaveWithTheRenovatingSlotEmpty() {
+            EnterHotel();
+
+            Assert.Equal("Idle", State());
+            Assert.Equal(3, View.m_floorViews.Count);
+            Assert.Equal(new[] { 1, 2 }, View.m_roomViews.Select(r => r.m_roomNumber));
+            Assert.Equal(new[] { 3, 4 }, View.m_floorViews[1].m_roomViews.Select(r => r.m_roomNumber));
+            HotelRoomView room2 = View.m_roomViews[1];
+            TestScene.Near(new Vector3(4.25f, 5, 0), room2.transform.position);
+            Assert.Equal(new[] { "OldLamp", "OldBed", "OldArmchair" }, new[] { "m_decorObjectLeft", "m_decorObjectMiddle", "m_decorObjectRight" }.Select(s => DecorName(room2, s)));
+            TestScene.Near(new Vector3(-1, 1, 1), ((GameObject)TestScene.Get(room2, "m_decorObjectRight")).transform.localScale);
+            TestScene.Near(HotelFactory.k_floorOffset * 4, View.m_roofObject.transform.localPosition);
+            Assert.NotNull(View.LobbyView);
+            Assert.NotNull(GameObject.Find("HotelBats"));
+            Assert.Equal("Lobby_Idle", UnityEngine.Object.FindObjectOfType<HotelBuildersView>().GetComponent<Spine.Unity.SkeletonAnimation>().state.GetCurrent(0).Animation.Name);
+
+            // The backdrop layers follow the camera by their parallax factor.
+            Transform background = GameObject.Find("Background").transform;
+            Vector3 start = background.localPosition;
+            Camera.main.transform.position += new Vector3(0, 10, 0);
+            TestScene.Frames(1);
+            TestScene.Near(start + new Vector3(0, 9, 0), background.localPosition);
+
+            // A renovation bought here is saved; the rebuilt hotel leaves its slot empty.
+            Focus(View.m_roomViews[0]);
+            BuyDecor(RoomUI.TriggerRenovateDecorMiddle, "Organ");
+            GlobalDirector.Service<SceneService>().SwitchToScene("LevelSelect");
+            TestScene.Frames(3);
+            EnterHotel();
+
+            Assert.Null(TestScene.Get(View.m_roomViews[0], "m_decorObjectMiddle"));
+            Assert.Equal("OldArmchair", DecorName(View.m_roomViews[0], "m_decorObjectLeft"));
+            HotelBuildersView builders = UnityEngine.Object.FindObjectOfType<HotelBuildersView>();
+            Assert.Equal("Build_Timer", builders.GetComponent<Spine.Unity.SkeletonAnimation>().state.GetCurrent(0).Animation.Name);
+            TestScene.Near(View.m_roomViews[0].transform.position, builders.transform.localPosition);
+        }
+
+        [Fact]
+        public void RoomFocusTweensTheCameraAndZoomOutOrBackReturns() {
+            EnterHotel();
+            Camera camera = Camera.main;
+            float defaultSize = camera.orthographicSize;
+
+            HotelRoomView room = View.m_roomViews[1];
+            room.TriggerRoomClicked();
+            TestScene.Frames(3);
+            Assert.Equal("ZoomingInRoom", State());
+            Assert.False(Scene.AllowExit);
+            Assert.True(camera.transform.position.x > 0 && camera.transform.position.x < 4.25f);
+            TestScene.Seconds(1);
+            Assert.Equal("RoomFocused", State());
+            TestScene.Near(new Vector3(4.25f, 5, -10), camera.transform.position);
+            Assert.True(camera.orthographicSize < defaultSize);
+
+            Ui.TriggerZoomOut();
+            TestScene.Seconds(1);
+            Assert.Equal("Idle", State());
+            Assert.Equal(0, camera.transform.position.x);
+            Assert.Equal(defaultSize, camera.orthographicSize, 3);
+            Assert.True(Scene.AllowExit);
+
+            // Back in the idle hotel leaves for the level select.
+            Input.PressKey(KeyCode.Escape);
+            TestScene.Frames(3);
+            Assert.Equal("LevelSelect", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void DecorIsPreviewedThenCancelledOrBoughtAndTooDearOpensTheStore() {
+            EnterHotel();
+            HotelRoomView room = View.m_roomViews[0];
+            Focus(room);
+
+            RoomUI.TriggerRenovateDecorLeft();
+            Assert.Equal("Decorating", State());
+            Assert.Equal(new[] { "Coffin", "Candelabra" }, ShownDecor().Select(e => e.DecorData.m_prefabName));
+            ShownDecor()[1].TriggerClicked();
+            Assert.Equal("Candelabra", DecorName(room, "m_decorObjectLeft"));
+            RoomUI.TriggerCancelPurchaseDecor();
+            TestScene.Frames(1);
+            Assert.Equal("OldArmchair", DecorName(room, "m_decorObjectLeft"));
+            Assert.Equal("RoomFocused", State());
+            Assert.Equal(500, Bank.GetBalance("Grind"));
+
+            // Too little Grind: no preview, the Grind store opens instead.
+            Bank.Withdraw("Grind", 480);
+            RoomUI.TriggerRenovateDecorLeft();
+            ShownDecor()[0].TriggerClicked();
+            Assert.Contains("ShowStore:Grind", PsdkLog.calls);
+            Assert.Equal("OldArmchair", DecorName(room, "m_decorObjectLeft"));
+            Assert.Equal("Decorating", State());
+            PSDKMgr.Instance.GetBilling().RaiseStoreClosed();
+            Ui.m_decorCatalogView.TriggerBackButton();
+
+            Bank.Deposit("Grind", 480);
+            BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
+            Assert.Equal(450, Bank.GetBalance("Grind"));
+            Assert.Equal("RoomFocused", State());
+            Assert.Null(TestScene.Get(room, "m_decorObjectLeft"));
+            HotelRenovationData renovation = Data.HotelData.m_renovationData;
+            Assert.Equal((1, 1, HotelSceneController.RenovationTarget.DecorLeft, 4), (renovation.m_floor, renovation.m_room, renovation.m_renovationTarget, renovation.m_targetID));
+            TestScene.Frames(2);
+            Assert.True(FileSystem.DoesFileExist("HotelData.json", FileSystem.Location.Persistent));
+        }
+
+        [Fact]
+        public void PaintIsPreviewedInEachColourAndBought() {
+            EnterHotel();
+            HotelRoomView room = View.m_roomViews[1];
+            Focus(room);
+            RoomUI.TriggerRenovatePaint();
+            Assert.Equal("Painting", State());
+
+            var paints = (List<PaintUIElementView>)TestScene.Get(TestScene.Get(Ui, "m_paintCatalogView"), "m_paintElements");
+            Assert.Equal(new[] { 1, 2, 3 }, paints.Where(p => p.gameObject.activeSelf).Select(p => p.m_index));
+            var background = (SpriteRenderer)TestScene.Get(room, "m_backgroundSprite");
+            paints[2].TriggerClicked();
+            Assert.Equal(Data.PaintDataTable.GetData(2).m_primaryColour, background.color);
+            paints[1].TriggerClicked();
+            Assert.Equal(Data.PaintDataTable.GetData(1).m_primaryColour, background.color);
+
+            ((RoomPaintCatalogView)TestScene.Get(Ui, "m_paintCatalogView")).TriggerAcceptButton();
+            Assert.Equal("RoomFocused", State());
+            Assert.Equal(460, Bank.GetBalance("Grind"));
+            Assert.Equal(HotelSceneController.RenovationTarget.Paint, Data.HotelData.m_renovationData.m_renovationTarget);
+            Assert.Equal(Data.PaintDataTable.GetData(0).m_primaryColour, background.color);
+        }
+
+        [Fact]
+        public void RenovationFinishesByHandOrIsRushedWithPremiumOrAWatchedAd() {
+            EnterHotel();
+            HotelRoomView room = View.m_roomViews[0];
+            Focus(room);
+
+            // Rushed with Premium through the rush dialog.
+            BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
+            RoomUI.TriggerFinishRenovation();
+            TestScene.Frames(2);
+            RushRenovationDialog rush = UnityEngine.Object.FindObjectOfType<RushRenovationDialog>();
+            Assert.Equal("1", ((TMP_Text)TestScene.Get(rush, "m_textCost")).text);
+            rush.TriggerPurchase();
+            TestScene.Frames(2);
+            Assert.Equal(19, Bank.GetBalance("Premium"));
+            Assert.Null(Data.HotelData.m_renovationData);
+            Assert.Equal((4, 1, 1), (room.m_roomData.m_decorLeft, room.m_roomData.m_stageOne, Data.HotelData.m_numUniqueRenovations));
+            Assert.Equal("Coffin", DecorName(room, "m_decorObjectLeft"));
+            Assert.True(((List<ParticleSystem>)TestScene.Get(TestScene.Get(Scene, "m_fxController"), "m_particleItemReveal"))[0].isPlaying);
+
+            // The ad rush finishes only when the ad reports its reward.
+            BuyDecor(RoomUI.TriggerRenovateDecorRight, "Candelabra");
+            PSDKMgr.Instance.GetRewardedAds().adReady = true;
+            RoomUI.TriggerFinishRenovation();
+            TestScene.Frames(2);
+            rush.TriggerWatchAd();
+            Assert.Contains("ShowRewardedAd", PsdkLog.calls);
+            PSDKMgr.Instance.GetRewardedAds().RaiseAdClosed(false);
+            TestScene.Frames(2);
+            Assert.NotNull(Data.HotelData.m_renovationData);
+            RoomUI.TriggerFinishRenovation();
+            TestScene.Frames(2);
+            rush.TriggerWatchAd();
+            PSDKMgr.Instance.GetRewardedAds().RaiseAdClosed(true);
+            Assert.Null(Data.HotelData.m_renovationData);
+            Assert.Equal(5, room.m_roomData.m_decorRight);
+            PSDKMgr.Instance.GetRewardedAds().adReady = false;
+
+            // By hand once the (debug fast-forwarded) time is up: no dialog, no charge.
+            BuyDecor(RoomUI.TriggerRenovateDecorMiddle, "Organ");
+            FastForward();
+            RoomUI.TriggerFinishRenovation();
+            Assert.Equal(6, room.m_roomData.m_decorMiddle);
+            Assert.Equal(19, Bank.GetBalance("Premium"));
+            Assert.Equal(3, Data.HotelData.m_numUniqueRenovations);
+        }
+
+        /// <summary>
+        /// Room 2 holds an unopened gift; room 3's last slot is renovating. Its timer completes it
+        /// in the idle hotel, so two rooms wait in the lobby's gift list.
+        /// </summary>
+        [Fact]
+        public void TimerCompletesARoomAndTheLobbyOpensEachWaitingGift() {
+            Data.LoadDefaultData();
+            HotelFloorData floor2 = Data.HotelData.m_floors[1];
+            floor2.m_state = HotelFloorData.State.Unlocked;
+            floor2.m_rooms = new List<HotelRoomData> { HotelRoomData.GetDefaultRoomData(3), HotelRoomData.GetDefaultRoomData(4) };
+            foreach (HotelRoomData room in new[] { Data.HotelData.m_floors[0].m_rooms[1], floor2.m_rooms[0] }) {
+                room.m_decorLeft = 4;
+                room.m_decorMiddle = 6;
+                room.m_backgroundID = 1;
+            }
+            Data.HotelData.m_floors[0].m_rooms[1].m_decorRight = 5;
+            Data.HotelData.m_floors[0].m_rooms[1].m_lootBoxAvailable = 1;
+            Data.HotelData.m_renovationData = new HotelRenovationData { m_floor = 2, m_room = 3, m_renovationTarget = HotelSceneController.RenovationTarget.DecorRight, m_timeStarted = DateTime.UtcNow, m_targetID = 5 };
+            Data.Save(true);
+            Encounter("TutorialHotel1", "TutorialHotel2", "TutorialHotel3", "TutorialHotel4", "TutorialHotel5", "TutorialHotel6", "RenovationChanges");
+            EnterHotel();
+
+            View.LobbyView.LobbyInfoClick();
+            SpecialOfferDialog offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
+            Button open = offer.m_ConfirmButtonObject.GetComponent<Button>();
+            Assert.Single(View.LobbyView.m_roomsWithGifts);
+            offer.TriggerDismiss();
+            TestScene.Frames(2);
+
+            FastForward();
+            TestScene.Frames(2);
+            HotelRoomView room3 = View.m_roomViews[2];
+            Assert.Null(Data.HotelData.m_renovationData);
+            Assert.Equal(5, room3.m_roomData.m_decorRight);
+            Assert.Equal(2, View.LobbyView.m_roomsWithGifts.Count);
+
+            // The randomly chosen gift is the last entry, which the old second Remove overran.
+            for (int opened = 0; opened < 2; ++opened) {
+                View.LobbyView.LobbyInfoClick();
+                TestScene.Frames(2);
+                UnityEngine.Random.InitState(0);
+                open.onClick.Invoke();
+                TestScene.Frames(2);
+                UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
+                UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>().TriggerDismiss();
+                TestScene.Frames(3);
+            }
+            Assert.Empty(View.LobbyView.m_roomsWithGifts);
+            Assert.Equal((2, 2), (View.m_roomViews[1].m_roomData.m_lootBoxAvailable, room3.m_roomData.m_lootBoxAvailable));
+
+            // The locked gift of an unrenovated room offers to renovate it.
+            HotelRoomView room4 = View.m_roomViews[3];
+            room4.LockedGiftButtonClicked();
+            Assert.False(Scene.AllowExit);
+            UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>().m_ConfirmButtonObject.GetComponent<Button>().onClick.Invoke();
+            TestScene.Seconds(1);
+            Assert.Equal("RoomFocused", State());
+            Assert.Same(room4, Scene.m_focusedRoom);
+        }
+
+        [Fact]
+        public void FloorIsBoughtOnceTheStarsAllowWithItsCeremony() {
+            Dictionary<int, ProgressionData.LevelProgress> levels = GlobalDirector.Service<ProgressionService>().ProgressionData.m_levelData;
+            for (int level = 1; level <= 4; ++level) {
+                levels[level] = new ProgressionData.LevelProgress { m_stars = 3 };
+            }
+            EnterHotel();
+            BuyFloorUIView buyFloor = Scene.m_buyFloorUI;
+            TestScene.Near(HotelFactory.k_floorOffset * 2, buyFloor.transform.localPosition);
+            Assert.Equal("12/10", ((TMP_Text)TestScene.Get(buyFloor, "m_textStars")).text);
+
+            // A cancelled confirmation buys nothing.
+            buyFloor.TriggerBuyFloor();
+            TestScene.Frames(2);
+            PurchaseConfirmationDialog dialog = UnityEngine.Object.FindObjectOfType<PurchaseConfirmationDialog>();
+            Assert.Equal("10", ((TMP_Text)TestScene.Get(dialog, "m_textCost")).text);
+            dialog.TriggerCancel();
+            TestScene.Frames(2);
+            Assert.False(dialog.gameObject.activeSelf);
+            Assert.Equal(2, View.m_roomViews.Count);
+
+            buyFloor.TriggerBuyFloor();
+            TestScene.Frames(2);
+            dialog.TriggerConfirm();
+            Assert.Equal("NewFloorCeremony", State());
+            Assert.False(Scene.AllowExit);
+            Assert.Equal(new[] { 1, 2, 3, 4 }, View.m_roomViews.Select(r => r.m_roomNumber));
+            Assert.Equal(4, Data.HotelData.m_floors.Count);
+            Assert.Equal(HotelFloorData.State.Unlocked, Data.HotelData.m_floors[1].m_state);
+            TestScene.Near(HotelFactory.k_floorOffset * 5, View.m_roofObject.transform.localPosition);
+
+            TestScene.Seconds(1.5f);
+            TestScene.Near(new Vector3(0, 10, -10), Camera.main.transform.position);
+            TestScene.Seconds(0.5f);
+            Assert.True(((ParticleSystem)TestScene.Get(TestScene.Get(Scene, "m_fxController"), "m_particleFloorUnlock")).isPlaying);
+            Assert.Null(View.m_floorViews[1].transform.Find("Locked"));
+            TestScene.Seconds(3);
+            Assert.Equal("Idle", State());
+            Assert.True(Scene.AllowExit);
+
+            // The next floor needs 20 stars: no offer.
+            TestScene.Near(HotelFactory.k_floorOffset * 3, buyFloor.transform.localPosition);
+            Assert.Equal("12/20", ((TMP_Text)TestScene.Get(buyFloor, "m_textStars")).text);
+            buyFloor.TriggerBuyFloor();
+            TestScene.Frames(2);
+            Assert.False(dialog.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void HotelTutorialOneRunsOnItsNotifications() {
+            GlobalDirector.Service<ProgressionService>().ProgressionData.m_levelData[7] = new ProgressionData.LevelProgress { m_stars = 3 };
+            GlobalDirector.Service<TutorialService>().CheckHotelTutorialProgress();
+            EnterHotel();
+            Assert.Equal("Tutorial", State());
+
+            // The intro camera move ends with the raw id 1003, which starts the tutorial's steps.
+            TestScene.Seconds(6.5f);
+            GameObject extras = GameObject.Find("TutorialExtrasPrefab(Clone)");
+            Assert.NotNull(extras);
+            HotelRoomView room = View.m_roomViews[0];
+            room.TriggerRoomClicked();
+            TestScene.Seconds(1.5f);
+            Assert.False(extras.activeSelf);
+            TestScene.Near(new Vector3(-4.25f, 5, -10), Camera.main.transform.position);
+            Assert.True(((GameObject)TestScene.Get(RoomUI, "m_objectStartRenovationDecorLeft")).activeSelf);
+
+            RoomUI.TriggerRenovateDecorLeft();
+            TestScene.Frames(2);
+            List<DecorUIElementView> shown = ShownDecor();
+            Assert.Equal(new[] { false, true }, shown.Select(e => ((GameObject)TestScene.Get(e, "m_objectTutorialDarken")).activeSelf));
+            shown[1].TriggerClicked();
+            Assert.Equal("OldArmchair", DecorName(room, "m_decorObjectLeft"));
+            shown[0].TriggerClicked();
+            RoomUI.TriggerConfirmPurchaseDecor();
+            TestScene.Frames(3);
+
+            Assert.Equal("Idle", State());
+            Assert.True(GlobalDirector.Service<FirstEncounterService>().IsEncountered("TutorialHotel1"));
+            Assert.Equal(450, Bank.GetBalance("Grind"));
+            Assert.Equal(4, Data.HotelData.m_renovationData.m_targetID);
+        }
+
+        [Fact]
+        public void BackButtonStepsBackFromEachState() {
+            EnterHotel();
+            Focus(View.m_roomViews[0]);
+
+            void Back() {
+                Input.PressKey(KeyCode.Escape);
+                TestScene.Frames(2);
+            }
+
+            RoomUI.TriggerRenovateDecorLeft();
+            Back();
+            Assert.Equal("RoomFocused", State());
+            RoomUI.TriggerRenovatePaint();
+            Back();
+            Assert.Equal("RoomFocused", State());
+
+            // The rush dialog takes the back press; the room stays focused.
+            BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
+            RoomUI.TriggerFinishRenovation();
+            TestScene.Frames(2);
+            Back();
+            Assert.False(UnityEngine.Object.FindObjectOfType<RushRenovationDialog>().IsRevealed());
+            Assert.Equal("RoomFocused", State());
+            Assert.NotNull(Data.HotelData.m_renovationData);
+
+            // Focused on a room that is not renovating, its room panel is hidden and back zooms out.
+            Ui.TriggerZoomOut();
+            TestScene.Seconds(1);
+            Focus(View.m_roomViews[1]);
+            Back();
+            TestScene.Seconds(1);
+            Assert.Equal("Idle", State());
+            Back();
+            Assert.Equal("LevelSelect", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void DebugResetRestoresTheDefaultHotelAndReloadsTheScene() {
+            EnterHotel();
+            Focus(View.m_roomViews[0]);
+            BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
+
+            UnityEngine.Object.FindObjectOfType<HotelDebugMenu>().DebugResetHotel();
+            TestScene.Frames(3);
+            Assert.Null(Data.HotelData.m_renovationData);
+            Assert.Equal(3, Data.HotelData.m_floors.Count);
+            Assert.Equal("Hotel", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Null(GameObject.Find("Hotel"));
+        }
+    }
+}

@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+using CoreFramework;
+using CoreFramework.Json;
+using TabTale;
+using TabTale.Plugins.PSDK;
+using UnityEngine;
+using Xunit;
+
+namespace Goth.Tests {
+    public class StartTests {
+        public StartTests() {
+            TestScene.Reset();
+            PsdkLog.calls.Clear();
+        }
+
+        static BankAccount PlayerBank() {
+            return GlobalDirector.Service<BankService>().GetAccount("DefaultPlayerBank");
+        }
+
+        static void Quit(GothGlobalDirector director) {
+            UnityEngine.Object.DestroyImmediate(director.gameObject);
+        }
+
+        [Fact]
+        public void StartReachesInitialisedWithItsServicesBanksPsdkAndSaveData() {
+            TestScene.StartGame();
+
+            Assert.IsType<GothDialogService>(GlobalDirector.Service<DialogService>());
+            Assert.IsType<GothSceneService>(GlobalDirector.Service<SceneService>());
+            Assert.IsType<GothBankService>(GlobalDirector.Service<BankService>());
+            Assert.IsType<GothTimeService>(GlobalDirector.Service<TimeService>());
+            Assert.NotNull(GlobalDirector.Service<CommandProcessingService<TutorialCommandProcessor>>());
+            Assert.NotNull(GlobalDirector.Service<RateService>());
+            Assert.IsType<LootBoxDataLoader>(GlobalDirector.Service<MetadataService>().GetLoader<LootBoxData>());
+            Assert.Contains("Setup", PsdkLog.calls);
+
+            // The save data is loaded: a new player's defaults, saved for the next start.
+            Assert.Equal(500, PlayerBank().GetBalance("Grind"));
+            Assert.True(FileSystem.DoesFileExist("BankData.json", FileSystem.Location.Persistent));
+            Assert.True(FileSystem.DoesFileExist("HotelData.json", FileSystem.Location.Persistent));
+
+            GothAudioService audio = (GothAudioService)GlobalDirector.Service<AudioService>();
+            audio.Play2DSound("ButtonSelect_Positive");
+            Assert.Equal("ButtonSelect_Positive", GameObject.Find("AudioService").GetComponent<AudioSource>().played[0].name);
+
+            LocalisationService localisation = GlobalDirector.Service<LocalisationService>();
+            Assert.Equal("Open", localisation.GetLocalisedText("Game", "ButtonOpen"));
+            Assert.Equal("NoSuchKey", localisation.GetLocalisedText("Game", "NoSuchKey"));
+        }
+
+        [Fact]
+        public void SaveIsWrittenEncryptedAtQuitAndLoadedBackOnTheNextStart() {
+            GothGlobalDirector director = TestScene.StartGame();
+            PlayerBank().Deposit("Grind", 25);
+            GlobalDirector.Service<FirstEncounterService>().SetEncountered("TutorialHotel1", false);
+            Quit(director);
+
+            Assert.Null(GlobalDirector.Service<BankService>());
+            byte[] saved = File.ReadAllBytes(FileSystem.GetFullPath("BankData.json", FileSystem.Location.Persistent));
+            Assert.DoesNotContain("DefaultPlayerBank", Encoding.UTF8.GetString(saved));
+            Assert.Contains("DefaultPlayerBank", FileSystem.ReadText("BankData.json", FileSystem.Location.Persistent, true));
+
+            TestScene.StartGame();
+            Assert.Equal(525, PlayerBank().GetBalance("Grind"));
+            Assert.True(GlobalDirector.Service<FirstEncounterService>().IsEncountered("TutorialHotel1"));
+        }
+
+        [Fact]
+        public void ASavableWithNoSaveFileTakesItsDefaultDataWhileTheOthersLoad() {
+            GothGlobalDirector director = TestScene.StartGame();
+            PlayerBank().Withdraw("Premium", 20);
+            GlobalDirector.Service<FirstEncounterService>().SetEncountered("TutorialHotel1");
+            Quit(director);
+            File.Delete(FileSystem.GetFullPath("FirstEncounterData.json", FileSystem.Location.Persistent));
+
+            TestScene.StartGame();
+            Assert.Equal(0, PlayerBank().GetBalance("Premium"));
+            Assert.False(GlobalDirector.Service<FirstEncounterService>().IsEncountered("TutorialHotel1"));
+            Assert.True(FileSystem.DoesFileExist("FirstEncounterData.json", FileSystem.Location.Persistent));
+        }
+
+        [Fact]
+        public void PauseWritesTheSavesThatWaitForTheNextUpdate() {
+            TestScene.StartGame();
+            PlayerBank().Deposit("LootBoxKey", 3);
+            Assert.DoesNotContain("LootBoxKey", FileSystem.ReadText("BankData.json", FileSystem.Location.Persistent, true));
+
+            Engine.Pause(true);
+            Assert.Contains("LootBoxKey", FileSystem.ReadText("BankData.json", FileSystem.Location.Persistent, true));
+        }
+
+        [Fact]
+        public void EnergyRefillsForTheTimeSpentAwayUpToItsMaximum() {
+            DateTime lastRefresh = DateTime.UtcNow.AddSeconds(-1250);
+            FileSystem.WriteText("EnergyData.json", JsonWrapper.Serialize(new JsonDictionary {
+                { "NextRefresh", lastRefresh.ToString("o") },
+                { "InfiniteEnergyEnd", DateTime.MinValue.ToString("o") }
+            }), FileSystem.Location.Persistent, true);
+            FileSystem.WriteText("BankData.json", "{\"DefaultPlayerBank\": {\"Energy\": {\"Value\": 1, \"MaxValue\": 5}}}", FileSystem.Location.Persistent, true);
+
+            TestScene.StartGame();
+            TestScene.Frames(1);
+            EnergyService energy = GlobalDirector.Service<EnergyService>();
+            Assert.Equal(4, energy.m_bankAccount.GetBalance("Energy"));
+            Assert.InRange(energy.GetNextRefreshTime().TotalSeconds, 540, 550);
+
+            energy.SetInfiniteEnergyEnd(60);
+            TestScene.Frames(1);
+            Assert.Equal(5, energy.m_bankAccount.GetBalance("Energy"));
+            Assert.Equal(TimeSpan.Zero, energy.GetNextRefreshTime());
+        }
+
+        [Fact]
+        public void BackKeyRaisesOnBackButtonPressedOnce() {
+            TestScene.StartGame();
+            int presses = 0;
+            GlobalDirector.Service<BackButtonService>().OnBackButtonPressed += () => ++presses;
+
+            Input.PressKey(KeyCode.Escape);
+            TestScene.Frames(2);
+            Assert.Equal(1, presses);
+        }
+
+        [Fact]
+        public void AnalyticsSendsKeptParametersWithTheNextEventOnly() {
+            TestScene.StartGame();
+            AnalyticsService analytics = GlobalDirector.Service<AnalyticsService>();
+            List<KeyValuePair<string, IDictionary<string, object>>> sent = PSDKMgr.Instance.GetAnalytics().sent;
+            sent.Clear();
+
+            analytics.LogParameter("UIName", "store");
+            analytics.LogEvent("uiInteraction", new JsonDictionary { { "rvImpression", 1 } });
+            analytics.LogTransaction("use", new JsonDictionary { { "items", new List<object>() } }, null, null, "TRADE");
+
+            Assert.Equal("store", sent[0].Value["UIName"]);
+            Assert.Equal(1, sent[0].Value["rvImpression"]);
+            Assert.Equal("transaction", sent[1].Key);
+            Assert.False(sent[1].Value.ContainsKey("UIName"));
+            Assert.Equal("TRADE", sent[1].Value["transactionType"]);
+        }
+
+        [Fact]
+        public void RewardedAdRewardsOnlyWhenThePsdkReportsItWatched() {
+            TestScene.StartGame();
+            AdsService ads = GlobalDirector.Service<AdsService>();
+            RewardedAds psdkAds = PSDKMgr.Instance.GetRewardedAds();
+            var results = new List<bool>();
+
+            Assert.False(ads.AreAdsReady());
+            ads.ShowRewardedAd(AdsService.AdType.RushBuild, results.Add);
+            Assert.Equal(new[] { false }, results);
+
+            psdkAds.adReady = true;
+            try {
+                ads.ShowRewardedAd(AdsService.AdType.RushBuild, results.Add);
+                Assert.Single(results);
+                psdkAds.RaiseAdClosed(true);
+            } finally {
+                psdkAds.adReady = false;
+            }
+            Assert.Equal(new[] { false, true }, results);
+            Assert.True(ads.IsAdTypeRegenerating(AdsService.AdType.RushBuild));
+        }
+
+        [Fact]
+        public void LocationCallsBackAtOnceWhenNothingIsReadyElseWhenItCloses() {
+            TestScene.StartGame();
+            LocationService locations = GlobalDirector.Service<LocationService>();
+            LocationManager psdkLocations = PSDKMgr.Instance.GetLocationManager();
+            int completed = 0;
+
+            locations.TryShowLocation(InterstitialLocation.FAIL, () => ++completed);
+            Assert.Equal(1, completed);
+
+            psdkLocations.readyLocations.Add(InterstitialLocation.FAIL);
+            try {
+                locations.TryShowLocation(InterstitialLocation.FAIL, () => ++completed);
+                Assert.Equal(1, completed);
+                psdkLocations.RaiseLocationClosed(InterstitialLocation.FAIL);
+            } finally {
+                psdkLocations.readyLocations.Clear();
+            }
+            Assert.Equal(2, completed);
+        }
+    }
+}
