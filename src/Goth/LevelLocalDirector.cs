@@ -6,9 +6,9 @@ using UnityEngine;
 namespace Goth
 {
 	/// <summary>
-	/// The level scene's director: it holds the pause, objectives and level time services, and
-	/// on Start, once the scene's objects are awake, loads the level's sounds, makes the level controller for its level and
-	/// the Corgi level manager's player and hands them to the level UI.
+	/// The level scene's director: it holds the pause, objectives and level time services, and on
+	/// Start, once the scene's objects are awake, loads the level's sounds and makes the level
+	/// controller for its level and the Corgi level manager's player, handing them to the level UI.
 	/// </summary>
 	public sealed class LevelLocalDirector : LocalDirector
 	{
@@ -20,6 +20,7 @@ namespace Goth
 		[SerializeField] private PlayerType m_playerType = PlayerType.Hank;
 
 		private LevelController m_levelController;
+		private AudioService m_audioService;
 
 		protected override void AddServicesAndFactories()
 		{
@@ -30,7 +31,8 @@ namespace Goth
 
 		private void Start()
 		{
-			GlobalDirector.Service<AudioService>().LoadAudioBank(k_audioBank);
+			m_audioService = GlobalDirector.Service<AudioService>();
+			m_audioService.LoadAudioBank(k_audioBank);
 
 			LevelDataLoader levelDataLoader = GlobalDirector.Service<MetadataService>().GetLoader<LevelData>() as LevelDataLoader;
 			LevelData levelData = levelDataLoader.GetItem(m_levelNumber.ToString());
@@ -44,9 +46,16 @@ namespace Goth
 			m_levelController.Initialise();
 		}
 
+		/// <summary>
+		/// The bank is unloaded only if Start loaded it.
+		/// </summary>
 		protected override void OnDestroy()
 		{
-			GlobalDirector.Service<AudioService>().UnloadAudioBank(k_audioBank);
+			if (m_audioService != null)
+			{
+				m_audioService.UnloadAudioBank(k_audioBank);
+			}
+
 			base.OnDestroy();
 		}
 	}

@@ -184,12 +184,11 @@ namespace Goth
 		}
 
 		/// <summary>
-		/// Free runs are offered through a rewarded ad, so only while one is ready and the last has
-		/// finished regenerating.
+		/// A free run is offered through a rewarded ad, so only while one is ready.
 		/// </summary>
 		public bool IsFreeRunAvailable()
 		{
-			return m_adsService.AreAdsReady() && !m_adsService.IsAdTypeRegenerating(AdsService.AdType.FreeRun);
+			return m_adsService.AreAdsReady();
 		}
 
 		/// <summary>

@@ -29,15 +29,14 @@ namespace Goth.Tests {
         }
 
         /// <summary>The start scene's root: the controller with its slider, text and authorise button.</summary>
-        static Text StartScreen(out Slider slider, out Text buttonText) {
+        static Text StartScreen(out Text buttonText) {
             GameObject root = TestScene.Inactive("OBBDownloader");
             OBBDownloaderSceneController screen = root.AddComponent<OBBDownloaderSceneController>();
-            slider = root.AddComponent<Slider>();
             Text text = root.AddComponent<Text>();
             GameObject button = new GameObject("AuthoriseButton");
             buttonText = new GameObject("Label").AddComponent<Text>();
             buttonText.transform.SetParent(button.transform);
-            TestScene.Set(screen, "m_slider", slider);
+            TestScene.Set(screen, "m_slider", root.AddComponent<Slider>());
             TestScene.Set(screen, "m_text", text);
             TestScene.Set(screen, "m_authoriseButton", button);
             root.SetActive(true);
@@ -46,12 +45,14 @@ namespace Goth.Tests {
 
         [Fact]
         public void OffAndroidTheStartScreenLoadsSplashAtOnce() {
-            Text text = StartScreen(out Slider slider, out _);
-            TestScene.Frames(3);
+            Text text = StartScreen(out _);
+            TestScene.Frames(1);
+            Assert.Equal("0%", text.text);
 
+            // Loading the next scene removes the start scene.
+            TestScene.Frames(2);
             Assert.Equal("Splash", SceneManager.GetActiveScene().name);
-            Assert.Equal(1.0f, slider.value);
-            Assert.Equal("100%", text.text);
+            Assert.True(text == null);
             Assert.Empty(PsdkLog.calls);
         }
 
@@ -62,7 +63,7 @@ namespace Goth.Tests {
         public void OnAndroidTheStartScreenSpeaksTheDeviceLanguageAndWaitsForThePsdk(string locale, string button, string downloading) {
             Application.platform = RuntimePlatform.Android;
             CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo(locale);
-            Text text = StartScreen(out Slider slider, out Text buttonText);
+            Text text = StartScreen(out Text buttonText);
             TestScene.Frames(1);
 
             Assert.Equal(button, buttonText.text);
@@ -79,15 +80,16 @@ namespace Goth.Tests {
             Assert.Equal("", SceneManager.GetActiveScene().name);
 
             PsdkEventSystem.Instance.RaisePsdkReady();
-            TestScene.Frames(3);
+            TestScene.Frames(1);
+            Assert.Equal("0%", text.text);
+            TestScene.Frames(2);
             Assert.Equal("Splash", SceneManager.GetActiveScene().name);
-            Assert.Equal("100%", text.text);
         }
 
         [Fact]
         public void ARestartReleasesTheStartScreenBeforeThePsdkIsReady() {
             Application.platform = RuntimePlatform.Android;
-            StartScreen(out _, out _);
+            StartScreen(out _);
             TestScene.Seconds(3.5f);
 
             PsdkEventSystem.Instance.RaiseSplashRemoved();

@@ -1,0 +1,246 @@
+using System;
+using System.Collections.Generic;
+
+using CoreFramework;
+using TabTale;
+using TabTale.Plugins.PSDK;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Goth.Tests {
+    public class LevelSelectTests {
+        LevelSelectUIView m_view;
+        ZoneSelectUIView m_zoneSelect;
+        LevelSelectController m_controller;
+
+        public LevelSelectTests() {
+            TestScene.Reset();
+            PsdkLog.calls.Clear();
+            PSDKMgr.Instance.GetRewardedAds().adReady = false;
+            TestScene.StartGame();
+        }
+
+        /// <summary>
+        /// Unity loads the scene and makes its roots (its camera and its director), then its first frame.
+        /// </summary>
+        void OpenScene(bool enteringFromLevel = false) {
+            UnityEngine.SceneManagement.SceneManager.LoadScene("LevelSelect");
+            Camera camera = new GameObject("Camera").AddComponent<Camera>();
+            GameObject root = TestScene.Inactive("LevelSelectLocalDirector");
+            TestScene.Set(root.AddComponent<LevelSelectLocalDirector>(), "m_camera", camera);
+            root.SetActive(true);
+            if (enteringFromLevel) {
+                root.GetComponent<LevelSelectLocalDirector>().SetEnteringFromLevel();
+            }
+            TestScene.Frames(1);
+            m_view = UnityEngine.Object.FindObjectOfType<LevelSelectUIView>();
+            m_zoneSelect = UnityEngine.Object.FindObjectOfType<ZoneSelectUIView>();
+            m_controller = (LevelSelectController)TestScene.Get(m_view, "m_levelSelectController");
+            Assert.Same(camera, m_view.GetComponent<Canvas>().worldCamera);
+        }
+
+        static void Complete(int level, int stars, bool wolfPup = false) {
+            GlobalDirector.Service<ProgressionService>().ProgressionData.m_levelData[level] = new ProgressionData.LevelProgress { m_score = 100, m_stars = stars, m_wolfPup = wolfPup };
+        }
+
+        static void TakeTodaysReward() {
+            PlayerPrefs.SetString("LastDailyReward", DateTime.Now.ToBinary().ToString());
+        }
+
+        static string Text(Component c, string path) {
+            return c.transform.Find(path).GetComponent<TextMeshProUGUI>().text;
+        }
+
+        static bool Active(Component c, string path) {
+            return c.transform.Find(path).gameObject.activeSelf;
+        }
+
+        static List<AudioClip> Played() {
+            return GameObject.Find("AudioService").GetComponent<AudioSource>().played;
+        }
+
+        static IDictionary<string, object> LastEvent(string name) {
+            List<KeyValuePair<string, IDictionary<string, object>>> sent = PSDKMgr.Instance.GetAnalytics().sent;
+            KeyValuePair<string, IDictionary<string, object>> last = sent[sent.Count - 1];
+            Assert.Equal(name, last.Key);
+            return last.Value;
+        }
+
+        [Fact]
+        public void ZoneCardsShowEachZoneAndAClickOpensThatZonesLevelsWithItsNextLevelsObjectives() {
+            for (int level = 1; level <= 20; ++level) {
+                Complete(level, 3, level == 5);
+            }
+            Complete(21, 2, true);
+            TakeTodaysReward();
+            OpenScene();
+
+            var cards = (List<ZoneCardUIView>)TestScene.Get(m_zoneSelect, "m_zoneCardUIViews");
+            Assert.Equal(5, cards.Count);
+            Assert.Equal("DEVELOPMENT", Text(cards[0], "Title"));
+            Assert.Equal("The Lobby", Text(cards[1], "Title"));
+            Assert.Equal("", Text(cards[1], "Stars"));
+            Assert.Equal("The Dungeon", Text(cards[2], "Title"));
+            Assert.Equal("2", Text(cards[2], "Number"));
+            Assert.Equal("2/60", Text(cards[2], "Stars"));
+            Assert.Equal("1/3", Text(cards[2], "WolfPups"));
+            Assert.Equal("IconZoneDungeon(Clone)", cards[2].transform.Find("Icon").GetChild(0).name);
+            Assert.Equal(0, cards[3].transform.Find("Icon").childCount);
+            GameObject highlight = (GameObject)TestScene.Get(m_zoneSelect, "m_objectHighlightParticles");
+            Assert.True(highlight.activeSelf);
+            Assert.Same(cards[2].transform, highlight.transform.parent);
+            Assert.False(Active(m_view, "Buttons"));
+
+            cards[3].OnCardClicked();
+            Assert.False(m_controller.Transitioning);
+
+            cards[2].OnCardClicked();
+            Assert.True(m_controller.Transitioning);
+            int played = Played().Count;
+            m_view.TriggerBack();
+            Assert.Equal(played, Played().Count);
+
+            TestScene.Seconds(1.0f);
+            Assert.False(m_controller.Transitioning);
+            Assert.False(m_zoneSelect.gameObject.activeSelf);
+            Assert.True(Active(m_view, "Buttons"));
+            Assert.Equal("1/3", Text(m_view, "WolfPups"));
+            LSSubObjectiveUIView[] rows = m_view.GetComponentsInChildren<LSSubObjectiveUIView>();
+            Assert.Equal(new[] { "Reach the end", "Score 1000", "Finish in 1m 30s" }, Array.ConvertAll(rows, row => Text(row, "Description")));
+            Assert.True(Active(rows[2], "IconTime") && Active(rows[2], "StarIncomplete") && !Active(rows[2], "StarComplete"));
+
+            m_view.TriggerZoneSelect();
+            Assert.Equal("zoneSelect", LastEvent("uiInteraction")["UIName"]);
+            TestScene.Seconds(1.0f);
+            Assert.Equal(played + 1, Played().Count);
+            Assert.True(m_zoneSelect.gameObject.activeSelf);
+            Assert.Empty(m_view.GetComponentsInChildren<LSSubObjectiveUIView>());
+        }
+
+        [Fact]
+        public void HudShowsTheHotelBadgeFreeRunWolfPupsAndLootBoxBadgeAndEnergyOnTheEngagementEvent() {
+            Complete(5, 3, true);
+            TakeTodaysReward();
+            GlobalDirector.Service<HotelDataService>().HotelData.m_renovationData = new HotelRenovationData { m_floor = 1, m_room = 1, m_timeStarted = DateTime.UtcNow.AddDays(-1) };
+            PSDKMgr.Instance.GetRewardedAds().adReady = true;
+            BankAccount bank = GlobalDirector.Service<BankService>().GetAccount("DefaultPlayerBank");
+            bank.Deposit("LootBoxKey", 1);
+            OpenScene(true);
+
+            Assert.True(Active(m_view, "Buttons/Hotel/Notification"));
+            Assert.True(m_view.transform.Find("Buttons/Hotel").GetComponent<Animator>().enabled);
+            Assert.True(Active(m_view, "Buttons/FreeRunBanner"));
+            Assert.Equal("1/3", Text(m_view, "WolfPups"));
+            Assert.Equal("2", Text(m_view, "Buttons/LootBoxes/Notification"));
+            Assert.True(m_view.transform.Find("Buttons/LootBoxes").GetComponent<Animator>().GetBool("Notification"));
+
+            bank.Withdraw("Energy", 2);
+            PsdkEventSystem.Instance.RaiseResume(AppLifeCycleResumeState.ALCRS_RESUME);
+            Assert.Equal("3/5", Text(m_view, "Energy"));
+
+            GlobalDirector.Service<HotelDataService>().HotelData.m_renovationData = null;
+            bank.Withdraw("LootBoxKey", 1);
+            PSDKMgr.Instance.GetRewardedAds().adReady = false;
+            m_view.Refresh(1);
+            Assert.False(Active(m_view, "Buttons/Hotel/Notification") || Active(m_view, "Buttons/FreeRunBanner"));
+            Assert.Equal("1", Text(m_view, "Buttons/LootBoxes/Notification"));
+        }
+
+        [Fact]
+        public void SettingsStoreAndMoreAppsButtonsOpenTheirsUnpaidAndWithoutAnAd() {
+            TakeTodaysReward();
+            OpenScene(true);
+            int premium = GlobalDirector.Service<BankService>().GetBalance("Premium", "DefaultPlayerBank");
+
+            m_view.TriggerShowSettings();
+            Assert.True(GlobalDirector.Service<DialogService>().AreDialogsOpen());
+            Assert.Equal("settings", LastEvent("uiInteraction")["UIName"]);
+
+            m_view.TriggerShowStore();
+            Assert.Contains("ShowStore:Pack", PsdkLog.calls);
+            Assert.Equal("store", LastEvent("uiInteraction")["UIName"]);
+
+            m_view.TriggerShowMoreApps();
+            Assert.Equal("moreApps", LastEvent("uiInteraction")["UIName"]);
+            Assert.DoesNotContain("ShowInterstitial:moreApps", PsdkLog.calls);
+            TestScene.Frames(2);
+            Assert.Equal(premium, GlobalDirector.Service<BankService>().GetBalance("Premium", "DefaultPlayerBank"));
+        }
+
+        [Fact]
+        public void CharacterSelectShowsItsScreenUntilBackAndTheHotelButtonLeavesForTheHotel() {
+            Complete(7, 3);
+            GlobalDirector.Service<FirstEncounterService>().SetEncountered("TutorialChanges");
+            TakeTodaysReward();
+            OpenScene(true);
+            GameObject characterSelect = GameObject.Find("CharacterSelectUI(Clone)");
+            Assert.False(characterSelect.activeSelf);
+
+            m_view.TriggerShowCharacterSelect();
+            Assert.Equal(0, LastEvent("uiInteraction")["rvImpression"]);
+            Assert.True(characterSelect.activeSelf);
+            Assert.False(Active(m_view, "Buttons"));
+
+            Input.PressKey(KeyCode.Escape);
+            TestScene.Frames(1);
+            Assert.False(characterSelect.activeSelf);
+            Assert.True(Active(m_view, "Buttons"));
+
+            m_view.TriggerShowHotel();
+            Assert.True(m_controller.Transitioning);
+            TestScene.Frames(3);
+            Assert.Equal("Hotel", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void LootBoxStoreOffersTheTimedBoxThenTheKeyBoxAndClosingItRestoresTheHud() {
+            TakeTodaysReward();
+            OpenScene(true);
+
+            m_view.TriggerShowLootboxes();
+            Assert.Equal(1, LastEvent("uiInteraction")["rvImpression"]);
+            Assert.False(Active(m_view, "Energy"));
+            TestScene.Frames(1);
+            SpecialOfferDialog offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
+            Assert.Equal("Free Loot Box", Text(offer, "Title"));
+            Assert.True(Active(offer, "Confirm/Free"));
+
+            offer.TriggerConfirm();
+            Assert.False(GlobalDirector.Service<LootBoxService>().IsTimeBoxReady());
+            TestScene.Frames(2);
+            UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
+            TestScene.Frames(3);
+            Assert.True(offer.gameObject.activeSelf);
+            Assert.Equal("Key Loot Box", Text(offer, "Title"));
+            Assert.False(offer.m_ConfirmButtonObject.activeSelf);
+
+            offer.TriggerDismiss();
+            Assert.True(Active(m_view, "Energy"));
+            TestScene.Frames(3);
+            Assert.False(GlobalDirector.Service<DialogService>().AreDialogsOpen());
+        }
+
+        [Fact]
+        public void TheDailyRewardIsOfferedOnceADayAndTakenEvenWhenDeclined() {
+            OpenScene();
+            SpecialOfferDialog offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
+            Assert.Equal("Daily Reward", Text(offer, "Title"));
+            Assert.True(Active(offer, "Confirm/Free"));
+
+            offer.TriggerDismiss();
+            Assert.Equal(DateTime.Now.Date, DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("LastDailyReward"))).Date);
+            TestScene.Frames(2);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<LootBoxDialog>());
+            UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
+            TestScene.Frames(2);
+
+            OpenScene();
+            Assert.False(GlobalDirector.Service<DialogService>().AreDialogsOpen());
+
+            PlayerPrefs.SetString("LastDailyReward", DateTime.Now.AddDays(-1).ToBinary().ToString());
+            OpenScene();
+            Assert.True(offer.gameObject.activeSelf);
+        }
+    }
+}

@@ -1,0 +1,358 @@
+using System.Collections.Generic;
+using System.Linq;
+
+using CoreFramework;
+using MoreMountains.CorgiEngine;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Goth.Tests {
+    /// <summary>
+    /// A level's UI, started as the level scene starts it: its director, its UI root, the Corgi
+    /// input manager and level manager with the player.
+    /// </summary>
+    public class LevelTests {
+        LevelLocalDirector m_director;
+        LevelUIController m_ui;
+        LevelController m_level;
+        GothInputManager m_input;
+        GameObject m_controls;
+        Character m_character;
+        BankAccount m_levelAccount;
+        BankAccount m_playerAccount;
+
+        public LevelTests() {
+            TestScene.Reset();
+            TabTale.PsdkLog.calls.Clear();
+            TestScene.StartGame();
+            BankService bank = GlobalDirector.Service<BankService>();
+            m_levelAccount = bank.GetAccount("LevelAccount");
+            m_playerAccount = bank.GetAccount("DefaultPlayerBank");
+        }
+
+        void StartLevel(int levelNumber) {
+            SceneManager.LoadScene("Level");
+            GameObject player = TestScene.Inactive("Player");
+            m_character = player.AddComponent<Character>();
+            m_character._health = player.AddComponent<Health>();
+            m_character._health.CurrentHealth = 3;
+            TestScene.Set(player.AddComponent<PlayerController>(), "m_character", m_character);
+            player.SetActive(true);
+            new GameObject("LevelManager").AddComponent<LevelManager>().Player = m_character;
+
+            GameObject input = TestScene.Inactive("InputManager");
+            m_controls = new GameObject("Controls");
+            m_input = TestScene.Set(input.AddComponent<GothInputManager>(), "m_mobileControls", m_controls);
+            input.SetActive(true);
+
+            m_ui = Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/Level/LevelUI")).GetComponent<LevelUIController>();
+            GameObject director = TestScene.Inactive("LevelLocalDirector");
+            m_director = director.AddComponent<LevelLocalDirector>();
+            TestScene.Set(m_director, "m_levelUIController", m_ui);
+            TestScene.Set(m_director, "m_inputManager", m_input);
+            TestScene.Set(m_director, "m_levelNumber", levelNumber);
+            director.SetActive(true);
+            TestScene.Frames(1);
+            m_level = (LevelController)TestScene.Get(m_director, "m_levelController");
+        }
+
+        void Play() {
+            m_ui.BoostSelectionUIController.TriggerPlay();
+            TestScene.Frames(1);
+        }
+
+        T View<T>(string field) where T : Component {
+            return (T)TestScene.Get(m_ui, field);
+        }
+
+        static string Text(Component root, string path) {
+            return root.transform.Find(path).GetComponent<TextMeshProUGUI>().text;
+        }
+
+        static bool Active(Component root, string path) {
+            return root.transform.Find(path).gameObject.activeSelf;
+        }
+
+        /// <summary>
+        /// The level select scene's director, made as that scene holds it once it loads.
+        /// </summary>
+        static void ExpectLevelSelect() {
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = null;
+            onLoaded = (scene, mode) => {
+                SceneManager.sceneLoaded -= onLoaded;
+                GameObject go = TestScene.Inactive("LevelSelectLocalDirector");
+                TestScene.Set(go.AddComponent<LevelSelectLocalDirector>(), "m_camera", new GameObject("Camera").AddComponent<Camera>());
+                go.SetActive(true);
+            };
+            SceneManager.sceneLoaded += onLoaded;
+        }
+
+        static void AssertEnteredLevelSelect() {
+            TestScene.Frames(3);
+            Assert.Equal("LevelSelect", SceneManager.GetActiveScene().name);
+            Assert.True((bool)TestScene.Get(Object.FindObjectOfType<LevelSelectLocalDirector>(), "m_enteringFromLevel"));
+        }
+
+        [Fact]
+        public void BoostPickerSelectsBuysAndPlaysWithTheSelection() {
+            ProgressionService progression = GlobalDirector.Service<ProgressionService>();
+            progression.ProgressionData.m_levelData[3] = new ProgressionData.LevelProgress { m_score = 10, m_stars = 1 };
+            progression.ProgressionData.m_levelData[6] = new ProgressionData.LevelProgress { m_score = 10, m_stars = 1 };
+            m_playerAccount.Deposit("HP", 1);
+            StartLevel(7);
+
+            BoostSelectionView picker = m_ui.BoostSelectionUIController;
+            Assert.True(picker.gameObject.activeSelf);
+            Assert.False(m_level.IsGameplayState());
+            List<BoostSelectionElementView> elements = picker.GetComponentsInChildren<BoostSelectionElementView>().ToList();
+            Assert.Equal(new[] { BoostType.HP, BoostType.Hoover }, elements.Select(e => e.BoostType));
+            BoostSelectionElementView hp = elements[0], hoover = elements[1];
+            Assert.Equal("Extra Heart", Text(hp, "Title"));
+            Assert.Equal("8", Text(hoover, "Buy/Cost"));
+
+            hp.OnButtonClicked();
+            Assert.True(Active(hp, "Selected"));
+            hp.OnButtonClicked();
+            Assert.False(Active(hp, "Selected"));
+            hp.OnButtonClicked();
+
+            m_playerAccount.Withdraw("Premium", m_playerAccount.GetBalance("Premium") - 5);
+            hoover.OnButtonClicked();
+            Assert.Contains("ShowStore:Premium", TabTale.PsdkLog.calls);
+            Assert.False(Active(hoover, "Selected"));
+
+            m_playerAccount.Deposit("Premium", 5);
+            hoover.OnButtonClicked();
+            Assert.Equal(2, m_playerAccount.GetBalance("Premium"));
+            Assert.True(Active(hoover, "Selected"));
+            Assert.Equal("1", Text(hoover, "Use/Quantity"));
+
+            Play();
+            Assert.Equal(0, m_playerAccount.GetBalance("HP"));
+            Assert.Equal(0, m_playerAccount.GetBalance("Hoover"));
+            Assert.Equal(new[] { BoostType.HP, BoostType.Hoover }, progression.ProgressionData.m_lastSelectedBoosts);
+            Assert.True(m_level.IsGameplayState());
+            Assert.True(m_input.InputDetectionActive);
+            Assert.NotNull(m_ui.GetComponentInChildren<TopHUDController>());
+        }
+
+        [Fact]
+        public void PauseShowsTheLevelAccountAndObjectivesAndResumes() {
+            StartLevel(5);
+            Play();
+            m_levelAccount.Deposit("Score", 2000);
+            m_levelAccount.Deposit("Grind", 40);
+            m_levelAccount.Deposit("WolfPup", 1);
+            m_levelAccount.Deposit("ShrunkenHead", 2);
+            TestScene.Seconds(2.0f);
+            float time = m_director.GetService<LevelTimeService>().GetCurrentTime();
+
+            TopHUDController hud = m_ui.GetComponentInChildren<TopHUDController>();
+            Assert.Equal("2000", Text(hud, "Score"));
+            hud.TriggerPause();
+
+            PauseScreenView pause = View<PauseScreenView>("m_pauseScreenView");
+            Assert.True(pause.gameObject.activeSelf);
+            Assert.Equal("40", Text(pause, "Grind"));
+            Assert.Equal("2000", Text(pause, "Score"));
+            Assert.Equal(TimeUtils.GetFormattedTime(time), Text(pause, "Time"));
+            Assert.True(Active(pause, "WolfPup"));
+            Assert.Equal(0.0f, Time.timeScale);
+            Assert.False(m_input.InputDetectionActive);
+
+            SubObjectivePanelView[] panels = pause.GetComponentsInChildren<SubObjectivePanelView>();
+            Assert.Equal(new[] { "", "1750", "2/4" }, panels.Select(p => Text(p, "Target")));
+            Assert.Equal(new[] { false, true, false }, panels.Select(p => Active(p, "Complete")));
+            Assert.Equal(new[] { "IconEndLevel(Clone)", "IconScore(Clone)", "IconCollectHeads(Clone)" }, panels.Select(p => p.transform.Find("Icon").GetChild(0).name));
+
+            TestScene.Seconds(1.0f);
+            Assert.Equal(time, m_director.GetService<LevelTimeService>().GetCurrentTime());
+
+            m_ui.TogglePauseUI();
+            Assert.Equal(1.0f, Time.timeScale);
+            Assert.True(m_input.InputDetectionActive);
+            Assert.True(m_controls.activeSelf);
+        }
+
+        [Fact]
+        public void PauseIsRefusedWhileTheSettingsDialogIsOpen() {
+            StartLevel(1);
+            Play();
+            PauseScreenView pause = View<PauseScreenView>("m_pauseScreenView");
+            pause.OnPausePressed();
+            pause.TriggerShowSettings();
+            Assert.True(GlobalDirector.Service<DialogService>().AreDialogsOpen());
+
+            m_ui.TogglePauseUI();
+            Assert.True(pause.gameObject.activeSelf);
+            Assert.Equal(0.0f, Time.timeScale);
+        }
+
+        [Fact]
+        public void RetryFromPauseReloadsTheLevelAndQuitGoesToLevelSelect() {
+            StartLevel(1);
+            Play();
+            PauseScreenView pause = View<PauseScreenView>("m_pauseScreenView");
+            pause.OnPausePressed();
+            pause.OnRetryPressed();
+            Assert.Equal(1.0f, Time.timeScale);
+            TestScene.Frames(3);
+            Assert.Equal("Level", SceneManager.GetActiveScene().name);
+            Assert.True(m_ui == null);
+
+            StartLevel(1);
+            Play();
+            pause = View<PauseScreenView>("m_pauseScreenView");
+            pause.OnPausePressed();
+            PlayerPrefs.SetInt("InterstitialQuitCount", 2);
+            ExpectLevelSelect();
+            pause.OnQuitPressed();
+            Assert.Equal(3, PlayerPrefs.GetInt("InterstitialQuitCount"));
+            Assert.DoesNotContain(TabTale.PsdkLog.calls, c => c.StartsWith("ShowInterstitial"));
+            Assert.False(m_level.IsGameplayState());
+            AssertEnteredLevelSelect();
+        }
+
+        [Fact]
+        public void DeathShowsAHintThenReviveOrGiveUpToTheFailedScreen() {
+            var shown = new List<uint>();
+            GlobalDirector.Service<NotificationService>().AddObserver(NotificationID.DEATH_SCREEN_SHOWN, n => shown.Add(NotificationID.DEATH_SCREEN_SHOWN));
+            StartLevel(2);
+            Play();
+            DeathUIController death = m_ui.DeathUIController;
+
+            m_character._health.CurrentHealth = 0;
+            TestScene.Seconds(0.3f);
+            Assert.False(Active(death, "Panel"));
+            TestScene.Seconds(0.5f);
+            Assert.True(Active(death, "Panel"));
+            Assert.Equal("10", Text(death, "Panel/ReviveCost"));
+            Assert.Single(death.GetComponentsInChildren<SubObjectivePanelView>());
+            Assert.Single(shown);
+
+            death.TriggerRevive();
+            Assert.Equal(10, m_playerAccount.GetBalance("Premium"));
+            Assert.Equal(3.0f, m_character._health.CurrentHealth);
+            Assert.False(Active(death, "Panel"));
+            Assert.True(m_level.IsGameplayState());
+
+            m_character.ConditionState.CurrentState = CharacterStates.CharacterConditions.Dead;
+            TestScene.Seconds(1.0f);
+            death.TriggerGiveUp();
+            FailedUIController failed = m_ui.FailedUIController;
+            Assert.True(Active(failed, "Panel"));
+            Assert.False(Active(death, "Panel"));
+            Assert.True(Active(failed, "Panel/Portraits/Hank"));
+            Assert.False(Active(failed, "Panel/Portraits/Wendy"));
+            Assert.False(Active(failed, "Panel/RetryCost"));
+            Assert.False(m_ui.GetComponentInChildren<TopHUDController>(true).gameObject.activeSelf);
+
+            ExpectLevelSelect();
+            failed.TriggerQuit();
+            AssertEnteredLevelSelect();
+        }
+
+        [Fact]
+        public void ReviveWithoutPremiumOpensTheStoreAndRetryWithoutEnergyToo() {
+            StartLevel(4);
+            Play();
+            m_playerAccount.Withdraw("Premium", m_playerAccount.GetBalance("Premium"));
+            m_character._health.CurrentHealth = 0;
+            TestScene.Seconds(1.0f);
+            m_ui.DeathUIController.TriggerRevive();
+            Assert.Contains("ShowStore:Premium", TabTale.PsdkLog.calls);
+            Assert.False(m_level.IsGameplayState());
+
+            BankAccount energy = GlobalDirector.Service<EnergyService>().m_bankAccount;
+            energy.Withdraw("Energy", energy.GetBalance("Energy"));
+            m_ui.DeathUIController.TriggerGiveUp();
+            Assert.True(Active(m_ui.FailedUIController, "Panel/RetryCost"));
+            m_ui.FailedUIController.TriggerRetry();
+            Assert.Contains("ShowStore:Energy", TabTale.PsdkLog.calls);
+        }
+
+        [Fact]
+        public void DebugMenuPausesGrantsScoreAndCloses() {
+            StartLevel(1);
+            Play();
+            DebugMenuUIController debug = View<DebugMenuUIController>("m_debugMenuView");
+            m_ui.GetComponentInChildren<TopHUDController>().TriggerDebugMenu();
+            Assert.True(debug.gameObject.activeSelf);
+            Assert.Equal("Level1", Text(debug, "LevelName"));
+            Assert.Equal(0.0f, Time.timeScale);
+
+            debug.TriggerAddScore();
+            debug.TriggerAddShrunkenHead();
+            Assert.Equal(1000, m_levelAccount.GetBalance("Score"));
+            Assert.Equal(1, m_levelAccount.GetBalance("ShrunkenHead"));
+
+            debug.TriggerClose();
+            Assert.False(debug.gameObject.activeSelf);
+            Assert.Equal(1.0f, Time.timeScale);
+        }
+
+        [Fact]
+        public void SuccessCeremonyShowsTheResultsAndAStarPerObjective() {
+            GlobalDirector.Service<ProgressionService>().ProgressionData.m_levelData[5] = new ProgressionData.LevelProgress { m_score = 1999 };
+            var posted = new List<uint>();
+            GlobalDirector.Service<NotificationService>().AddObserver(16, n => posted.Add(16));
+            StartLevel(5);
+            Play();
+            m_levelAccount.Deposit("Score", 2000);
+            m_levelAccount.Deposit("ShrunkenHead", 4);
+            m_levelAccount.Deposit("WolfPup", 1);
+            m_levelAccount.Deposit("Grind", 30);
+            TestScene.Seconds(1.0f);
+
+            m_level.OnLevelComplete();
+            Assert.False(m_input.InputDetectionActive);
+            GameObject success = (GameObject)TestScene.Get(m_ui, "m_successUIObject");
+            Assert.True(success.activeSelf);
+            Assert.False(Active(success.transform, "Panel"));
+            TestScene.Seconds(1.1f);
+            Assert.True(Active(success.transform, "Panel"));
+            Assert.Single(posted);
+            Assert.Equal("30", Text(success.transform, "Panel/Grind"));
+            Assert.Equal("4", Text(success.transform, "Panel/Heads"));
+            Assert.True(Active(success.transform, "Panel/WolfPup/Collected"));
+
+            SuccessAnimationCallbacks callbacks = success.GetComponentInChildren<SuccessAnimationCallbacks>();
+            callbacks.TriggerShowScore();
+            TestScene.Seconds(1.1f);
+            Assert.Equal("2000", Text(success.transform, "Panel/Score"));
+            Assert.True(Active(success.transform, "Panel/HighScoreBadge"));
+
+            callbacks.TriggerAnimateStars();
+            TestScene.Seconds(2.5f);
+            Assert.All(new[] { 1, 2, 3 }, i => Assert.True(Active(success.transform, "Panel/Stars/Star" + i + "/Icon")));
+
+            callbacks.TriggerAnimateNavigationButtons();
+            Assert.True(Active(success.transform, "Panel/Buttons"));
+            ExpectLevelSelect();
+            success.GetComponent<SuccessUIView>().TriggerQuit();
+            AssertEnteredLevelSelect();
+        }
+
+        [Fact]
+        public void SuccessGivesNoStarForAMissedObjectiveAndNoHighScoreOnATie() {
+            GlobalDirector.Service<ProgressionService>().ProgressionData.m_levelData[2] = new ProgressionData.LevelProgress { m_score = 100 };
+            StartLevel(2);
+            Play();
+            m_levelAccount.Deposit("Score", 100);
+            TestScene.Seconds(80.0f);
+
+            m_level.OnLevelComplete();
+            TestScene.Seconds(1.1f);
+            Transform success = ((GameObject)TestScene.Get(m_ui, "m_successUIObject")).transform;
+            SuccessAnimationCallbacks callbacks = success.GetComponentInChildren<SuccessAnimationCallbacks>();
+            callbacks.TriggerShowScore();
+            callbacks.TriggerAnimateStars();
+            TestScene.Seconds(2.5f);
+            Assert.False(Active(success, "Panel/HighScoreBadge"));
+            Assert.False(Active(success, "Panel/WolfPup"));
+            Assert.Equal(new[] { true, false, false }, new[] { 1, 2, 3 }.Select(i => Active(success, "Panel/Stars/Star" + i + "/Icon")));
+        }
+    }
+}

@@ -1,0 +1,326 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using CoreFramework;
+using TabTale.Plugins.PSDK;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+using Item = Goth.LootBoxData.LootBoxItem;
+
+namespace Goth.Tests {
+    public class LootBoxTests {
+        LootBoxService m_lootBoxes;
+        GothDialogService m_dialogs;
+        BankAccount m_bank;
+
+        public LootBoxTests() {
+            TestScene.Reset();
+            LootBoxService.currentHighestFloor = 0;
+            Start();
+        }
+
+        void Start() {
+            TestScene.StartGame();
+            m_lootBoxes = GlobalDirector.Service<LootBoxService>();
+            m_dialogs = GlobalDirector.Service<DialogService>() as GothDialogService;
+            m_bank = GlobalDirector.Service<BankService>().GetAccount("DefaultPlayerBank");
+        }
+
+        void Restart() {
+            Engine.Reset();
+            Start();
+        }
+
+        static LootBoxDataLoader Loader() {
+            return GlobalDirector.Service<MetadataService>().GetLoader<LootBoxData>() as LootBoxDataLoader;
+        }
+
+        static LootBoxContentsData Contents(Item item, int count) {
+            return new LootBoxContentsData { m_itemType = item, m_count = count };
+        }
+
+        LootBoxDialog LootBoxDialog() {
+            return m_dialogs.DialogContainer.GetComponentInChildren<LootBoxDialog>(true);
+        }
+
+        static string TitleKey(LootBoxDialog dialog) {
+            return ((LocalisedTextComponent)TestScene.Get(dialog, "m_textTitleScript")).m_textKey;
+        }
+
+        static string Reward(LootBoxDialog dialog) {
+            Transform contents = (Transform)TestScene.Get(dialog, "m_contentsTransform");
+            return contents.GetChild(contents.childCount - 1).name.Replace("(Clone)", "");
+        }
+
+        static string State(LootBoxDialog dialog) {
+            return ((StateComponent)TestScene.Get(dialog, "m_stateComponent")).GetCurrentState();
+        }
+
+        static void Back() {
+            Input.PressKey(KeyCode.Escape);
+            TestScene.Frames(1);
+        }
+
+        /// <summary>Waits for the reveal, opens with the back button, confirms and waits for the close.</summary>
+        static void OpenAndConfirm(LootBoxDialog dialog) {
+            TestScene.Frames(2);
+            Back();
+            Assert.Equal("Open", State(dialog));
+            dialog.Confirm();
+            TestScene.Seconds(1f);
+            Assert.False(dialog.gameObject.activeSelf);
+        }
+
+        HotelRoomView Room(int floor) {
+            HotelFloorView floorView = new GameObject("Floor").AddComponent<HotelFloorView>();
+            floorView.Initialise(null, floor, new List<HotelRoomView>());
+            HotelRoomView room = ResourceUtils.LoadAndInstantiateGameObject("Prefabs/Hotel/HotelRoom").GetComponent<HotelRoomView>();
+            HotelRoomData data = GlobalDirector.Service<HotelDataService>().HotelData.m_floors[0].m_rooms[0];
+            room.Initialise(null, null, floor, 1, floorView, data, null, null, null);
+            return room;
+        }
+
+        [Fact]
+        public void RenovationBoxIsDrawnFromTheRoomsFloorAndClearsTheSavedGift() {
+            var floors = new[] {
+                (1, "LootBoxRestorationFloorOne", "LootBoxFloorOneTitle"), (2, "LootBoxRestorationFloorTwo", "LootBoxFloorTwoTitle"),
+                (3, "LootBoxRestorationFloorThree", "LootBoxFloorThreeTitle"), (5, "LootBoxRestorationFloorFour+", "LootBoxFloorAboveTitle")
+            };
+            foreach (var (floor, box, title) in floors) {
+                HotelRoomView room = Room(floor);
+                room.m_roomData.m_lootBoxAvailable = 1;
+                GlobalDirector.Service<HotelDataService>().Save(true);
+                int dismissed = 0;
+
+                m_lootBoxes.RewardRenovationLootBox(room, null, () => dismissed++);
+
+                LootBoxDialog dialog = LootBoxDialog();
+                Assert.Equal(title, TitleKey(dialog));
+                string reward = Reward(dialog);
+                Assert.True(reward.StartsWith("Character") || Loader().GetItem(box).m_contents.Exists(c => c.m_itemType.ToString() == reward), reward);
+                OpenAndConfirm(dialog);
+                Assert.Equal(1, dismissed);
+            }
+
+            Restart();
+            Assert.Equal(0, GlobalDirector.Service<HotelDataService>().HotelData.m_floors[0].m_rooms[0].m_lootBoxAvailable);
+        }
+
+        [Fact]
+        public void TimedBoxCoolsDownStaysTakenAfterARestartAndIsReadyAgainOnceThePeriodHasPassed() {
+            Assert.True(m_lootBoxes.IsTimeBoxReady());
+
+            m_lootBoxes.RewardTimedLootBox();
+
+            Assert.Equal("LootBoxTimeTitle", TitleKey(LootBoxDialog()));
+            Assert.False(m_lootBoxes.IsTimeBoxReady());
+            Assert.InRange(m_lootBoxes.GetNextRefreshTime().TotalSeconds, 14390, 14400);
+            var order = (List<object>)PSDKMgr.Instance.GetAnalytics().sent.Last(e => e.Key == "transaction").Value["items"];
+            var bought = (Dictionary<string, object>)order[0];
+            string[] name = ((string)bought["itemName"]).Split('_');
+            Assert.Equal(name.Length > 1 ? int.Parse(name[1]) : 1, bought["itemQuantity"]);
+
+            Restart();
+            Assert.False(m_lootBoxes.IsTimeBoxReady());
+
+            TestScene.Set(m_lootBoxes, "m_timeRegenEnd", DateTime.UtcNow.AddSeconds(-1));
+            TestScene.Frames(1);
+            Assert.True(m_lootBoxes.IsTimeBoxReady());
+            Assert.Equal(TimeSpan.Zero, m_lootBoxes.GetNextRefreshTime());
+        }
+
+        [Fact]
+        public void TutorialKeyPremiumAndDailyBoxesShowTheirDialogAndTheDailyOneOnlyOnce() {
+            m_lootBoxes.RewardTutorialLootBox();
+            Assert.Equal("LootBoxFloorOneTitle", TitleKey(LootBoxDialog()));
+            OpenAndConfirm(LootBoxDialog());
+            m_lootBoxes.RewardKeyLootBox();
+            Assert.Equal("LootBoxKeyTitle", TitleKey(LootBoxDialog()));
+            OpenAndConfirm(LootBoxDialog());
+            m_lootBoxes.RewardPremiumLootBox();
+            Assert.Equal("LootBoxGemTitle", TitleKey(LootBoxDialog()));
+            OpenAndConfirm(LootBoxDialog());
+
+            m_lootBoxes.RewardDaily();
+            Assert.Equal("LootBoxTimeTitle", TitleKey(LootBoxDialog()));
+            OpenAndConfirm(LootBoxDialog());
+            m_lootBoxes.RewardDaily();
+            Assert.False(m_dialogs.AreDialogsOpen());
+        }
+
+        [Fact]
+        public void EachKindOfItemIsCreditedWhereItBelongs() {
+            var currencies = new[] {
+                (Item.Grind, "Grind"), (Item.Premium, "Premium"), (Item.BoostHealth, "HP"), (Item.BoostHoover, "Hoover"),
+                (Item.BoostSeeker, "Seeker"), (Item.Energy, "Energy"), (Item.Key, "LootBoxKey")
+            };
+            foreach (var (item, currency) in currencies) {
+                int before = m_bank.GetBalance(currency);
+                m_lootBoxes.RewardLootBoxItem(Contents(item, 3));
+                Assert.Equal(before + 3, m_bank.GetBalance(currency));
+            }
+
+            m_bank.Withdraw("Energy", m_bank.GetBalance("Energy"));
+            m_lootBoxes.RewardLootBoxItem(Contents(Item.InfiniteEnergy, 600));
+            TestScene.Frames(1);
+            Assert.Equal(5, m_bank.GetBalance("Energy"));
+
+            int premium = m_bank.GetBalance("Premium");
+            m_lootBoxes.RewardLootBoxItem(Contents(Item.CharacterHank, 1));
+            Assert.Equal(premium, m_bank.GetBalance("Premium"));
+            m_bank.Deposit("Wendy", 1);
+            m_bank.Deposit("Pedro", 1);
+            m_lootBoxes.RewardLootBoxItem(Contents(Item.CharacterHank, 1));
+            Assert.Equal(premium + 10, m_bank.GetBalance("Premium"));
+        }
+
+        [Fact]
+        public void LootBoxDialogUnlocksTheFirstMissingCharacterOpensOnBackAndHandsOverCurrencies() {
+            int closed = 0;
+            GlobalDirector.Service<NotificationService>().AddObserver(NotificationType.PopUpClosed, n => closed++);
+            LootBoxData box = Loader().GetItem("LootBoxPremium");
+
+            LootBoxDialog dialog = m_dialogs.PushLootBoxDialog(box, Contents(Item.CharacterHank, 1));
+            Assert.Equal(1, m_bank.GetBalance("Wendy"));
+            Assert.Equal("CharacterWendy", Reward(dialog));
+            Back();
+            Assert.Equal("Closed", State(dialog));
+            OpenAndConfirm(dialog);
+            Assert.Equal(1, closed);
+
+            m_dialogs.PushLootBoxDialog(box, Contents(Item.Grind, 250));
+            Assert.Equal("250 <sprite=\"UI\" name=\"Grind\">", ((TMP_Text)TestScene.Get(dialog, "m_textContents")).text);
+            TestScene.Frames(2);
+            dialog.TriggerDismiss();
+            TestScene.Frames(2);
+            Assert.NotNull(GameObject.Find("RewardCeremonyGrindx250"));
+            TestScene.Seconds(1.1f);
+            Assert.Null(GameObject.Find("RewardCeremonyGrindx250"));
+
+            m_bank.Deposit("Pedro", 1);
+            m_dialogs.PushLootBoxDialog(box, Contents(Item.CharacterPedro, 1));
+            Assert.Equal("Premium", Reward(dialog));
+            Assert.Equal("10", ((TMP_Text)TestScene.Get(dialog, "m_textContents")).text);
+        }
+
+        [Fact]
+        public void SpecialOfferShowsItemsByRarityChargesNothingAndReportsConfirmAndDismiss() {
+            var results = new List<bool>();
+            SpecialOfferDialog dialog = m_dialogs.PushSpecialOfferDialog(null, false);
+            dialog.OnDialogResult += (d, confirmed) => results.Add(confirmed);
+            dialog.SetTitle("Gift", "hotelGift");
+            dialog.SetPicture(SpecialOfferPicture.RenovationLootbox);
+            dialog.SetItems(Loader().GetItem("LootBoxRestorationFloorFour+").m_contents);
+            dialog.SetCost(SpecialOfferCostType.Premium, "5");
+
+            var tiles = ((GameObject)TestScene.Get(dialog, "m_grid")).GetComponentsInChildren<SpecialOfferUiElement>();
+            Assert.Equal(new[] { "Coins Common", "Gems Common", "Boosters Rare", "Keys Rare", "Energy Epic", "Heroes Epic" },
+                tiles.Select(t => t.description.text + " " + t.rarity.text));
+            Assert.Equal("5", dialog.transform.Find("Confirm/PremiumCost").GetComponent<TMP_Text>().text);
+            Assert.Equal(new[] { "PremiumCost" }, dialog.m_ConfirmButtonObject.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.name));
+
+            int premium = m_bank.GetBalance("Premium");
+            TestScene.Frames(2);
+            dialog.TriggerConfirm();
+            TestScene.Frames(2);
+            Assert.Equal(premium, m_bank.GetBalance("Premium"));
+            Assert.False(m_dialogs.AreDialogsOpen());
+
+            m_dialogs.PushSpecialOfferDialog(null, false);
+            dialog.SetItems(new Dictionary<IAPType, int> { { IAPType.Grind, 500 }, { IAPType.Heroes, 0 } });
+            Assert.Equal(new[] { "500 Coins", " Heroes" }, dialog.GetComponentsInChildren<SpecialOfferUiElement>().Select(t => t.description.text));
+            TestScene.Frames(2);
+            Back();
+            TestScene.Frames(1);
+            Assert.Equal(new[] { true, false }, results);
+        }
+
+        [Fact]
+        public void BackButtonReachesOnlyTheTopDialog() {
+            SpecialOfferDialog offer = m_dialogs.PushSpecialOfferDialog(null, false);
+            m_dialogs.PushSettingsDialog();
+            TestScene.Frames(2);
+
+            Back();
+            TestScene.Frames(1);
+            Assert.True(offer.gameObject.activeSelf);
+            Back();
+            TestScene.Frames(1);
+            Assert.False(m_dialogs.AreDialogsOpen());
+        }
+
+        [Fact]
+        public void ToolTipFillsInItsTextDismissesItselfAndClosesWhenAnotherDialogIsPushed() {
+            int dismissed = 0;
+            ToolTipDialog tip = m_dialogs.PushToolTipDialog(new ToolTip {
+                title = "HotelRewardTitle", body = "DailyRewardTitle", autoDismiss = true, autoDismissDelay = 1f, onToolTipDismissed = () => dismissed++
+            });
+            Assert.True(tip.IsVisible);
+            Assert.Contains("Hotel Reward", ((TMP_Text)TestScene.Get(tip, "m_text")).text);
+            TestScene.Seconds(1.2f);
+            Assert.Equal(1, dismissed);
+            Assert.False(tip.gameObject.activeSelf);
+
+            m_dialogs.PushToolTipDialog(new ToolTip { body = "DailyRewardTitle" });
+            m_dialogs.PushSettingsDialog();
+            TestScene.Frames(2);
+            Assert.False(tip.gameObject.activeSelf);
+            Assert.True(m_dialogs.AreDialogsOpen());
+        }
+
+        [Fact]
+        public void WrongCharacterDialogNamesTheCharacterAndZoneUnlockRunsItsActionOnce() {
+            WrongCharacterDialog wrong = m_dialogs.PushWrongCharacterDialog(PlayerType.Pedro);
+            Assert.Equal("Only Pedro can play this level.", ((TMP_Text)TestScene.Get(wrong, "m_bodyText")).text);
+            wrong.OnBack += dialog => dialog.TriggerDismiss();
+            TestScene.Frames(2);
+            wrong.TriggerBack();
+            TestScene.Frames(2);
+            Assert.False(m_dialogs.AreDialogsOpen());
+
+            int unlocked = 0;
+            ZoneUnlockDialog zone = m_dialogs.PushZoneUnlockDialog("The Dungeon", "Unlocked!", 2, () => unlocked++);
+            TestScene.Frames(2);
+            Assert.True(zone.IsPushed());
+            zone.Confirm();
+            zone.Confirm();
+            TestScene.Frames(2);
+            Assert.Equal(1, unlocked);
+            Assert.False(zone.IsPushed());
+
+            m_dialogs.PushZoneUnlockDialog("The Kitchen", "Unlocked!", 3, () => unlocked++);
+            TestScene.Frames(2);
+            Back();
+            TestScene.Frames(2);
+            Assert.Equal(2, unlocked);
+        }
+
+        [Fact]
+        public void ProgressBarShowsDoneStagesGreenAndPendingOnesRed() {
+            ProgressBarManager bar = ResourceUtils.LoadAndInstantiateGameObject("Prefabs/UI/Hotel/HotelRoomUI").GetComponentInChildren<ProgressBarManager>(true);
+            Image Part(string name) { return bar.transform.Find(name).GetComponent<Image>(); }
+
+            bar.UpdateDynamicProgressBar(new HotelRoomData { m_renovationStage = 3, m_stageOne = 1, m_stageTwo = 2, m_stageThree = 3 });
+
+            Assert.Equal(new[] { true, true, true, false }, new[] { "Bg1", "Bg2", "Bg3", "Bg4" }.Select(n => Part(n).enabled));
+            Assert.Equal(new[] { true, true, false, false }, new[] { "Check1", "Check2", "Check3", "Check4" }.Select(n => Part(n).enabled));
+            Assert.Same(TestScene.Get(bar, "m_redBackground"), Part("Bg3").sprite);
+            Assert.Same(TestScene.Get(bar, "m_paintJobIcon"), Part("Icon2").sprite);
+            Assert.Same(TestScene.Get(bar, "m_furnitureRenovationIcon"), Part("Icon3").sprite);
+        }
+
+        [Fact]
+        public void UnknownBoxIdsAndDisplayOnlyItemsAreRejected() {
+            Assert.Null(Loader().GetItem("LootBoxNone"));
+
+            int grind = m_bank.GetBalance("Grind");
+            m_lootBoxes.RewardLootBoxItem(Contents(Item.Boost, 5));
+            Assert.Equal(grind, m_bank.GetBalance("Grind"));
+            Assert.Equal(0, m_bank.GetBalance("Boost"));
+        }
+    }
+}
