@@ -179,7 +179,7 @@ namespace Goth.Tests {
             TestScene.Frames(3);
             EnterHotel();
 
-            Assert.Null(TestScene.Get(View.m_roomViews[0], "m_decorObjectMiddle"));
+            Assert.Null(DecorName(View.m_roomViews[0], "m_decorObjectMiddle"));
             Assert.Equal("OldArmchair", DecorName(View.m_roomViews[0], "m_decorObjectLeft"));
             HotelBuildersView builders = UnityEngine.Object.FindObjectOfType<HotelBuildersView>();
             Assert.Equal("Build_Timer", builders.GetComponent<Spine.Unity.SkeletonAnimation>().state.GetCurrent(0).Animation.Name);
@@ -247,7 +247,7 @@ namespace Goth.Tests {
             BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
             Assert.Equal(450, Bank.GetBalance("Grind"));
             Assert.Equal("RoomFocused", State());
-            Assert.Null(TestScene.Get(room, "m_decorObjectLeft"));
+            Assert.Null(DecorName(room, "m_decorObjectLeft"));
             HotelRenovationData renovation = Data.HotelData.m_renovationData;
             Assert.Equal((1, 1, HotelSceneController.RenovationTarget.DecorLeft, 4), (renovation.m_floor, renovation.m_room, renovation.m_renovationTarget, renovation.m_targetID));
             TestScene.Frames(2);
@@ -487,8 +487,9 @@ namespace Goth.Tests {
             BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
             RoomUI.TriggerFinishRenovation();
             TestScene.Frames(2);
+            RushRenovationDialog rush = UnityEngine.Object.FindObjectOfType<RushRenovationDialog>();
             Back();
-            Assert.False(UnityEngine.Object.FindObjectOfType<RushRenovationDialog>().IsRevealed());
+            Assert.False(rush.gameObject.activeSelf);
             Assert.Equal("RoomFocused", State());
             Assert.NotNull(Data.HotelData.m_renovationData);
 
