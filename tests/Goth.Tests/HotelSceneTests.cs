@@ -408,6 +408,8 @@ namespace Goth.Tests {
             buyFloor.TriggerBuyFloor();
             TestScene.Frames(2);
             dialog.TriggerConfirm();
+            Input.PressKey(KeyCode.Escape);
+            TestScene.Frames(3);
             Assert.Equal("NewFloorCeremony", State());
             Assert.False(Scene.AllowExit);
             Assert.Equal(new[] { 1, 2, 3, 4 }, View.m_roomViews.Select(r => r.m_roomNumber));
@@ -415,7 +417,7 @@ namespace Goth.Tests {
             Assert.Equal(HotelFloorData.State.Unlocked, Data.HotelData.m_floors[1].m_state);
             TestScene.Near(HotelFactory.k_floorOffset * 5, View.m_roofObject.transform.localPosition);
 
-            TestScene.Seconds(1.5f);
+            TestScene.Seconds(1.4f);
             TestScene.Near(new Vector3(0, 10, -10), Camera.main.transform.position);
             TestScene.Seconds(0.5f);
             Assert.True(((ParticleSystem)TestScene.Get(TestScene.Get(Scene, "m_fxController"), "m_particleFloorUnlock")).isPlaying);

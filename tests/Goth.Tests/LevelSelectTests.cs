@@ -56,8 +56,9 @@ namespace Goth.Tests {
             return c.transform.Find(path).gameObject.activeSelf;
         }
 
-        static List<AudioClip> Played() {
-            return GameObject.Find("AudioService").GetComponent<AudioSource>().played;
+        static int Played() {
+            GameObject audio = GameObject.Find("AudioService");
+            return audio == null ? 0 : audio.GetComponent<AudioSource>().played.Count;
         }
 
         static IDictionary<string, object> LastEvent(string name) {
@@ -97,9 +98,9 @@ namespace Goth.Tests {
 
             cards[2].OnCardClicked();
             Assert.True(m_controller.Transitioning);
-            int played = Played().Count;
+            int played = Played();
             m_view.TriggerBack();
-            Assert.Equal(played, Played().Count);
+            Assert.Equal(played, Played());
 
             TestScene.Seconds(1.0f);
             Assert.False(m_controller.Transitioning);
@@ -113,7 +114,7 @@ namespace Goth.Tests {
             m_view.TriggerZoneSelect();
             Assert.Equal("zoneSelect", LastEvent("uiInteraction")["UIName"]);
             TestScene.Seconds(1.0f);
-            Assert.Equal(played + 1, Played().Count);
+            Assert.Equal(played + 1, Played());
             Assert.True(m_zoneSelect.gameObject.activeSelf);
             Assert.Empty(m_view.GetComponentsInChildren<LSSubObjectiveUIView>());
         }
@@ -174,7 +175,7 @@ namespace Goth.Tests {
             GlobalDirector.Service<FirstEncounterService>().SetEncountered("TutorialChanges");
             TakeTodaysReward();
             OpenScene(true);
-            GameObject characterSelect = GameObject.Find("CharacterSelectUI(Clone)");
+            GameObject characterSelect = (GameObject)TestScene.Get(m_controller, "m_characterSelectScreen");
             Assert.False(characterSelect.activeSelf);
 
             m_view.TriggerShowCharacterSelect();

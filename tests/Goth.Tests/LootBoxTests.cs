@@ -232,8 +232,8 @@ namespace Goth.Tests {
 
             m_dialogs.PushSpecialOfferDialog(null, false);
             dialog.SetItems(new Dictionary<IAPType, int> { { IAPType.Grind, 500 }, { IAPType.Heroes, 0 } });
-            Assert.Equal(new[] { "500 Coins", " Heroes" }, dialog.GetComponentsInChildren<SpecialOfferUiElement>().Select(t => t.description.text));
             TestScene.Frames(2);
+            Assert.Equal(new[] { "500 Coins", " Heroes" }, dialog.GetComponentsInChildren<SpecialOfferUiElement>().Select(t => t.description.text));
             Back();
             TestScene.Frames(1);
             Assert.Equal(new[] { true, false }, results);
