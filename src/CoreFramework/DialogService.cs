@@ -72,7 +72,6 @@ namespace CoreFramework {
             }
             m_openDialogs.Insert(index, dialog);
 
-            dialog.transform.SetParent(DialogContainer, false);
             foreach (DialogView openDialog in m_openDialogs) {
                 openDialog.transform.SetAsLastSibling();
             }

@@ -45,10 +45,18 @@ namespace Goth.Tests {
             return (string)fsm.GetType().GetMethod("GetCurrentStateName").Invoke(fsm, null);
         }
 
-        static T Add<T>(GameObject parent, string name) where T : Component {
+        static GameObject Child(GameObject parent, string name) {
             GameObject go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
+            return go;
+        }
+
+        static T Add<T>(GameObject parent, string name) where T : Component {
+            return Child(parent, name).AddComponent<T>();
+        }
+
+        static string Text(object owner, string field) {
+            return ((TMP_Text)TestScene.Get(owner, field)).text;
         }
 
         static CurrencyUIItem Currency(GameObject parent, string id, IAPType store) {
@@ -89,7 +97,7 @@ namespace Goth.Tests {
             GameObject ui = TestScene.Inactive("HotelUI");
             HotelUIController uiController = ui.AddComponent<HotelUIController>();
             foreach (string field in new[] { "m_objectMainCanvas", "m_buttonHome", "m_buttonZoomOut", "m_buttonToggleRenovations", "m_buttonSettings", "m_objectCurrenciesContainer" }) {
-                TestScene.Set(uiController, field, Add<Transform>(ui, field).gameObject);
+                TestScene.Set(uiController, field, Child(ui, field));
             }
             TestScene.Set(uiController, "m_currencyUIGrind", Currency(ui, "Grind", IAPType.Grind));
             TestScene.Set(uiController, "m_currencyUIPremium", Currency(ui, "Premium", IAPType.Premium));
@@ -162,7 +170,8 @@ namespace Goth.Tests {
             TestScene.Near(new Vector3(-1, 1, 1), ((GameObject)TestScene.Get(room2, "m_decorObjectRight")).transform.localScale);
             TestScene.Near(HotelFactory.k_floorOffset * 4, View.m_roofObject.transform.localPosition);
             Assert.NotNull(View.LobbyView);
-            Assert.NotNull(GameObject.Find("HotelBats"));
+            TestScene.Near(HotelFactory.k_floorOffset * 3, GameObject.Find("HotelClouds").transform.localPosition);
+            Assert.True(GlobalDirector.Service<FirstEncounterService>().IsEncountered("RenovationChanges"));
             Assert.Equal("Lobby_Idle", UnityEngine.Object.FindObjectOfType<HotelBuildersView>().GetComponent<Spine.Unity.SkeletonAnimation>().state.GetCurrent(0).Animation.Name);
 
             // The backdrop layers follow the camera by their parallax factor.
@@ -171,6 +180,10 @@ namespace Goth.Tests {
             Camera.main.transform.position += new Vector3(0, 10, 0);
             TestScene.Frames(1);
             TestScene.Near(start + new Vector3(0, 9, 0), background.localPosition);
+
+            // Bats fly past within at most ten seconds.
+            TestScene.Seconds(10.5f);
+            Assert.Contains(GameObject.Find("HotelBats").GetComponentsInChildren<HotelBatView>(true), bat => !bat.m_idle);
 
             // A renovation bought here is saved; the rebuilt hotel leaves its slot empty.
             Focus(View.m_roomViews[0]);
@@ -246,6 +259,7 @@ namespace Goth.Tests {
             Bank.Deposit("Grind", 480);
             BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
             Assert.Equal(450, Bank.GetBalance("Grind"));
+            Assert.Equal("450", Text(TestScene.Get(Ui, "m_currencyUIGrind"), "m_textValue"));
             Assert.Equal("RoomFocused", State());
             Assert.Null(DecorName(room, "m_decorObjectLeft"));
             HotelRenovationData renovation = Data.HotelData.m_renovationData;
@@ -288,7 +302,7 @@ namespace Goth.Tests {
             RoomUI.TriggerFinishRenovation();
             TestScene.Frames(2);
             RushRenovationDialog rush = UnityEngine.Object.FindObjectOfType<RushRenovationDialog>();
-            Assert.Equal("1", ((TMP_Text)TestScene.Get(rush, "m_textCost")).text);
+            Assert.Equal("1", Text(rush, "m_textCost"));
             rush.TriggerPurchase();
             TestScene.Frames(2);
             Assert.Equal(19, Bank.GetBalance("Premium"));
@@ -393,13 +407,14 @@ namespace Goth.Tests {
             EnterHotel();
             BuyFloorUIView buyFloor = Scene.m_buyFloorUI;
             TestScene.Near(HotelFactory.k_floorOffset * 2, buyFloor.transform.localPosition);
-            Assert.Equal("12/10", ((TMP_Text)TestScene.Get(buyFloor, "m_textStars")).text);
+            Assert.Equal("12/10", Text(buyFloor, "m_textStars"));
+            Assert.Equal("12", Text(Ui.StarsUI, "m_textStars"));
 
             // A cancelled confirmation buys nothing.
             buyFloor.TriggerBuyFloor();
             TestScene.Frames(2);
             PurchaseConfirmationDialog dialog = UnityEngine.Object.FindObjectOfType<PurchaseConfirmationDialog>();
-            Assert.Equal("10", ((TMP_Text)TestScene.Get(dialog, "m_textCost")).text);
+            Assert.Equal("10", Text(dialog, "m_textCost"));
             dialog.TriggerCancel();
             TestScene.Frames(2);
             Assert.False(dialog.gameObject.activeSelf);
@@ -428,7 +443,7 @@ namespace Goth.Tests {
 
             // The next floor needs 20 stars: no offer.
             TestScene.Near(HotelFactory.k_floorOffset * 3, buyFloor.transform.localPosition);
-            Assert.Equal("12/20", ((TMP_Text)TestScene.Get(buyFloor, "m_textStars")).text);
+            Assert.Equal("12/20", Text(buyFloor, "m_textStars"));
             buyFloor.TriggerBuyFloor();
             TestScene.Frames(2);
             Assert.False(dialog.gameObject.activeSelf);

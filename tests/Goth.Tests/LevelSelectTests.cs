@@ -224,7 +224,7 @@ namespace Goth.Tests {
 
         [Fact]
         public void TheDailyRewardIsOfferedOnceADayAndTakenEvenWhenDeclined() {
-            OpenScene();
+            OpenScene(true);
             SpecialOfferDialog offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
             Assert.Equal("Daily Reward", Text(offer, "Title"));
             Assert.True(Active(offer, "Confirm/Free"));
@@ -235,6 +235,15 @@ namespace Goth.Tests {
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<LootBoxDialog>());
             UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
             TestScene.Frames(2);
+
+            // The day's reward is not given again by a later offer from the same dialog.
+            string taken = DateTime.Now.AddSeconds(-1).ToBinary().ToString();
+            PlayerPrefs.SetString("LastDailyReward", taken);
+            m_view.TriggerShowLootboxes();
+            TestScene.Frames(1);
+            Assert.Equal("Free Loot Box", Text(offer, "Title"));
+            offer.TriggerDismiss();
+            Assert.Equal(taken, PlayerPrefs.GetString("LastDailyReward"));
 
             OpenScene();
             Assert.False(GlobalDirector.Service<DialogService>().AreDialogsOpen());

@@ -113,6 +113,7 @@ namespace Goth.Tests {
         [Fact]
         public void TimedBoxCoolsDownStaysTakenAfterARestartAndIsReadyAgainOnceThePeriodHasPassed() {
             Assert.True(m_lootBoxes.IsTimeBoxReady());
+            UnityEngine.Random.InitState(1); // the first draw is then the box's 100 grind
 
             m_lootBoxes.RewardTimedLootBox();
 
@@ -121,8 +122,8 @@ namespace Goth.Tests {
             Assert.InRange(m_lootBoxes.GetNextRefreshTime().TotalSeconds, 14390, 14400);
             var order = (List<object>)PSDKMgr.Instance.GetAnalytics().sent.Last(e => e.Key == "transaction").Value["items"];
             var bought = (Dictionary<string, object>)order[0];
-            string[] name = ((string)bought["itemName"]).Split('_');
-            Assert.Equal(name.Length > 1 ? int.Parse(name[1]) : 1, bought["itemQuantity"]);
+            Assert.Equal("Grind_100", bought["itemName"]);
+            Assert.Equal(100, bought["itemQuantity"]);
 
             Restart();
             Assert.False(m_lootBoxes.IsTimeBoxReady());
