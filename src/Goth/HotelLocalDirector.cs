@@ -20,8 +20,6 @@ namespace Goth
 
 		private HotelSceneController m_sceneController;
 
-		public HotelSceneController SceneController { get { return m_sceneController; } }
-
 		protected override void AddServicesAndFactories()
 		{
 			m_factoryProvider.RegisterFactory<HotelFactory>();

@@ -33,7 +33,7 @@ namespace Goth.Tests {
             Screen.height = 1920;
         }
 
-        HotelSceneController Scene { get { return m_director.SceneController; } }
+        HotelSceneController Scene { get { return (HotelSceneController)TestScene.Get(m_director, "m_sceneController"); } }
         HotelView View { get { return Scene.m_view; } }
         HotelUIController Ui { get { return UnityEngine.Object.FindObjectOfType<HotelUIController>(); } }
         HotelRoomUIView RoomUI { get { return (HotelRoomUIView)TestScene.Get(Ui, "m_roomUIView"); } }
@@ -120,7 +120,7 @@ namespace Goth.Tests {
             foreach (GameObject root in new[] { cam, ui, fx, director }) {
                 root.SetActive(true);
             }
-            for (int i = 0; i < 200 && m_director.SceneController == null; ++i) {
+            for (int i = 0; i < 200 && Scene == null; ++i) {
                 TestScene.Frames(1);
             }
             TestScene.Frames(1);
