@@ -1,13 +1,13 @@
 using System;
-using System.Collections.Generic;
 using CoreFramework;
 using UnityEngine;
 
 namespace Goth
 {
 	/// <summary>
-	/// Pushes the game's dialogs. Each dialog is made from its prefab under "Prefabs/Dialogs/" the
-	/// first time it is pushed and is reused after that.
+	/// Pushes the game's dialogs. Each push makes the dialog afresh from its prefab under
+	/// "Prefabs/Dialogs/", and the dialog is destroyed once it has closed, so handlers that a caller
+	/// adds to one dialog never reach a later one.
 	/// </summary>
 	public sealed class GothDialogService : DialogService
 	{
@@ -17,8 +17,6 @@ namespace Goth
 		private const string k_prefabPathToolTip = "Prefabs/Dialogs/ToolTipDialog";
 		private const string k_prefabPathZoneUnlock = "Prefabs/Dialogs/ZoneUnlockDialog";
 		private const string k_prefabPathWrongCharacter = "Prefabs/Dialogs/WrongCharacterDialog";
-
-		private readonly Dictionary<string, DialogView> m_dialogs = new Dictionary<string, DialogView>();
 
 		/// <summary>
 		/// The audio service that the dialogs play through, set once the audio banks are loaded.
@@ -37,13 +35,14 @@ namespace Goth
 		{
 			LootBoxDialog dialog = GetDialog<LootBoxDialog>(k_prefabPathLootBox);
 			dialog.Initialise(data, item);
-			PushDialog(dialog, onDismiss);
+			PushDialog(dialog, Closed(dialog, onDismiss));
 			return dialog;
 		}
 
 		public void PushSettingsDialog()
 		{
-			PushDialog(GetDialog<GothDialogView>(k_prefabPathSettings));
+			GothDialogView dialog = GetDialog<GothDialogView>(k_prefabPathSettings);
+			PushDialog(dialog, Closed(dialog, null));
 		}
 
 		/// <summary>
@@ -55,7 +54,7 @@ namespace Goth
 			SpecialOfferDialog dialog = GetDialog<SpecialOfferDialog>(k_prefabPathSpecialOffer);
 			dialog.m_levelSelectUI = levelSelectUI;
 			dialog.m_isForLootboxStore = isForLootboxStore;
-			PushDialog(dialog);
+			PushDialog(dialog, Closed(dialog, null));
 			return dialog;
 		}
 
@@ -65,7 +64,7 @@ namespace Goth
 		public ToolTipDialog PushToolTipDialog(ToolTip toolTip)
 		{
 			ToolTipDialog dialog = GetDialog<ToolTipDialog>(k_prefabPathToolTip);
-			PushDialog(dialog);
+			PushDialog(dialog, Closed(dialog, null));
 			dialog.SetupToolTipDialog(toolTip);
 			return dialog;
 		}
@@ -74,7 +73,7 @@ namespace Goth
 		{
 			ZoneUnlockDialog dialog = GetDialog<ZoneUnlockDialog>(k_prefabPathZoneUnlock);
 			dialog.Refresh(title, body, zoneNumber, confirmAction);
-			PushDialog(dialog);
+			PushDialog(dialog, Closed(dialog, null));
 			return dialog;
 		}
 
@@ -82,22 +81,29 @@ namespace Goth
 		{
 			WrongCharacterDialog dialog = GetDialog<WrongCharacterDialog>(k_prefabPathWrongCharacter);
 			dialog.Refresh(playerType);
-			PushDialog(dialog);
+			PushDialog(dialog, Closed(dialog, null));
 			return dialog;
 		}
 
 		private T GetDialog<T>(string prefabPath) where T : DialogView
 		{
-			DialogView dialog;
-			if (!m_dialogs.TryGetValue(prefabPath, out dialog) || dialog == null)
+			GameObject dialogObject = ResourceUtils.LoadAndInstantiateGameObject(prefabPath, DialogContainer);
+			T dialog = dialogObject.GetComponent<T>();
+			dialog.Initialise(this);
+			dialogObject.SetActive(false);
+			return dialog;
+		}
+
+		private static Action Closed(DialogView dialog, Action onDismiss)
+		{
+			return () =>
 			{
-				GameObject dialogObject = ResourceUtils.LoadAndInstantiateGameObject(prefabPath, DialogContainer);
-				dialog = dialogObject.GetComponent<T>();
-				dialog.Initialise(this);
-				dialogObject.SetActive(false);
-				m_dialogs[prefabPath] = dialog;
-			}
-			return (T)dialog;
+				UnityEngine.Object.Destroy(dialog.gameObject);
+				if (onDismiss != null)
+				{
+					onDismiss();
+				}
+			};
 		}
 	}
 }

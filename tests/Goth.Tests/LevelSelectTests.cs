@@ -212,7 +212,7 @@ namespace Goth.Tests {
             TestScene.Frames(2);
             UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
             TestScene.Frames(3);
-            Assert.True(offer.gameObject.activeSelf);
+            offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
             Assert.Equal("Key Loot Box", Text(offer, "Title"));
             Assert.False(offer.m_ConfirmButtonObject.activeSelf);
 
@@ -236,21 +236,30 @@ namespace Goth.Tests {
             UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
             TestScene.Frames(2);
 
-            // The day's reward is not given again by a later offer from the same dialog.
-            string taken = DateTime.Now.AddSeconds(-1).ToBinary().ToString();
-            PlayerPrefs.SetString("LastDailyReward", taken);
-            m_view.TriggerShowLootboxes();
-            TestScene.Frames(1);
-            Assert.Equal("Free Loot Box", Text(offer, "Title"));
-            offer.TriggerDismiss();
-            Assert.Equal(taken, PlayerPrefs.GetString("LastDailyReward"));
-
             OpenScene();
             Assert.False(GlobalDirector.Service<DialogService>().AreDialogsOpen());
 
             PlayerPrefs.SetString("LastDailyReward", DateTime.Now.AddDays(-1).ToBinary().ToString());
             OpenScene();
-            Assert.True(offer.gameObject.activeSelf);
+            Assert.Equal("Daily Reward", Text(UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>(), "Title"));
+        }
+
+        [Fact]
+        public void ALaterSpecialOfferDoesNotGiveTheDaysRewardAgain() {
+            OpenScene(true);
+            UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>().TriggerConfirm();
+            TestScene.Frames(2);
+            UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
+            TestScene.Frames(2);
+            string taken = DateTime.Now.AddSeconds(-1).ToBinary().ToString();
+            PlayerPrefs.SetString("LastDailyReward", taken);
+
+            m_view.TriggerShowLootboxes();
+            TestScene.Frames(1);
+            SpecialOfferDialog offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
+            Assert.Equal("Free Loot Box", Text(offer, "Title"));
+            offer.TriggerDismiss();
+            Assert.Equal(taken, PlayerPrefs.GetString("LastDailyReward"));
         }
     }
 }

@@ -193,7 +193,7 @@ namespace Goth.Tests {
             OpenAndConfirm(dialog);
             Assert.Equal(1, closed);
 
-            m_dialogs.PushLootBoxDialog(box, Contents(Item.Grind, 250));
+            dialog = m_dialogs.PushLootBoxDialog(box, Contents(Item.Grind, 250));
             Assert.Equal("250 <sprite=\"UI\" name=\"Grind\">", ((TMP_Text)TestScene.Get(dialog, "m_textContents")).text);
             TestScene.Frames(2);
             dialog.TriggerDismiss();
@@ -203,7 +203,7 @@ namespace Goth.Tests {
             Assert.Null(GameObject.Find("RewardCeremonyGrindx250"));
 
             m_bank.Deposit("Pedro", 1);
-            m_dialogs.PushLootBoxDialog(box, Contents(Item.CharacterPedro, 1));
+            dialog = m_dialogs.PushLootBoxDialog(box, Contents(Item.CharacterPedro, 1));
             Assert.Equal("Premium", Reward(dialog));
             Assert.Equal("10", ((TMP_Text)TestScene.Get(dialog, "m_textContents")).text);
         }
@@ -231,7 +231,8 @@ namespace Goth.Tests {
             Assert.Equal(premium, m_bank.GetBalance("Premium"));
             Assert.False(m_dialogs.AreDialogsOpen());
 
-            m_dialogs.PushSpecialOfferDialog(null, false);
+            dialog = m_dialogs.PushSpecialOfferDialog(null, false);
+            dialog.OnDialogResult += (d, confirmed) => results.Add(confirmed);
             dialog.SetItems(new Dictionary<IAPType, int> { { IAPType.Grind, 500 }, { IAPType.Heroes, 0 } });
             TestScene.Frames(2);
             Assert.Equal(new[] { "500 Coins", " Heroes" }, dialog.GetComponentsInChildren<SpecialOfferUiElement>().Select(t => t.description.text));
