@@ -1627,6 +1627,11 @@ namespace Goth
             {
                 m_firstRoom.OnRoomClicked -= OnTutorialRoomClicked;
             }
+
+            if (m_backButtonService != null)
+            {
+                m_backButtonService.OnBackButtonPressed -= OnBackButtonPressed;
+            }
         }
 
         private void TriggerHighlightRoomOne(Notification notification)

@@ -519,6 +519,12 @@ namespace Goth.Tests {
             Assert.Equal("Idle", State());
             Back();
             Assert.Equal("LevelSelect", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+            // The hotel that is gone no longer answers the back button.
+            int loads = 0;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => loads++;
+            Back();
+            Assert.Equal(0, loads);
         }
 
         [Fact]
