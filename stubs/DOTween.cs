@@ -279,8 +279,6 @@ namespace DG.Tweening {
     public static class TweenExtensions {
         public static T Play<T>(this T tween) where T : Tween { tween.m_playing = true; return tween; }
         public static T Pause<T>(this T tween) where T : Tween { tween.m_playing = false; return tween; }
-        public static bool IsActive(this Tween tween) { return tween.m_active; }
-        public static bool IsPlaying(this Tween tween) { return tween.m_active && tween.m_playing && !tween.m_complete; }
 
         /// <summary>Goes to the end (the end of the current loop when it loops forever), firing what it passes.</summary>
         public static void Complete(this Tween tween) {

@@ -25,10 +25,6 @@ namespace CoreFramework {
             m_entities.Add(entity);
         }
 
-        public void UnregisterEntity(Entity entity) {
-            m_entities.Remove(entity);
-        }
-
         /// <summary>
         /// Registers the scene's services and factories, then completes the services' initialisation.
         /// </summary>
