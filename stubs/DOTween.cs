@@ -10,9 +10,9 @@ namespace DG.Tweening {
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T value);
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBack, OutBack }
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum Ease { Linear, InSine, OutSine, OutQuad, OutCubic, InBack }
+    public enum LoopType { Restart, Yoyo }
+    public enum RotateMode { FastBeyond360 }
 
     public abstract class Tween {
         internal float m_duration;
@@ -25,7 +25,6 @@ namespace DG.Tweening {
         internal bool m_complete;
         internal Sequence m_parent;
         internal TweenCallback m_onComplete;
-        internal object m_target;
 
         protected Tween() { DOTween.Add(this); }
 
@@ -90,10 +89,10 @@ namespace DG.Tweening {
     /// <summary>A tween of one value from its value when it starts (or by a relative amount) to an end.</summary>
     public class Tweener : Tween {
         readonly Action m_capture;
-        readonly Action<float, int> m_apply;
+        readonly Action<float> m_apply;
         bool m_started;
 
-        internal Tweener(float duration, Action capture, Action<float, int> apply) {
+        internal Tweener(float duration, Action capture, Action<float> apply) {
             m_duration = duration;
             m_capture = capture;
             m_apply = apply;
@@ -104,19 +103,18 @@ namespace DG.Tweening {
                 m_started = true;
                 m_capture?.Invoke();
             }
-            float eased = Eased(time);
-            m_apply(m_loopType == LoopType.Incremental ? eased + loop : eased, loop);
+            m_apply(Eased(time));
         }
 
         internal static Tweener Create<T>(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, Func<T, T, float, T> lerp) {
             T start = default(T);
-            return new Tweener(duration, () => start = getter(), (f, loop) => setter(lerp(start, endValue, f)));
+            return new Tweener(duration, () => start = getter(), f => setter(lerp(start, endValue, f)));
         }
 
         /// <summary>Adds the change of the eased fraction times the amount, so it blends with others on the target.</summary>
         internal static Tweener CreateBlendable(float duration, Action<float> addFraction) {
             float last = 0.0f;
-            return new Tweener(duration, null, (f, loop) => {
+            return new Tweener(duration, null, f => {
                 addFraction(f - last);
                 last = f;
             });
@@ -222,14 +220,8 @@ namespace DG.Tweening {
                 case Ease.Linear: return t;
                 case Ease.InSine: return 1.0f - (float)Math.Cos(t * Math.PI / 2.0);
                 case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2.0);
-                case Ease.InOutSine: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1.0f);
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2.0f * t * t : 1.0f - 2.0f * (1.0f - t) * (1.0f - t);
-                case Ease.InCubic: return t * t * t;
                 case Ease.OutCubic: { float u = t - 1.0f; return u * u * u + 1.0f; }
-                case Ease.InOutCubic: return t < 0.5f ? 4.0f * t * t * t : 1.0f - 4.0f * (1.0f - t) * (1.0f - t) * (1.0f - t);
                 case Ease.InBack: return t * t * ((k_back + 1.0f) * t - k_back);
-                case Ease.OutBack: { float u = t - 1.0f; return u * u * ((k_back + 1.0f) * u + k_back) + 1.0f; }
                 default: return 1.0f - (1.0f - t) * (1.0f - t);
             }
         }
@@ -243,8 +235,6 @@ namespace DG.Tweening {
             tween.m_loopType = loopType;
             return tween;
         }
-
-        public static T SetTarget<T>(this T tween, object target) where T : Tween { tween.m_target = target; return tween; }
 
         public static T OnComplete<T>(this T tween, TweenCallback action) where T : Tween { tween.m_onComplete = action; return tween; }
 
@@ -281,7 +271,7 @@ namespace DG.Tweening {
         public static T Pause<T>(this T tween) where T : Tween { tween.m_playing = false; return tween; }
 
         /// <summary>Goes to the end (the end of the current loop when it loops forever), firing what it passes.</summary>
-        public static void Complete(this Tween tween) {
+        internal static void Complete(this Tween tween) {
             if (!tween.m_active) return;
             if (tween.m_loops < 0) {
                 float loopEnd = ((float)Math.Floor(tween.m_elapsed / tween.m_duration) + 1.0f) * tween.m_duration;
@@ -301,11 +291,11 @@ namespace DG.Tweening {
 
     public static class ShortcutExtensions {
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) {
-            return Tweener.Create(() => target.position, v => target.position = v, endValue, duration, Vector3.LerpUnclamped).SetTarget(target);
+            return Tweener.Create(() => target.position, v => target.position = v, endValue, duration, Vector3.LerpUnclamped);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) {
-            return Tweener.Create(() => target.localScale, v => target.localScale = v, endValue, duration, Vector3.LerpUnclamped).SetTarget(target);
+            return Tweener.Create(() => target.localScale, v => target.localScale = v, endValue, duration, Vector3.LerpUnclamped);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration) {
@@ -313,15 +303,15 @@ namespace DG.Tweening {
         }
 
         public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration) {
-            return Tweener.CreateBlendable(duration, f => target.localPosition += byValue * f).SetTarget(target);
+            return Tweener.CreateBlendable(duration, f => target.localPosition += byValue * f);
         }
 
-        public static Tweener DOBlendableLocalRotateBy(this Transform target, Vector3 byValue, float duration, RotateMode mode = RotateMode.Fast) {
-            return Tweener.CreateBlendable(duration, f => target.localRotation = target.localRotation * Quaternion.Euler(byValue * f)).SetTarget(target);
+        public static Tweener DOBlendableLocalRotateBy(this Transform target, Vector3 byValue, float duration, RotateMode mode) {
+            return Tweener.CreateBlendable(duration, f => target.localRotation = target.localRotation * Quaternion.Euler(byValue * f));
         }
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) {
-            return Tweener.Create(() => target.alpha, v => target.alpha = v, endValue, duration, Mathf.LerpUnclamped).SetTarget(target);
+            return Tweener.Create(() => target.alpha, v => target.alpha = v, endValue, duration, Mathf.LerpUnclamped);
         }
     }
 }

@@ -35,7 +35,7 @@ namespace MoreMountains.CorgiEngine {
     using MoreMountains.Tools;
 
     public class CharacterStates {
-        public enum CharacterConditions { Normal, ControlledMovement, Frozen, Paused, Dead, Respawn }
+        public enum CharacterConditions { Normal, Dead, Respawn }
     }
 
     public class Health : MonoBehaviour {

@@ -9,8 +9,6 @@ namespace Spine {
     }
 
     public sealed class EventData {
-        public EventData(string name) { Name = name; }
-        public string Name { get; }
         public string String { get; set; }
     }
 
@@ -20,9 +18,8 @@ namespace Spine {
     }
 
     public sealed class TrackEntry {
-        public TrackEntry(Animation animation, bool loop) { Animation = animation; Loop = loop; }
+        public TrackEntry(Animation animation) { Animation = animation; }
         public Animation Animation { get; }
-        public bool Loop { get; }
     }
 
     public sealed class SkeletonData {
@@ -37,7 +34,7 @@ namespace Spine {
         public event TrackEntryEventDelegate Event;
 
         public TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop) {
-            TrackEntry entry = new TrackEntry(animation, loop);
+            TrackEntry entry = new TrackEntry(animation);
             m_tracks[trackIndex] = entry;
             return entry;
         }
@@ -46,9 +43,9 @@ namespace Spine {
             return m_tracks.TryGetValue(trackIndex, out TrackEntry entry) ? entry : null;
         }
 
-        /// <summary>Raises an animation event on the current entry of track 0, as an animation would.</summary>
-        public void RaiseEvent(string name, string stringValue) {
-            Event?.Invoke(GetCurrent(0), new Event(new EventData(name) { String = stringValue }));
+        /// <summary>Raises an animation event, with its string, on the current entry of track 0, as an animation would.</summary>
+        public void RaiseEvent(string stringValue) {
+            Event?.Invoke(GetCurrent(0), new Event(new EventData { String = stringValue }));
         }
     }
 }

@@ -4,9 +4,7 @@
 using UnityEngine;
 
 namespace UnityEngine.EventSystems {
-    public class BaseEventData { }
-
-    public class PointerEventData : BaseEventData {
+    public class PointerEventData {
         public PointerEventData(EventSystem eventSystem) { }
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
@@ -14,10 +12,9 @@ namespace UnityEngine.EventSystems {
 
     public class EventSystem : MonoBehaviour { }
 
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
 }
 
 namespace UnityEngine.UI {

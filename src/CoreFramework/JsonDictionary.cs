@@ -5,8 +5,5 @@ namespace CoreFramework.Json {
     /// A JSON object: what JsonWrapper parses objects into, and what Serialize methods build.
     /// </summary>
     public class JsonDictionary : Dictionary<string, object> {
-        public JsonDictionary() { }
-
-        public JsonDictionary(IDictionary<string, object> dictionary) : base(dictionary) { }
     }
 }

@@ -14,7 +14,7 @@ namespace CoreFramework {
             if (!m_observers.TryGetValue(id, out observers)) {
                 return;
             }
-            Notification notification = new Notification(id, sender, data);
+            Notification notification = new Notification(data);
             foreach (Action<Notification> observer in observers.ToArray()) {
                 observer(notification);
             }

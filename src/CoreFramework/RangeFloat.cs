@@ -1,10 +1,12 @@
 using System;
 
+using UnityEngine;
+
 namespace CoreFramework {
     [Serializable]
     public class RangeFloat {
-        public float m_lower;
-        public float m_upper;
+        [SerializeField] private float m_lower;
+        [SerializeField] private float m_upper;
 
         public float Lower { get { return m_lower; } set { m_lower = value; } }
         public float Upper { get { return m_upper; } set { m_upper = value; } }

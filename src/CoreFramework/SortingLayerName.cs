@@ -3,7 +3,6 @@ namespace CoreFramework {
     /// The project's sorting layers, by name.
     /// </summary>
     public enum SortingLayerName {
-        Default,
         UI
     }
 }

@@ -17,22 +17,14 @@ namespace CoreFramework {
 
         private string m_currentState;
 
-        /// <summary>
-        /// An unknown name is logged and hides every state's objects.
-        /// </summary>
         public void SetState(string stateName) {
             State target = Array.Find(m_states, state => state.m_name == stateName);
-            if (target == null) {
-                Debug.LogErrorFormat("StateComponent on '{0}' has no state '{1}'", name, stateName);
-            }
             foreach (State state in m_states) {
                 if (state != target) {
                     SetObjectsActive(state, false);
                 }
             }
-            if (target != null) {
-                SetObjectsActive(target, true);
-            }
+            SetObjectsActive(target, true);
             m_currentState = stateName;
         }
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using CoreFramework;
 using TMPro;
@@ -8,13 +7,10 @@ namespace Goth
 {
 	/// <summary>
 	/// The screen shown a moment after the player dies: one of the level's objectives as a hint,
-	/// and the Premium cost of a revive. Its buttons raise revive or give up.
+	/// and the Premium cost of a revive.
 	/// </summary>
 	public sealed class DeathUIController : MonoBehaviour
 	{
-		public event Action OnReviveClicked;
-		public event Action OnGiveUpClicked;
-
 		[SerializeField] private GameObject m_panel = null;
 		[SerializeField] private Transform m_hintContainer = null;
 		[SerializeField] private GameObject m_prefabHint = null;
@@ -54,17 +50,6 @@ namespace Goth
 
 			m_audioService.Play2DSound("PlayerDeath");
 			m_notificationService.PostNotification(NotificationID.DEATH_SCREEN_SHOWN, this);
-		}
-
-		public void TriggerRevive()
-		{
-			OnReviveClicked.SafeInvoke();
-		}
-
-		public void TriggerGiveUp()
-		{
-			m_audioService.Play2DSound("ButtonSelect_Negative");
-			OnGiveUpClicked.SafeInvoke();
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using CoreFramework;
 using TMPro;
 using UnityEngine;
@@ -6,15 +5,13 @@ using UnityEngine;
 namespace Goth
 {
 	/// <summary>
-	/// The player's energy, "value/max", with the time left until the next energy while it is not
-	/// full. The refill button is hidden in a level.
+	/// The player's energy, "value/max". The refill button is hidden in a level.
 	/// </summary>
 	public sealed class EnergyUIItem : MonoBehaviour
 	{
 		private const string k_energyId = "Energy";
 
 		[SerializeField] private TextMeshProUGUI m_textEnergy = null;
-		[SerializeField] private TextMeshProUGUI m_textTimer = null;
 		[SerializeField] private GameObject m_buttonRefill = null;
 
 		private EnergyService m_energyService;
@@ -31,19 +28,6 @@ namespace Goth
 			CurrencyItem energy;
 			m_energyService.m_bankAccount.GetCurrencyItem(k_energyId, out energy);
 			m_textEnergy.text = string.Format("{0}/{1}", energy.m_value, energy.m_maxValue);
-
-			TimeSpan nextRefresh = m_energyService.GetNextRefreshTime();
-			bool refilling = nextRefresh.TotalSeconds > 0 && energy.m_value < energy.m_maxValue;
-			m_textTimer.gameObject.SetActive(refilling);
-			m_textTimer.text = TimeUtils.GetFormattedTime((float)nextRefresh.TotalSeconds);
-		}
-
-		private void Update()
-		{
-			if (m_energyService != null)
-			{
-				RefreshEnergyAmmount();
-			}
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using CoreFramework;
 using TMPro;
 using UnityEngine;
@@ -6,14 +5,11 @@ using UnityEngine;
 namespace Goth
 {
 	/// <summary>
-	/// The level failed screen: the character that failed, the grind it collected, and the energy
-	/// a retry costs unless the level is free. Its buttons raise retry or quit.
+	/// The level failed screen: the character that failed, the grind it collected, and the retry
+	/// cost unless the level is free.
 	/// </summary>
 	public sealed class FailedUIController : MonoBehaviour
 	{
-		public event Action OnRetryClicked;
-		public event Action OnQuitClicked;
-
 		[SerializeField] private GameObject m_panel = null;
 		/// <summary>
 		/// Holds one portrait for each character, named after its PlayerType.
@@ -42,18 +38,6 @@ namespace Goth
 			m_panel.SetActive(true);
 
 			m_audioService.Play2DSound("LevelFailed");
-		}
-
-		public void TriggerRetry()
-		{
-			m_audioService.Play2DSound("ButtonSelect_Positive");
-			OnRetryClicked.SafeInvoke();
-		}
-
-		public void TriggerQuit()
-		{
-			m_audioService.Play2DSound("ButtonSelect_Negative");
-			OnQuitClicked.SafeInvoke();
 		}
 	}
 }

@@ -70,7 +70,7 @@ namespace Goth
 
 		private void HandleBackButton()
 		{
-			if (DialogService != null && DialogService.IsTopDialog(this))
+			if (DialogService.IsTopDialog(this))
 			{
 				OnBackButtonPressed();
 			}

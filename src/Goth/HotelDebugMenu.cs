@@ -9,20 +9,11 @@ namespace Goth
 	/// </summary>
 	public sealed class HotelDebugMenu : MonoBehaviour
 	{
-		[SerializeField]
-		private GameObject m_objectMenu = null;
-
 		private HotelDataService m_hotelDataService;
 
 		public void Initialise(LocalDirector localDirector, HotelUIController uiController)
 		{
 			m_hotelDataService = GlobalDirector.Service<HotelDataService>();
-			m_objectMenu.SetActive(false);
-		}
-
-		public void TriggerToggleMenu()
-		{
-			m_objectMenu.SetActive(!m_objectMenu.activeSelf);
 		}
 
 		public void DebugResetHotel()
@@ -32,7 +23,7 @@ namespace Goth
 		}
 
 		/// <summary>
-		/// Moves the renovation's start back by its duration, so its timer reads zero.
+		/// Moves the renovation's start back by its duration, so its time has run out.
 		/// </summary>
 		public void DebugFastForwardRenovation()
 		{

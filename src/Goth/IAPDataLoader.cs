@@ -1,7 +1,7 @@
 namespace Goth
 {
 	/// <summary>
-	/// The loader that GothGlobalDirector pairs with IAPData; no job reads store data from it.
+	/// The loader that GothGlobalDirector pairs with IAPData; nothing reads store data through it.
 	/// </summary>
 	public sealed class IAPDataLoader
 	{

@@ -19,7 +19,6 @@ namespace Goth
 		[SerializeField] private int m_levelNumber = 1;
 		[SerializeField] private PlayerType m_playerType = PlayerType.Hank;
 
-		private LevelController m_levelController;
 		private AudioService m_audioService;
 
 		protected override void AddServicesAndFactories()
@@ -38,12 +37,12 @@ namespace Goth
 			LevelData levelData = levelDataLoader.GetItem(m_levelNumber.ToString());
 			PlayerController player = Singleton<LevelManager>.Instance.Player.GetComponent<PlayerController>();
 
-			m_levelController = new LevelController(this, levelData, player, m_playerType, m_levelUIController);
-			GetService<ObjectivesService>().Initialise(levelData, m_levelController, GetService<LevelTimeService>());
+			LevelController levelController = new LevelController(this, levelData, player, m_levelUIController);
+			GetService<ObjectivesService>().Initialise(levelData, GetService<LevelTimeService>());
 
 			m_levelUIController.Initialise(this);
-			m_levelUIController.InitialiseLate(this, m_levelController, m_inputManager, levelData, m_playerType);
-			m_levelController.Initialise();
+			m_levelUIController.InitialiseLate(this, levelController, m_inputManager, levelData, m_playerType);
+			levelController.Initialise();
 		}
 
 		/// <summary>

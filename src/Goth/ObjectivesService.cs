@@ -11,12 +11,12 @@ namespace Goth
 	{
 		private readonly List<ISubObjective> m_objectives = new List<ISubObjective>();
 
-		public void Initialise(LevelData levelData, LevelController levelController, LevelTimeService timeService)
+		public void Initialise(LevelData levelData, LevelTimeService timeService)
 		{
 			BankAccount levelAccount = GlobalDirector.Service<BankService>().GetAccount("LevelAccount");
 
 			m_objectives.Clear();
-			m_objectives.Add(new SubObjectiveEndLevel(levelController));
+			m_objectives.Add(new SubObjectiveEndLevel());
 
 			if (levelData.m_targetScore > 0)
 			{

@@ -68,10 +68,7 @@ namespace Goth
 
 		private void OnResume(AppLifeCycleResumeState resumeState)
 		{
-			if (OnNewEngagementState != null)
-			{
-				OnNewEngagementState();
-			}
+			OnNewEngagementState.SafeInvoke();
 		}
 	}
 }

@@ -1,20 +1,14 @@
 namespace Goth
 {
 	/// <summary>
-	/// Reach the end of the level; it has no target to show.
+	/// Reach the end of the level; it has no target to show. Its panel shows only while the level
+	/// is played (the pause screen, the death hint), so the end is not reached yet.
 	/// </summary>
 	public sealed class SubObjectiveEndLevel : ISubObjective
 	{
-		private readonly LevelController m_levelController;
-
-		public SubObjectiveEndLevel(LevelController levelController)
-		{
-			m_levelController = levelController;
-		}
-
 		public bool IsCompleted()
 		{
-			return m_levelController.IsLevelComplete();
+			return false;
 		}
 
 		public string GetTargetString()

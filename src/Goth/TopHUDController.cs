@@ -48,10 +48,7 @@ namespace Goth
 
 		private void Update()
 		{
-			if (m_levelAccount != null)
-			{
-				Refresh();
-			}
+			Refresh();
 		}
 
 		private void Refresh()

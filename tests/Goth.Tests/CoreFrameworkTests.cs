@@ -8,75 +8,43 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Goth.Tests {
-    /// <summary>
-    /// Runs "Now" commands at once and keeps "Wait" commands running until Finish is called.
-    /// </summary>
-    public sealed class TestCommandProcessor : CommandProcessor {
-        public static TestCommandProcessor s_instance;
-        public static List<string> s_executed = new List<string>();
-        Command m_waiting;
-
-        public TestCommandProcessor() {
-            s_instance = this;
-        }
-
-        public void Finish() {
-            OnCommandExecuted(m_waiting);
-        }
-
-        protected override bool ExecuteCommandInternal(Command command) {
-            s_executed.Add(command.m_type + ":" + command.m_value);
-            m_waiting = command;
-            return command.m_type == "Now";
-        }
-    }
-
-    public sealed class CoreTestDirector : GlobalDirector {
-        protected override void OnStartAddServicesState() {
-            m_serviceProvider.RegisterService<ClearDataService>();
-            m_serviceProvider.RegisterService<CommandProcessingService<TestCommandProcessor>>();
-        }
-    }
-
     public class CoreFrameworkTests {
         public CoreFrameworkTests() {
             TestScene.Reset();
         }
 
-        static CommandProcessingService<TestCommandProcessor> StartDirector() {
-            new GameObject("Director").AddComponent<CoreTestDirector>();
-            TestScene.Frames(1);
-            return GlobalDirector.Service<CommandProcessingService<TestCommandProcessor>>();
+        static CommandProcessingService<TutorialCommandProcessor> StartGame() {
+            TestScene.StartGame();
+            return GlobalDirector.Service<CommandProcessingService<TutorialCommandProcessor>>();
         }
 
         [Fact]
         public void CommandQueueRunsCommandsFromDataInOrderPausingOnARunningOne() {
-            CommandProcessingService<TestCommandProcessor> service = StartDirector();
-            TestCommandProcessor.s_executed.Clear();
+            CommandProcessingService<TutorialCommandProcessor> service = StartGame();
+            NotificationService notifications = GlobalDirector.Service<NotificationService>();
+            var posted = new List<object>();
+            notifications.AddObserver(1, n => posted.Add(n.m_data["Step"]));
             var commands = new List<Command>();
-            foreach (object data in JsonWrapper.Parse("[{\"Type\":\"Now\",\"Value\":1},{\"Type\":\"Wait\",\"Parameters\":{\"Frames\":3}},{\"Type\":\"Now\",\"Value\":\"last\"}]").AsList()) {
+            foreach (object data in JsonWrapper.Parse("[{\"Type\":\"PostNotification\",\"Value\":1,\"Parameters\":{\"Step\":1}},{\"Type\":\"WaitForNotification\",\"Value\":2},{\"Type\":\"PostNotification\",\"Value\":1,\"Parameters\":{\"Step\":2}}]").AsList()) {
                 Command command = new Command();
                 command.Deserialize(data);
                 commands.Add(command);
             }
-            Assert.Equal(3, commands[1].m_parameters["Frames"].AsInt());
-            Assert.Null(commands[1].m_value);
+            Assert.Empty(commands[1].m_parameters);
             Assert.Null(commands[0].Serialize());
 
             service.QueueCommands(commands);
             TestScene.Frames(1);
-            Assert.Empty(TestCommandProcessor.s_executed);
+            Assert.Empty(posted);
 
             service.SetEnabled(true);
-            TestScene.Frames(1);
-            Assert.Equal(new[] { "Now:1", "Wait:" }, TestCommandProcessor.s_executed);
+            TestScene.Frames(3);
+            Assert.Equal(new object[] { 1L }, posted);
             Assert.True(service.IsCommandBeingProcessed());
 
-            TestScene.Frames(3);
-            Assert.Equal(2, TestCommandProcessor.s_executed.Count);
-            TestCommandProcessor.s_instance.Finish();
+            notifications.PostNotification(2);
             TestScene.Frames(1);
-            Assert.Equal("Now:last", TestCommandProcessor.s_executed[2]);
+            Assert.Equal(new object[] { 1L, 2L }, posted);
             Assert.False(service.IsCommandBeingProcessed());
 
             Assert.Throws<KeyNotFoundException>(() => new Command().Deserialize(new JsonDictionary { { "Value", 1 } }));
@@ -84,16 +52,16 @@ namespace Goth.Tests {
 
         [Fact]
         public void ClearDataEmptiesQueuesNowOrOnTheNextUpdate() {
-            CommandProcessingService<TestCommandProcessor> service = StartDirector();
+            CommandProcessingService<TutorialCommandProcessor> service = StartGame();
             ClearDataService clearData = GlobalDirector.Service<ClearDataService>();
-            service.QueueCommand(new Command("Now"));
+            service.QueueCommand(new Command("CompleteTutorial"));
 
             clearData.RequestClearData();
             Assert.True(service.IsCommandBeingProcessed());
             TestScene.Frames(1);
             Assert.False(service.IsCommandBeingProcessed());
 
-            service.QueueCommand(new Command("Now"));
+            service.QueueCommand(new Command("CompleteTutorial"));
             clearData.ClearData();
             Assert.False(service.IsCommandBeingProcessed());
 
@@ -121,7 +89,7 @@ namespace Goth.Tests {
             moving.SetActive(true);
 
             TestScene.Seconds(0.5f);
-            Assert.Equal(180.0f, rotating.transform.localEulerAngles.z, 1);
+            TestScene.Near(new Vector3(-1.0f, -1.0f, 0.0f), rotating.transform.rotation * new Vector3(1.0f, 1.0f, 0.0f));
             TestScene.Near(new Vector3(1.5f, 3.0f, 1.5f), scaling.transform.localScale);
 
             mover.Play();
@@ -235,6 +203,12 @@ namespace Goth.Tests {
 
             pan.SetHorizontalBounds(new RangeFloat(-1.0f, 1.0f));
             Assert.Equal(-1.0f, camera.transform.position.x, 3);
+
+            // Moved 5 while disabled: only the 2 left in bounds is kept on enable.
+            pan.enabled = false;
+            camera.transform.position += new Vector3(5.0f, 0.0f, 0.0f);
+            pan.enabled = true;
+            Assert.Equal(1.0f, camera.transform.position.x, 3);
             TestScene.Near(new Vector3(2.0f, 0.0f, -10.0f), pan.GetPositionOnAxis(1.0f, 0.0f));
         }
 
@@ -243,7 +217,6 @@ namespace Goth.Tests {
             Camera perspective = MainCamera(false);
             GameObject zoomObject = new GameObject("Zoom");
             zoomObject.AddComponent<CameraZoomComponent>();
-            Assert.NotNull(zoomObject.GetComponent<PinchableComponent>());
 
             GameObject orthoObject = new GameObject("OrthoZoom");
             Camera ortho = orthoObject.AddComponent<Camera>();

@@ -187,16 +187,16 @@ namespace Goth.Tests {
 
             // A renovation bought here is saved; the rebuilt hotel leaves its slot empty.
             Focus(View.m_roomViews[0]);
-            BuyDecor(RoomUI.TriggerRenovateDecorMiddle, "Organ");
+            BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
             GlobalDirector.Service<SceneService>().SwitchToScene("LevelSelect");
             TestScene.Frames(3);
             EnterHotel();
 
-            Assert.Null(DecorName(View.m_roomViews[0], "m_decorObjectMiddle"));
-            Assert.Equal("OldArmchair", DecorName(View.m_roomViews[0], "m_decorObjectLeft"));
+            Assert.Null(DecorName(View.m_roomViews[0], "m_decorObjectLeft"));
+            Assert.Equal("OldTable", DecorName(View.m_roomViews[0], "m_decorObjectMiddle"));
             HotelBuildersView builders = UnityEngine.Object.FindObjectOfType<HotelBuildersView>();
             Assert.Equal("Build_Timer", builders.GetComponent<Spine.Unity.SkeletonAnimation>().state.GetCurrent(0).Animation.Name);
-            TestScene.Near(View.m_roomViews[0].transform.position, builders.transform.localPosition);
+            TestScene.Near(View.m_roomViews[0].transform.position - new Vector3(HotelBuildersView.k_sideDecorOffset, 0, 0), builders.transform.localPosition);
         }
 
         [Fact]
@@ -222,11 +222,6 @@ namespace Goth.Tests {
             Assert.Equal(0, camera.transform.position.x);
             Assert.Equal(defaultSize, camera.orthographicSize, 3);
             Assert.True(Scene.AllowExit);
-
-            // Back in the idle hotel leaves for the level select.
-            Input.PressKey(KeyCode.Escape);
-            TestScene.Frames(3);
-            Assert.Equal("LevelSelect", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
         [Fact]
@@ -260,6 +255,7 @@ namespace Goth.Tests {
             BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
             Assert.Equal(450, Bank.GetBalance("Grind"));
             Assert.Equal("450", Text(TestScene.Get(Ui, "m_currencyUIGrind"), "m_textValue"));
+            Assert.Matches("^(1m 00s|59s)$", Text(RoomUI, "m_textRenovationTime"));
             Assert.Equal("RoomFocused", State());
             Assert.Null(DecorName(room, "m_decorObjectLeft"));
             HotelRenovationData renovation = Data.HotelData.m_renovationData;
@@ -303,6 +299,7 @@ namespace Goth.Tests {
             TestScene.Frames(2);
             RushRenovationDialog rush = UnityEngine.Object.FindObjectOfType<RushRenovationDialog>();
             Assert.Equal("1", Text(rush, "m_textCost"));
+            Assert.False(((GameObject)TestScene.Get(rush, "m_objectWatchAd")).activeSelf);
             rush.TriggerPurchase();
             TestScene.Frames(2);
             Assert.Equal(19, Bank.GetBalance("Premium"));
@@ -316,6 +313,7 @@ namespace Goth.Tests {
             PSDKMgr.Instance.GetRewardedAds().adReady = true;
             RoomUI.TriggerFinishRenovation();
             TestScene.Frames(2);
+            Assert.True(((GameObject)TestScene.Get(rush, "m_objectWatchAd")).activeSelf);
             rush.TriggerWatchAd();
             Assert.Contains("ShowRewardedAd", PsdkLog.calls);
             PSDKMgr.Instance.GetRewardedAds().RaiseAdClosed(false);

@@ -10,8 +10,8 @@ using Xunit;
 
 namespace Goth.Tests {
     /// <summary>
-    /// A level's UI, started as the level scene starts it: its director, its UI root, the Corgi
-    /// input manager and level manager with the player.
+    /// A level's UI, started as the level scene starts it: its director, its UI root with the top
+    /// HUD, the Corgi input manager and level manager with the player.
     /// </summary>
     public class LevelTests {
         LevelLocalDirector m_director;
@@ -19,7 +19,6 @@ namespace Goth.Tests {
         LevelController m_level;
         GothInputManager m_input;
         GameObject m_controls;
-        Character m_character;
         BankAccount m_levelAccount;
         BankAccount m_playerAccount;
 
@@ -32,22 +31,37 @@ namespace Goth.Tests {
             m_playerAccount = bank.GetAccount("DefaultPlayerBank");
         }
 
+        static GameObject Child(GameObject parent, string name) {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
         void StartLevel(int levelNumber) {
             SceneManager.LoadScene("Level");
             GameObject player = TestScene.Inactive("Player");
-            m_character = player.AddComponent<Character>();
-            m_character._health = player.AddComponent<Health>();
-            m_character._health.CurrentHealth = 3;
-            TestScene.Set(player.AddComponent<PlayerController>(), "m_character", m_character);
+            Character character = player.AddComponent<Character>();
+            character._health = player.AddComponent<Health>();
+            character._health.CurrentHealth = 3;
+            TestScene.Set(player.AddComponent<PlayerController>(), "m_character", character);
             player.SetActive(true);
-            new GameObject("LevelManager").AddComponent<LevelManager>().Player = m_character;
+            new GameObject("LevelManager").AddComponent<LevelManager>().Player = character;
 
             GameObject input = TestScene.Inactive("InputManager");
             m_controls = new GameObject("Controls");
             m_input = TestScene.Set(input.AddComponent<GothInputManager>(), "m_mobileControls", m_controls);
             input.SetActive(true);
 
-            m_ui = Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/Level/LevelUI")).GetComponent<LevelUIController>();
+            GameObject ui = TestScene.Inactive("LevelUI");
+            TopHUDController hud = Child(ui, "TopHUD").AddComponent<TopHUDController>();
+            foreach (string text in new[] { "Level", "Health", "Score", "Grind", "Heads", "Time" }) {
+                TestScene.Set(hud, "m_text" + text, Child(hud.gameObject, text).AddComponent<TextMeshProUGUI>());
+            }
+            TestScene.Set(hud, "m_portraits", Child(hud.gameObject, "Portraits").transform);
+            m_ui = TestScene.Set(ui.AddComponent<LevelUIController>(), "m_topHUDController", hud);
+            TestScene.Set(m_ui, "m_backgroundObject", Child(ui, "Background"));
+            TestScene.Set(m_ui, "m_levelVignette", Child(ui, "Vignette"));
+            ui.SetActive(true);
             GameObject director = TestScene.Inactive("LevelLocalDirector");
             m_director = director.AddComponent<LevelLocalDirector>();
             TestScene.Set(m_director, "m_levelUIController", m_ui);
@@ -55,7 +69,7 @@ namespace Goth.Tests {
             TestScene.Set(m_director, "m_levelNumber", levelNumber);
             director.SetActive(true);
             TestScene.Frames(1);
-            m_level = (LevelController)TestScene.Get(m_director, "m_levelController");
+            m_level = (LevelController)TestScene.Get(m_ui, "m_levelController");
         }
 
         void Play() {
@@ -216,14 +230,14 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void DeathShowsAHintThenReviveOrGiveUpToTheFailedScreen() {
+        public void DeathShowsAHintAfterADelayAndTheFailedScreenReplacesIt() {
             var shown = new List<uint>();
             GlobalDirector.Service<NotificationService>().AddObserver(NotificationID.DEATH_SCREEN_SHOWN, n => shown.Add(NotificationID.DEATH_SCREEN_SHOWN));
             StartLevel(2);
             Play();
             DeathUIController death = m_ui.DeathUIController;
 
-            m_character._health.CurrentHealth = 0;
+            m_ui.TriggerDeathUI(10);
             TestScene.Seconds(0.3f);
             Assert.False(Active(death, "Panel"));
             TestScene.Seconds(0.5f);
@@ -232,15 +246,7 @@ namespace Goth.Tests {
             Assert.Single(death.GetComponentsInChildren<SubObjectivePanelView>());
             Assert.Single(shown);
 
-            death.TriggerRevive();
-            Assert.Equal(10, m_playerAccount.GetBalance("Premium"));
-            Assert.Equal(3.0f, m_character._health.CurrentHealth);
-            Assert.False(Active(death, "Panel"));
-            Assert.True(m_level.IsGameplayState());
-
-            m_character.ConditionState.CurrentState = CharacterStates.CharacterConditions.Dead;
-            TestScene.Seconds(1.0f);
-            death.TriggerGiveUp();
+            m_ui.TriggerFailedUI(PlayerType.Hank, m_level.GetPlayer(), true);
             FailedUIController failed = m_ui.FailedUIController;
             Assert.True(Active(failed, "Panel"));
             Assert.False(Active(death, "Panel"));
@@ -248,33 +254,10 @@ namespace Goth.Tests {
             Assert.False(Active(failed, "Panel/Portraits/Wendy"));
             Assert.False(Active(failed, "Panel/RetryCost"));
             Assert.False(m_ui.GetComponentInChildren<TopHUDController>(true).gameObject.activeSelf);
-
-            ExpectLevelSelect();
-            failed.TriggerQuit();
-            AssertEnteredLevelSelect();
         }
 
         [Fact]
-        public void ReviveWithoutPremiumOpensTheStoreAndRetryWithoutEnergyToo() {
-            StartLevel(4);
-            Play();
-            m_playerAccount.Withdraw("Premium", m_playerAccount.GetBalance("Premium"));
-            m_character._health.CurrentHealth = 0;
-            TestScene.Seconds(1.0f);
-            m_ui.DeathUIController.TriggerRevive();
-            Assert.Contains("ShowStore:Premium", TabTale.PsdkLog.calls);
-            Assert.False(m_level.IsGameplayState());
-
-            BankAccount energy = GlobalDirector.Service<EnergyService>().m_bankAccount;
-            energy.Withdraw("Energy", energy.GetBalance("Energy"));
-            m_ui.DeathUIController.TriggerGiveUp();
-            Assert.True(Active(m_ui.FailedUIController, "Panel/RetryCost"));
-            m_ui.FailedUIController.TriggerRetry();
-            Assert.Contains("ShowStore:Energy", TabTale.PsdkLog.calls);
-        }
-
-        [Fact]
-        public void DebugMenuPausesGrantsScoreAndCloses() {
+        public void DebugMenuPausesAndCloses() {
             StartLevel(1);
             Play();
             DebugMenuUIController debug = View<DebugMenuUIController>("m_debugMenuView");
@@ -282,11 +265,6 @@ namespace Goth.Tests {
             Assert.True(debug.gameObject.activeSelf);
             Assert.Equal("Level1", Text(debug, "LevelName"));
             Assert.Equal(0.0f, Time.timeScale);
-
-            debug.TriggerAddScore();
-            debug.TriggerAddShrunkenHead();
-            Assert.Equal(1000, m_levelAccount.GetBalance("Score"));
-            Assert.Equal(1, m_levelAccount.GetBalance("ShrunkenHead"));
 
             debug.TriggerClose();
             Assert.False(debug.gameObject.activeSelf);
@@ -306,7 +284,7 @@ namespace Goth.Tests {
             m_levelAccount.Deposit("Grind", 30);
             TestScene.Seconds(1.0f);
 
-            m_level.OnLevelComplete();
+            m_ui.TriggerSuccessUI(m_director, 5, () => Vector2.zero);
             Assert.False(m_input.InputDetectionActive);
             GameObject success = (GameObject)TestScene.Get(m_ui, "m_successUIObject");
             Assert.True(success.activeSelf);
@@ -343,7 +321,7 @@ namespace Goth.Tests {
             m_levelAccount.Deposit("Score", 100);
             TestScene.Seconds(80.0f);
 
-            m_level.OnLevelComplete();
+            m_ui.TriggerSuccessUI(m_director, 2, () => Vector2.zero);
             TestScene.Seconds(1.1f);
             Transform success = ((GameObject)TestScene.Get(m_ui, "m_successUIObject")).transform;
             SuccessAnimationCallbacks callbacks = success.GetComponentInChildren<SuccessAnimationCallbacks>();

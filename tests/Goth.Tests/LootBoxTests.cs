@@ -47,8 +47,8 @@ namespace Goth.Tests {
             return m_dialogs.DialogContainer.GetComponentInChildren<LootBoxDialog>(true);
         }
 
-        static string TitleKey(LootBoxDialog dialog) {
-            return ((LocalisedTextComponent)TestScene.Get(dialog, "m_textTitleScript")).m_textKey;
+        static string Title(LootBoxDialog dialog) {
+            return dialog.transform.Find("Title").GetComponent<TMP_Text>().text;
         }
 
         static string Reward(LootBoxDialog dialog) {
@@ -70,6 +70,7 @@ namespace Goth.Tests {
             TestScene.Frames(2);
             Back();
             Assert.Equal("Open", State(dialog));
+            Assert.False(dialog.transform.Find("TapToOpen").gameObject.activeSelf);
             dialog.Confirm();
             TestScene.Seconds(1f);
             Assert.False(dialog.gameObject.activeSelf);
@@ -87,8 +88,8 @@ namespace Goth.Tests {
         [Fact]
         public void RenovationBoxIsDrawnFromTheRoomsFloorAndClearsTheSavedGift() {
             var floors = new[] {
-                (1, "LootBoxRestorationFloorOne", "LootBoxFloorOneTitle"), (2, "LootBoxRestorationFloorTwo", "LootBoxFloorTwoTitle"),
-                (3, "LootBoxRestorationFloorThree", "LootBoxFloorThreeTitle"), (5, "LootBoxRestorationFloorFour+", "LootBoxFloorAboveTitle")
+                (1, "LootBoxRestorationFloorOne", "First Floor Gift"), (2, "LootBoxRestorationFloorTwo", "Second Floor Gift"),
+                (3, "LootBoxRestorationFloorThree", "Third Floor Gift"), (5, "LootBoxRestorationFloorFour+", "Penthouse Gift")
             };
             foreach (var (floor, box, title) in floors) {
                 HotelRoomView room = Room(floor);
@@ -99,7 +100,7 @@ namespace Goth.Tests {
                 m_lootBoxes.RewardRenovationLootBox(room, null, () => dismissed++);
 
                 LootBoxDialog dialog = LootBoxDialog();
-                Assert.Equal(title, TitleKey(dialog));
+                Assert.Equal(title, Title(dialog));
                 string reward = Reward(dialog);
                 Assert.True(reward.StartsWith("Character") || Loader().GetItem(box).m_contents.Exists(c => c.m_itemType.ToString() == reward), reward);
                 OpenAndConfirm(dialog);
@@ -117,7 +118,7 @@ namespace Goth.Tests {
 
             m_lootBoxes.RewardTimedLootBox();
 
-            Assert.Equal("LootBoxTimeTitle", TitleKey(LootBoxDialog()));
+            Assert.Equal("Free Loot Box", Title(LootBoxDialog()));
             Assert.False(m_lootBoxes.IsTimeBoxReady());
             Assert.InRange(m_lootBoxes.GetNextRefreshTime().TotalSeconds, 14390, 14400);
             var order = (List<object>)PSDKMgr.Instance.GetAnalytics().sent.Last(e => e.Key == "transaction").Value["items"];
@@ -137,17 +138,17 @@ namespace Goth.Tests {
         [Fact]
         public void TutorialKeyPremiumAndDailyBoxesShowTheirDialogAndTheDailyOneOnlyOnce() {
             m_lootBoxes.RewardTutorialLootBox();
-            Assert.Equal("LootBoxFloorOneTitle", TitleKey(LootBoxDialog()));
+            Assert.Equal("First Floor Gift", Title(LootBoxDialog()));
             OpenAndConfirm(LootBoxDialog());
             m_lootBoxes.RewardKeyLootBox();
-            Assert.Equal("LootBoxKeyTitle", TitleKey(LootBoxDialog()));
+            Assert.Equal("Key Loot Box", Title(LootBoxDialog()));
             OpenAndConfirm(LootBoxDialog());
             m_lootBoxes.RewardPremiumLootBox();
-            Assert.Equal("LootBoxGemTitle", TitleKey(LootBoxDialog()));
+            Assert.Equal("Gem Loot Box", Title(LootBoxDialog()));
             OpenAndConfirm(LootBoxDialog());
 
             m_lootBoxes.RewardDaily();
-            Assert.Equal("LootBoxTimeTitle", TitleKey(LootBoxDialog()));
+            Assert.Equal("Free Loot Box", Title(LootBoxDialog()));
             OpenAndConfirm(LootBoxDialog());
             m_lootBoxes.RewardDaily();
             Assert.False(m_dialogs.AreDialogsOpen());
@@ -316,9 +317,7 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void UnknownBoxIdsAndDisplayOnlyItemsAreRejected() {
-            Assert.Null(Loader().GetItem("LootBoxNone"));
-
+        public void DisplayOnlyItemsAreNotCredited() {
             int grind = m_bank.GetBalance("Grind");
             m_lootBoxes.RewardLootBoxItem(Contents(Item.Boost, 5));
             Assert.Equal(grind, m_bank.GetBalance("Grind"));

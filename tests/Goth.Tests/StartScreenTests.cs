@@ -136,20 +136,20 @@ namespace Goth.Tests {
             TestScene.Near(new Vector3(5, 1, -10), view.HighlightCamera.transform.position);
 
             var events = new List<string>();
-            service.PointerDown += e => events.Add("down");
-            service.PointerUp += e => events.Add("up");
-            service.PointerClick += e => events.Add("click");
+            view.InputCapture.PointerDown += e => events.Add("down");
+            view.InputCapture.PointerUp += e => events.Add("up");
+            view.InputCapture.PointerClick += e => events.Add("click");
             PointerEventData pointer = new PointerEventData(null);
             view.InputCapture.OnPointerDown(pointer);
             view.InputCapture.OnPointerUp(pointer);
             view.InputCapture.OnPointerClick(pointer);
             Assert.Equal(new[] { "down", "up", "click" }, events);
 
-            // A perspective camera cannot be mirrored: the hidden overlay stays hidden.
-            service.Hide();
+            // A perspective camera cannot be mirrored: the overlay keeps the last one's view.
             target.orthographic = false;
-            service.Show(target);
-            Assert.False(view.gameObject.activeSelf);
+            target.orthographicSize = 3.0f;
+            Assert.Same(view, service.Show(target));
+            Assert.Equal(7.0f, view.HighlightCamera.orthographicSize);
         }
 
         [Fact]

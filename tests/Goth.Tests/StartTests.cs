@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -33,8 +34,6 @@ namespace Goth.Tests {
             Assert.IsType<GothSceneService>(GlobalDirector.Service<SceneService>());
             Assert.IsType<GothBankService>(GlobalDirector.Service<BankService>());
             Assert.IsType<GothTimeService>(GlobalDirector.Service<TimeService>());
-            Assert.NotNull(GlobalDirector.Service<CommandProcessingService<TutorialCommandProcessor>>());
-            Assert.NotNull(GlobalDirector.Service<RateService>());
             Assert.IsType<LootBoxDataLoader>(GlobalDirector.Service<MetadataService>().GetLoader<LootBoxData>());
             Assert.Contains("Setup", PsdkLog.calls);
 
@@ -158,11 +157,14 @@ namespace Goth.Tests {
             try {
                 ads.ShowRewardedAd(AdsService.AdType.RushBuild, results.Add);
                 Assert.Single(results);
+                psdkAds.RaiseAdClosed(false);
+                Assert.False(ads.IsAdTypeRegenerating(AdsService.AdType.RushBuild));
+                ads.ShowRewardedAd(AdsService.AdType.RushBuild, results.Add);
                 psdkAds.RaiseAdClosed(true);
             } finally {
                 psdkAds.adReady = false;
             }
-            Assert.Equal(new[] { false, true }, results);
+            Assert.Equal(new[] { false, false, true }, results);
             Assert.True(ads.IsAdTypeRegenerating(AdsService.AdType.RushBuild));
         }
 
@@ -185,6 +187,40 @@ namespace Goth.Tests {
                 psdkLocations.readyLocations.Clear();
             }
             Assert.Equal(2, completed);
+        }
+
+        [Fact]
+        public void RateUsIsShownOnceWhenSatisfactionFirstReachesItsThreshold() {
+            TestScene.StartGame();
+            RateService rate = GlobalDirector.Service<RateService>();
+            LocationManager psdkLocations = PSDKMgr.Instance.GetLocationManager();
+            psdkLocations.readyLocations.Add("rateUs");
+            try {
+                rate.AddLargeSatisfaction();
+                for (int i = 0; i < 4; ++i) {
+                    rate.AddSmallSatisfaction();
+                }
+                Assert.DoesNotContain("ShowInterstitial:rateUs", PsdkLog.calls);
+                rate.AddSmallSatisfaction();
+                rate.AddLargeSatisfaction();
+            } finally {
+                psdkLocations.readyLocations.Clear();
+            }
+            Assert.Single(PsdkLog.calls, "ShowInterstitial:rateUs");
+        }
+
+        [Theory]
+        [InlineData("ru-RU", true)]
+        [InlineData("fr-FR", false)]
+        public void OnlyACyrillicLanguageGetsTheCyrillicFont(string locale, bool cyrillic) {
+            CultureInfo culture = CultureInfo.CurrentUICulture;
+            try {
+                CultureInfo.CurrentUICulture = new CultureInfo(locale);
+                TestScene.StartGame();
+            } finally {
+                CultureInfo.CurrentUICulture = culture;
+            }
+            Assert.Equal(cyrillic, GlobalDirector.Service<LanguageService>().GetCyrillicFont() != null);
         }
     }
 }
