@@ -10,6 +10,8 @@ namespace TabTale {
     /// <summary>What the PSDK stand-in was asked to do, in order.</summary>
     public static class PsdkLog {
         public static readonly List<string> calls = new List<string>();
+
+        static PsdkLog() { Engine.OnReset += calls.Clear; }
     }
 }
 
@@ -18,6 +20,7 @@ namespace TabTale.Plugins.PSDK {
 
     public sealed class PsdkEventSystem {
         static PsdkEventSystem s_instance;
+        static PsdkEventSystem() { Engine.OnReset += () => s_instance = null; }
         public static PsdkEventSystem Instance { get { return s_instance ?? (s_instance = new PsdkEventSystem()); } }
 
         public event Action onSplashRemoved;
@@ -88,6 +91,7 @@ namespace TabTale.Plugins.PSDK {
 
     public sealed class PSDKMgr {
         static PSDKMgr s_instance;
+        static PSDKMgr() { Engine.OnReset += () => s_instance = null; }
         public static PSDKMgr Instance { get { return s_instance ?? (s_instance = new PSDKMgr()); } }
 
         readonly NativeCampaign m_nativeCampaign = new NativeCampaign();

@@ -24,7 +24,6 @@ namespace Goth.Tests {
             TestScene.Reset();
             Screen.width = 1920;
             Screen.height = 1080;
-            PSDKMgr.Instance.GetRewardedAds().adReady = false;
             TestScene.StartGame();
         }
 

@@ -16,8 +16,6 @@ namespace Goth.Tests {
 
         public LevelSelectTests() {
             TestScene.Reset();
-            PsdkLog.calls.Clear();
-            PSDKMgr.Instance.GetRewardedAds().adReady = false;
             TestScene.StartGame();
         }
 

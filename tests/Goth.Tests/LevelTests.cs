@@ -24,7 +24,6 @@ namespace Goth.Tests {
 
         public LevelTests() {
             TestScene.Reset();
-            TabTale.PsdkLog.calls.Clear();
             TestScene.StartGame();
             BankService bank = GlobalDirector.Service<BankService>();
             m_levelAccount = bank.GetAccount("LevelAccount");

@@ -19,7 +19,6 @@ namespace Goth.Tests {
 
         public StartScreenTests() {
             TestScene.Reset();
-            PsdkLog.calls.Clear();
         }
 
         public void Dispose() {

@@ -15,7 +15,6 @@ namespace Goth.Tests {
     public class StartTests {
         public StartTests() {
             TestScene.Reset();
-            PsdkLog.calls.Clear();
         }
 
         static BankAccount PlayerBank() {
@@ -154,16 +153,12 @@ namespace Goth.Tests {
             Assert.Equal(new[] { false }, results);
 
             psdkAds.adReady = true;
-            try {
-                ads.ShowRewardedAd(AdsService.AdType.RushBuild, results.Add);
-                Assert.Single(results);
-                psdkAds.RaiseAdClosed(false);
-                Assert.False(ads.IsAdTypeRegenerating(AdsService.AdType.RushBuild));
-                ads.ShowRewardedAd(AdsService.AdType.RushBuild, results.Add);
-                psdkAds.RaiseAdClosed(true);
-            } finally {
-                psdkAds.adReady = false;
-            }
+            ads.ShowRewardedAd(AdsService.AdType.RushBuild, results.Add);
+            Assert.Single(results);
+            psdkAds.RaiseAdClosed(false);
+            Assert.False(ads.IsAdTypeRegenerating(AdsService.AdType.RushBuild));
+            ads.ShowRewardedAd(AdsService.AdType.RushBuild, results.Add);
+            psdkAds.RaiseAdClosed(true);
             Assert.Equal(new[] { false, false, true }, results);
             Assert.True(ads.IsAdTypeRegenerating(AdsService.AdType.RushBuild));
         }
@@ -179,13 +174,9 @@ namespace Goth.Tests {
             Assert.Equal(1, completed);
 
             psdkLocations.readyLocations.Add(InterstitialLocation.FAIL);
-            try {
-                locations.TryShowLocation(InterstitialLocation.FAIL, () => ++completed);
-                Assert.Equal(1, completed);
-                psdkLocations.RaiseLocationClosed(InterstitialLocation.FAIL);
-            } finally {
-                psdkLocations.readyLocations.Clear();
-            }
+            locations.TryShowLocation(InterstitialLocation.FAIL, () => ++completed);
+            Assert.Equal(1, completed);
+            psdkLocations.RaiseLocationClosed(InterstitialLocation.FAIL);
             Assert.Equal(2, completed);
         }
 
@@ -195,17 +186,13 @@ namespace Goth.Tests {
             RateService rate = GlobalDirector.Service<RateService>();
             LocationManager psdkLocations = PSDKMgr.Instance.GetLocationManager();
             psdkLocations.readyLocations.Add("rateUs");
-            try {
-                rate.AddLargeSatisfaction();
-                for (int i = 0; i < 4; ++i) {
-                    rate.AddSmallSatisfaction();
-                }
-                Assert.DoesNotContain("ShowInterstitial:rateUs", PsdkLog.calls);
+            rate.AddLargeSatisfaction();
+            for (int i = 0; i < 4; ++i) {
                 rate.AddSmallSatisfaction();
-                rate.AddLargeSatisfaction();
-            } finally {
-                psdkLocations.readyLocations.Clear();
             }
+            Assert.DoesNotContain("ShowInterstitial:rateUs", PsdkLog.calls);
+            rate.AddSmallSatisfaction();
+            rate.AddLargeSatisfaction();
             Assert.Single(PsdkLog.calls, "ShowInterstitial:rateUs");
         }
 
