@@ -227,8 +227,9 @@ namespace Goth.Tests {
             Assert.Equal("Daily Reward", Text(offer, "Title"));
             Assert.True(Active(offer, "Confirm/Free"));
 
+            DateTime before = DateTime.Now;
             offer.TriggerDismiss();
-            Assert.Equal(DateTime.Now.Date, DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("LastDailyReward"))).Date);
+            Assert.InRange(DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("LastDailyReward"))), before, DateTime.Now);
             TestScene.Frames(2);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<LootBoxDialog>());
             UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
