@@ -38,7 +38,7 @@ namespace UnityEngine.UI {
     }
 
     public class Button : Selectable {
-        public class ButtonClickedEvent : UnityEvent { }
+        [System.Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 

@@ -184,6 +184,9 @@ namespace Goth.Tests {
             Assert.Equal(time, m_director.GetService<LevelTimeService>().GetCurrentTime());
 
             m_ui.TogglePauseUI();
+            Assert.True(pause.gameObject.activeSelf);
+            TestScene.Seconds(0.3f);
+            Assert.False(pause.gameObject.activeSelf);
             Assert.Equal(1.0f, Time.timeScale);
             Assert.True(m_input.InputDetectionActive);
             Assert.True(m_controls.activeSelf);

@@ -71,7 +71,7 @@ namespace Goth.Tests {
             Back();
             Assert.Equal("Open", State(dialog));
             Assert.False(dialog.transform.Find("TapToOpen").gameObject.activeSelf);
-            dialog.Confirm();
+            TestScene.Press(dialog, "Contents");
             TestScene.Seconds(1f);
             Assert.False(dialog.gameObject.activeSelf);
         }
