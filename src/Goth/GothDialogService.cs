@@ -14,9 +14,6 @@ namespace Goth
 		private const string k_prefabPathLootBox = "Prefabs/Dialogs/LootBoxDialog";
 		private const string k_prefabPathSettings = "Prefabs/Dialogs/SettingsDialog";
 		private const string k_prefabPathSpecialOffer = "Prefabs/Dialogs/SpecialOfferDialog";
-		private const string k_prefabPathToolTip = "Prefabs/Dialogs/ToolTipDialog";
-		private const string k_prefabPathZoneUnlock = "Prefabs/Dialogs/ZoneUnlockDialog";
-		private const string k_prefabPathWrongCharacter = "Prefabs/Dialogs/WrongCharacterDialog";
 
 		/// <summary>
 		/// The audio service that the dialogs play through, set once the audio banks are loaded.
@@ -54,33 +51,6 @@ namespace Goth
 			SpecialOfferDialog dialog = GetDialog<SpecialOfferDialog>(k_prefabPathSpecialOffer);
 			dialog.m_levelSelectUI = levelSelectUI;
 			dialog.m_isForLootboxStore = isForLootboxStore;
-			PushDialog(dialog, Closed(dialog, null));
-			return dialog;
-		}
-
-		/// <summary>
-		/// Set up after the push, so that the tooltip is visible and can start its auto dismiss.
-		/// </summary>
-		public ToolTipDialog PushToolTipDialog(ToolTip toolTip)
-		{
-			ToolTipDialog dialog = GetDialog<ToolTipDialog>(k_prefabPathToolTip);
-			PushDialog(dialog, Closed(dialog, null));
-			dialog.SetupToolTipDialog(toolTip);
-			return dialog;
-		}
-
-		public ZoneUnlockDialog PushZoneUnlockDialog(string title, string body, int zoneNumber, Action confirmAction = null)
-		{
-			ZoneUnlockDialog dialog = GetDialog<ZoneUnlockDialog>(k_prefabPathZoneUnlock);
-			dialog.Refresh(title, body, zoneNumber, confirmAction);
-			PushDialog(dialog, Closed(dialog, null));
-			return dialog;
-		}
-
-		public WrongCharacterDialog PushWrongCharacterDialog(PlayerType playerType)
-		{
-			WrongCharacterDialog dialog = GetDialog<WrongCharacterDialog>(k_prefabPathWrongCharacter);
-			dialog.Refresh(playerType);
 			PushDialog(dialog, Closed(dialog, null));
 			return dialog;
 		}

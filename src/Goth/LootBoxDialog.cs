@@ -155,6 +155,7 @@ namespace Goth
 			m_rewards.Clear();
 
 			//setup headline
+			int floor = data.m_id.Contains("LootBoxRestorationFloor") ? LootBoxService.currentHighestFloor : 0;
 			if(data.m_id.Contains(k_keyKeys))
             {
 				m_lootBoxImageTimed.SetActive(false);
@@ -179,7 +180,7 @@ namespace Goth
 				m_textTitleScript.m_textKey = "LootBoxGemTitle";
 				m_textTitleScript.Refresh();
 			}
-			else if(LootBoxService.currentHighestFloor > 3)
+			else if(floor > 3)
             {
 				m_lootBoxImageTimed.SetActive(false);
 				m_lootBoxImageKeys.SetActive(false);
@@ -191,7 +192,7 @@ namespace Goth
 				m_textTitleScript.m_textKey = "LootBoxFloorAboveTitle";
 				m_textTitleScript.Refresh();
 			}
-			else if(LootBoxService.currentHighestFloor == 1 || data.m_id.Contains("LootBoxRestorationFloorOne"))
+			else if(floor == 1 || data.m_id.Contains("LootBoxRestorationFloorOne"))
             {
 				m_lootBoxImageTimed.SetActive(false);
 				m_lootBoxImageKeys.SetActive(false);
@@ -203,7 +204,7 @@ namespace Goth
 				m_textTitleScript.m_textKey = "LootBoxFloorOneTitle";
 				m_textTitleScript.Refresh();
 			}
-			else if(LootBoxService.currentHighestFloor == 2)
+			else if(floor == 2)
             {
 				m_lootBoxImageTimed.SetActive(false);
 				m_lootBoxImageKeys.SetActive(false);
@@ -215,7 +216,7 @@ namespace Goth
 				m_textTitleScript.m_textKey = "LootBoxFloorTwoTitle";
 				m_textTitleScript.Refresh();
 			}
-			else if(LootBoxService.currentHighestFloor == 3)
+			else if(floor == 3)
             {
 				m_lootBoxImageTimed.SetActive(false);
 				m_lootBoxImageKeys.SetActive(false);

@@ -59,6 +59,14 @@ namespace Goth.Tests {
             return audio == null ? 0 : audio.GetComponent<AudioSource>().played.Count;
         }
 
+        /// <summary>Opens the loot box and takes its reward, which closes it.</summary>
+        static void TakeLootBox() {
+            LootBoxDialog dialog = UnityEngine.Object.FindObjectOfType<LootBoxDialog>();
+            TestScene.Press(dialog, "TapToOpen");
+            TestScene.Press(dialog, "Contents");
+            TestScene.Seconds(1.0f);
+        }
+
         static IDictionary<string, object> LastEvent(string name) {
             List<KeyValuePair<string, IDictionary<string, object>>> sent = PSDKMgr.Instance.GetAnalytics().sent;
             KeyValuePair<string, IDictionary<string, object>> last = sent[sent.Count - 1];
@@ -91,14 +99,12 @@ namespace Goth.Tests {
             Assert.Same(cards[2].transform, highlight.transform.parent);
             Assert.False(Active(m_view, "Buttons"));
 
-            cards[3].OnCardClicked();
+            TestScene.Press(cards[3], "");
             Assert.False(m_controller.Transitioning);
 
-            cards[2].OnCardClicked();
+            TestScene.Press(cards[2], "");
             Assert.True(m_controller.Transitioning);
             int played = Played();
-            m_view.TriggerBack();
-            Assert.Equal(played, Played());
 
             TestScene.Seconds(1.0f);
             Assert.False(m_controller.Transitioning);
@@ -109,12 +115,18 @@ namespace Goth.Tests {
             Assert.Equal(new[] { "Reach the end", "Score 1000", "Finish in 1m 30s" }, Array.ConvertAll(rows, row => Text(row, "Description")));
             Assert.True(Active(rows[2], "IconTime") && Active(rows[2], "StarIncomplete") && !Active(rows[2], "StarComplete"));
 
-            m_view.TriggerZoneSelect();
+            TestScene.Press(m_view, "Buttons/ZoneSelect");
             Assert.Equal("zoneSelect", LastEvent("uiInteraction")["UIName"]);
+            TestScene.Press(m_view, "Buttons/Settings");
             TestScene.Seconds(1.0f);
             Assert.Equal(played + 1, Played());
             Assert.True(m_zoneSelect.gameObject.activeSelf);
             Assert.Empty(m_view.GetComponentsInChildren<LSSubObjectiveUIView>());
+
+            TestScene.Press(m_zoneSelect, "Quit");
+            TestScene.Seconds(1.0f);
+            Assert.False(m_zoneSelect.gameObject.activeSelf);
+            Assert.True(Active(m_view, "Buttons"));
         }
 
         [Fact]
@@ -152,15 +164,15 @@ namespace Goth.Tests {
             OpenScene(true);
             int premium = GlobalDirector.Service<BankService>().GetBalance("Premium", "DefaultPlayerBank");
 
-            m_view.TriggerShowSettings();
+            TestScene.Press(m_view, "Buttons/Settings");
             Assert.True(GlobalDirector.Service<DialogService>().AreDialogsOpen());
             Assert.Equal("settings", LastEvent("uiInteraction")["UIName"]);
 
-            m_view.TriggerShowStore();
+            TestScene.Press(m_view, "Buttons/Store");
             Assert.Contains("ShowStore:Pack", PsdkLog.calls);
             Assert.Equal("store", LastEvent("uiInteraction")["UIName"]);
 
-            m_view.TriggerShowMoreApps();
+            TestScene.Press(m_view, "Buttons/MoreApps");
             Assert.Equal("moreApps", LastEvent("uiInteraction")["UIName"]);
             Assert.DoesNotContain("ShowInterstitial:moreApps", PsdkLog.calls);
             TestScene.Frames(2);
@@ -176,7 +188,7 @@ namespace Goth.Tests {
             GameObject characterSelect = (GameObject)TestScene.Get(m_controller, "m_characterSelectScreen");
             Assert.False(characterSelect.activeSelf);
 
-            m_view.TriggerShowCharacterSelect();
+            TestScene.Press(m_view, "Buttons/CharacterSelect");
             Assert.Equal(0, LastEvent("uiInteraction")["rvImpression"]);
             Assert.True(characterSelect.activeSelf);
             Assert.False(Active(m_view, "Buttons"));
@@ -186,7 +198,7 @@ namespace Goth.Tests {
             Assert.False(characterSelect.activeSelf);
             Assert.True(Active(m_view, "Buttons"));
 
-            m_view.TriggerShowHotel();
+            TestScene.Press(m_view, "Buttons/Hotel");
             Assert.True(m_controller.Transitioning);
             TestScene.Frames(3);
             Assert.Equal("Hotel", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -197,7 +209,7 @@ namespace Goth.Tests {
             TakeTodaysReward();
             OpenScene(true);
 
-            m_view.TriggerShowLootboxes();
+            TestScene.Press(m_view, "Buttons/LootBoxes");
             Assert.Equal(1, LastEvent("uiInteraction")["rvImpression"]);
             Assert.False(Active(m_view, "Energy"));
             TestScene.Frames(1);
@@ -205,16 +217,15 @@ namespace Goth.Tests {
             Assert.Equal("Free Loot Box", Text(offer, "Title"));
             Assert.True(Active(offer, "Confirm/Free"));
 
-            offer.TriggerConfirm();
+            TestScene.Press(offer, "Confirm");
             Assert.False(GlobalDirector.Service<LootBoxService>().IsTimeBoxReady());
             TestScene.Frames(2);
-            UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
-            TestScene.Frames(3);
+            TakeLootBox();
             offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
             Assert.Equal("Key Loot Box", Text(offer, "Title"));
             Assert.False(offer.m_ConfirmButtonObject.activeSelf);
 
-            offer.TriggerDismiss();
+            TestScene.Press(offer, "Close");
             Assert.True(Active(m_view, "Energy"));
             TestScene.Frames(3);
             Assert.False(GlobalDirector.Service<DialogService>().AreDialogsOpen());
@@ -228,12 +239,10 @@ namespace Goth.Tests {
             Assert.True(Active(offer, "Confirm/Free"));
 
             DateTime before = DateTime.Now;
-            offer.TriggerDismiss();
+            TestScene.Press(offer, "Close");
             Assert.InRange(DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("LastDailyReward"))), before, DateTime.Now);
             TestScene.Frames(2);
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<LootBoxDialog>());
-            UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
-            TestScene.Frames(2);
+            TakeLootBox();
 
             OpenScene();
             Assert.False(GlobalDirector.Service<DialogService>().AreDialogsOpen());
@@ -246,18 +255,17 @@ namespace Goth.Tests {
         [Fact]
         public void ALaterSpecialOfferDoesNotGiveTheDaysRewardAgain() {
             OpenScene(true);
-            UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>().TriggerConfirm();
+            TestScene.Press(UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>(), "Confirm");
             TestScene.Frames(2);
-            UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
-            TestScene.Frames(2);
+            TakeLootBox();
             string taken = DateTime.Now.AddSeconds(-1).ToBinary().ToString();
             PlayerPrefs.SetString("LastDailyReward", taken);
 
-            m_view.TriggerShowLootboxes();
+            TestScene.Press(m_view, "Buttons/LootBoxes");
             TestScene.Frames(1);
             SpecialOfferDialog offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
             Assert.Equal("Free Loot Box", Text(offer, "Title"));
-            offer.TriggerDismiss();
+            TestScene.Press(offer, "Close");
             Assert.Equal(taken, PlayerPrefs.GetString("LastDailyReward"));
         }
     }

@@ -56,6 +56,14 @@ namespace Goth.Tests {
             return contents.GetChild(contents.childCount - 1).name.Replace("(Clone)", "");
         }
 
+        /// <summary>Loads a dialog's prefab and pushes it, as HotelUIController pushes its dialogs.</summary>
+        T Push<T>(string prefab) where T : DialogView {
+            T dialog = ResourceUtils.LoadAndInstantiateGameObject("Prefabs/Dialogs/" + prefab, m_dialogs.DialogContainer).GetComponent<T>();
+            dialog.Initialise(m_dialogs);
+            m_dialogs.PushDialog(dialog);
+            return dialog;
+        }
+
         static string State(LootBoxDialog dialog) {
             return ((StateComponent)TestScene.Get(dialog, "m_stateComponent")).GetCurrentState();
         }
@@ -109,6 +117,8 @@ namespace Goth.Tests {
 
             Restart();
             Assert.Equal(0, GlobalDirector.Service<HotelDataService>().HotelData.m_floors[0].m_rooms[0].m_lootBoxAvailable);
+            m_lootBoxes.RewardTimedLootBox();
+            Assert.Equal("Free Loot Box", Title(LootBoxDialog()));
         }
 
         [Fact]
@@ -196,9 +206,9 @@ namespace Goth.Tests {
 
             dialog = m_dialogs.PushLootBoxDialog(box, Contents(Item.Grind, 250));
             Assert.Equal("250 <sprite=\"UI\" name=\"Grind\">", ((TMP_Text)TestScene.Get(dialog, "m_textContents")).text);
-            TestScene.Frames(2);
-            dialog.TriggerDismiss();
-            TestScene.Frames(2);
+            TestScene.Press(dialog, "TapToOpen");
+            TestScene.Press(dialog, "Contents");
+            TestScene.Seconds(0.6f);
             Assert.NotNull(GameObject.Find("RewardCeremonyGrindx250"));
             TestScene.Seconds(1.1f);
             Assert.Null(GameObject.Find("RewardCeremonyGrindx250"));
@@ -220,14 +230,16 @@ namespace Goth.Tests {
             dialog.SetCost(SpecialOfferCostType.Premium, "5");
 
             var tiles = ((GameObject)TestScene.Get(dialog, "m_grid")).GetComponentsInChildren<SpecialOfferUiElement>();
-            Assert.Equal(new[] { "Coins Common", "Gems Common", "Boosters Rare", "Keys Rare", "Energy Epic", "Heroes Epic" },
-                tiles.Select(t => t.description.text + " " + t.rarity.text));
+            Assert.Equal(new[] { "Coins Common Grind PanelCommon", "Gems Common Premium PanelCommon", "Boosters Rare Boost PanelRare",
+                "Keys Rare Key PanelRare", "Energy Epic Energy PanelEpic", "Heroes Epic Heroes PanelEpic" },
+                tiles.Select(t => string.Join(" ", t.description.text, t.rarity.text, t.image.sprite.name, t.panel.sprite.name)));
+            Assert.Equal("RenovationLootbox", dialog.transform.Find("Picture").GetComponent<Image>().sprite.name);
             Assert.Equal("5", dialog.transform.Find("Confirm/PremiumCost").GetComponent<TMP_Text>().text);
             Assert.Equal(new[] { "PremiumCost" }, dialog.m_ConfirmButtonObject.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.name));
 
             int premium = m_bank.GetBalance("Premium");
             TestScene.Frames(2);
-            dialog.TriggerConfirm();
+            TestScene.Press(dialog, "Confirm");
             TestScene.Frames(2);
             Assert.Equal(premium, m_bank.GetBalance("Premium"));
             Assert.False(m_dialogs.AreDialogsOpen());
@@ -259,7 +271,8 @@ namespace Goth.Tests {
         [Fact]
         public void ToolTipFillsInItsTextDismissesItselfAndClosesWhenAnotherDialogIsPushed() {
             int dismissed = 0;
-            ToolTipDialog tip = m_dialogs.PushToolTipDialog(new ToolTip {
+            ToolTipDialog tip = Push<ToolTipDialog>("ToolTipDialog");
+            tip.SetupToolTipDialog(new ToolTip {
                 title = "HotelRewardTitle", body = "DailyRewardTitle", autoDismiss = true, autoDismissDelay = 1f, onToolTipDismissed = () => dismissed++
             });
             Assert.True(tip.IsVisible);
@@ -268,7 +281,8 @@ namespace Goth.Tests {
             Assert.Equal(1, dismissed);
             Assert.False(tip.gameObject.activeSelf);
 
-            m_dialogs.PushToolTipDialog(new ToolTip { body = "DailyRewardTitle" });
+            tip = Push<ToolTipDialog>("ToolTipDialog");
+            tip.SetupToolTipDialog(new ToolTip { body = "DailyRewardTitle" });
             m_dialogs.PushSettingsDialog();
             TestScene.Frames(2);
             Assert.False(tip.gameObject.activeSelf);
@@ -277,25 +291,28 @@ namespace Goth.Tests {
 
         [Fact]
         public void WrongCharacterDialogNamesTheCharacterAndZoneUnlockRunsItsActionOnce() {
-            WrongCharacterDialog wrong = m_dialogs.PushWrongCharacterDialog(PlayerType.Pedro);
+            WrongCharacterDialog wrong = Push<WrongCharacterDialog>("WrongCharacterDialog");
+            wrong.Refresh(PlayerType.Pedro);
             Assert.Equal("Only Pedro can play this level.", ((TMP_Text)TestScene.Get(wrong, "m_bodyText")).text);
             wrong.OnBack += dialog => dialog.TriggerDismiss();
             TestScene.Frames(2);
-            wrong.TriggerBack();
+            TestScene.Press(wrong, "Back");
             TestScene.Frames(2);
             Assert.False(m_dialogs.AreDialogsOpen());
 
             int unlocked = 0;
-            ZoneUnlockDialog zone = m_dialogs.PushZoneUnlockDialog("The Dungeon", "Unlocked!", 2, () => unlocked++);
+            ZoneUnlockDialog zone = Push<ZoneUnlockDialog>("ZoneUnlockDialog");
+            zone.Refresh("The Dungeon", "Unlocked!", 2, () => unlocked++);
             TestScene.Frames(2);
             Assert.True(zone.IsPushed());
-            zone.Confirm();
-            zone.Confirm();
+            Assert.Equal("Zone2", ((Image)TestScene.Get(zone, "m_zoneImage")).sprite.name);
+            TestScene.Press(zone, "Confirm");
+            TestScene.Press(zone, "Confirm");
             TestScene.Frames(2);
             Assert.Equal(1, unlocked);
             Assert.False(zone.IsPushed());
 
-            m_dialogs.PushZoneUnlockDialog("The Kitchen", "Unlocked!", 3, () => unlocked++);
+            Push<ZoneUnlockDialog>("ZoneUnlockDialog").Refresh("The Kitchen", "Unlocked!", 3, () => unlocked++);
             TestScene.Frames(2);
             Back();
             TestScene.Frames(2);

@@ -106,11 +106,15 @@ namespace Goth.Tests {
         public void TheNativeCampaignIsShownAndHiddenAtItsLocation() {
             new GameObject("NativeCampaignImage", typeof(RectTransform));
             NativeCampaignDemo demo = new GameObject("Demo").AddComponent<NativeCampaignDemo>();
+            Button show = new GameObject("Show").AddComponent<Button>();
+            show.onClick.AddListener(demo.OnClickShow);
+            Button hide = new GameObject("Hide").AddComponent<Button>();
+            hide.onClick.AddListener(demo.OnClickHide);
             TestScene.Frames(1);
 
-            demo.OnClickShow();
+            TestScene.Press(show, "");
             Assert.Contains("coverPage", PSDKMgr.Instance.GetNativeCampaign().shownLocations);
-            demo.OnClickHide();
+            TestScene.Press(hide, "");
             Assert.Empty(PSDKMgr.Instance.GetNativeCampaign().shownLocations);
             Assert.Equal(new[] { "ShowLocation:coverPage", "HideLocation:coverPage" }, PsdkLog.calls);
         }
