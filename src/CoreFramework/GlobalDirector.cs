@@ -80,9 +80,7 @@ namespace CoreFramework {
         protected abstract void OnStartAddServicesState();
 
         protected virtual void UpdateAddServicesState() {
-            if (m_serviceProvider.AllServicesReady()) {
-                m_fsm.ExecuteAction(DirectorFSM.Action.Ready);
-            }
+            // Do nothing by default, can be overridden
         }
 
         protected virtual void OnStartInitialisedState() {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CoreFramework;
 using CoreFramework.Json;
 
 namespace Goth
@@ -7,7 +6,7 @@ namespace Goth
 	/// <summary>
 	/// One entry of a loot box table: the item, how many are given and its weight in the draw.
 	/// </summary>
-	public sealed class LootBoxContentsData : ISerializable
+	public sealed class LootBoxContentsData
 	{
 		private const string k_keyItemType = "ItemType";
 		private const string k_keyCount = "Count";
@@ -16,16 +15,6 @@ namespace Goth
 		public LootBoxData.LootBoxItem m_itemType;
 		public int m_count;
 		public int m_weight;
-
-		public object Serialize()
-		{
-			return new JsonDictionary
-			{
-				{ k_keyItemType, m_itemType.ToString() },
-				{ k_keyCount, m_count },
-				{ k_keyWeight, m_weight }
-			};
-		}
 
 		public void Deserialize(object data)
 		{

@@ -63,16 +63,8 @@ namespace Goth
 
 		public object Serialize()
 		{
-			List<object> contents = new List<object>();
-			foreach (LootBoxContentsData item in m_contents)
-			{
-				contents.Add(item.Serialize());
-			}
-			return new JsonDictionary
-			{
-				{ k_keyId, m_id },
-				{ k_keyContents, contents }
-			};
+			Debug.LogError("Loot box data should not be serialised");
+			return null;
 		}
 
 		public void Deserialize(object data)

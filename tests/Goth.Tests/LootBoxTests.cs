@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 using CoreFramework;
@@ -188,6 +189,12 @@ namespace Goth.Tests {
             m_bank.Deposit("Pedro", 1);
             m_lootBoxes.RewardLootBoxItem(Contents(Item.CharacterHank, 1));
             Assert.Equal(premium + 10, m_bank.GetBalance("Premium"));
+
+            // Boost only groups entries for display: it is not credited.
+            int grind = m_bank.GetBalance("Grind");
+            m_lootBoxes.RewardLootBoxItem(Contents(Item.Boost, 5));
+            Assert.Equal(grind, m_bank.GetBalance("Grind"));
+            Assert.Equal(0, m_bank.GetBalance("Boost"));
         }
 
         [Fact]
@@ -300,6 +307,18 @@ namespace Goth.Tests {
             TestScene.Frames(2);
             Assert.False(m_dialogs.AreDialogsOpen());
 
+            // A Cyrillic language names the character in its own script.
+            CultureInfo culture = CultureInfo.CurrentUICulture;
+            try {
+                CultureInfo.CurrentUICulture = new CultureInfo("ru-RU");
+                Restart();
+            } finally {
+                CultureInfo.CurrentUICulture = culture;
+            }
+            wrong = Push<WrongCharacterDialog>("WrongCharacterDialog");
+            wrong.Refresh(PlayerType.Pedro);
+            Assert.Equal("Only Педро can play this level.", ((TMP_Text)TestScene.Get(wrong, "m_bodyText")).text);
+
             int unlocked = 0;
             ZoneUnlockDialog zone = Push<ZoneUnlockDialog>("ZoneUnlockDialog");
             zone.Refresh("The Dungeon", "Unlocked!", 2, () => unlocked++);
@@ -331,14 +350,6 @@ namespace Goth.Tests {
             Assert.Same(TestScene.Get(bar, "m_redBackground"), Part("Bg3").sprite);
             Assert.Same(TestScene.Get(bar, "m_paintJobIcon"), Part("Icon2").sprite);
             Assert.Same(TestScene.Get(bar, "m_furnitureRenovationIcon"), Part("Icon3").sprite);
-        }
-
-        [Fact]
-        public void DisplayOnlyItemsAreNotCredited() {
-            int grind = m_bank.GetBalance("Grind");
-            m_lootBoxes.RewardLootBoxItem(Contents(Item.Boost, 5));
-            Assert.Equal(grind, m_bank.GetBalance("Grind"));
-            Assert.Equal(0, m_bank.GetBalance("Boost"));
         }
     }
 }

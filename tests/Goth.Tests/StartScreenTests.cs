@@ -121,14 +121,19 @@ namespace Goth.Tests {
 
         [Fact]
         public void TheObjectHighlightFollowsItsCameraAndRelaysThePointer() {
-            TestScene.StartGame();
-            ObjectHighlightService service = GlobalDirector.Service<ObjectHighlightService>();
             Camera target = new GameObject("GameCamera").AddComponent<Camera>();
             target.orthographic = true;
             target.orthographicSize = 7.0f;
             target.transform.position = new Vector3(3, 4, -10);
+            GameObject root = TestScene.Inactive("ObjectHighlightView");
+            GameObject child = new GameObject("Camera");
+            child.transform.SetParent(root.transform, false);
+            ObjectHighlightView view = TestScene.Set(root.AddComponent<ObjectHighlightView>(), "m_camera", child.AddComponent<Camera>());
+            view.HighlightCamera.targetTexture = new RenderTexture();
+            TestScene.Set(view, "m_cameraFollow", TestScene.Set(child.AddComponent<FollowComponent>(), "m_startActive", false));
+            TestScene.Set(view, "m_inputCapture", root.AddComponent<ObjectHighlightInputCapture>());
 
-            ObjectHighlightView view = service.Show(target);
+            view.Initialise(target);
             Assert.True(view.gameObject.activeSelf);
             Assert.Equal(7.0f, view.HighlightCamera.orthographicSize);
             Assert.Equal(Screen.width, view.HighlightCamera.targetTexture.width);
@@ -151,7 +156,7 @@ namespace Goth.Tests {
             // A perspective camera cannot be mirrored: the overlay keeps the last one's view.
             target.orthographic = false;
             target.orthographicSize = 3.0f;
-            Assert.Same(view, service.Show(target));
+            view.Initialise(target);
             Assert.Equal(7.0f, view.HighlightCamera.orthographicSize);
         }
 

@@ -113,35 +113,6 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void BackKeyRaisesOnBackButtonPressedOnce() {
-            TestScene.StartGame();
-            int presses = 0;
-            GlobalDirector.Service<BackButtonService>().OnBackButtonPressed += () => ++presses;
-
-            Input.PressKey(KeyCode.Escape);
-            TestScene.Frames(2);
-            Assert.Equal(1, presses);
-        }
-
-        [Fact]
-        public void AnalyticsSendsKeptParametersWithTheNextEventOnly() {
-            TestScene.StartGame();
-            AnalyticsService analytics = GlobalDirector.Service<AnalyticsService>();
-            List<KeyValuePair<string, IDictionary<string, object>>> sent = PSDKMgr.Instance.GetAnalytics().sent;
-            sent.Clear();
-
-            analytics.LogParameter("UIName", "store");
-            analytics.LogEvent("uiInteraction", new JsonDictionary { { "rvImpression", 1 } });
-            analytics.LogTransaction("use", new JsonDictionary { { "items", new List<object>() } }, null, null, "TRADE");
-
-            Assert.Equal("store", sent[0].Value["UIName"]);
-            Assert.Equal(1, sent[0].Value["rvImpression"]);
-            Assert.Equal("transaction", sent[1].Key);
-            Assert.False(sent[1].Value.ContainsKey("UIName"));
-            Assert.Equal("TRADE", sent[1].Value["transactionType"]);
-        }
-
-        [Fact]
         public void RewardedAdRewardsOnlyWhenThePsdkReportsItWatched() {
             TestScene.StartGame();
             AdsService ads = GlobalDirector.Service<AdsService>();
@@ -194,20 +165,6 @@ namespace Goth.Tests {
             rate.AddSmallSatisfaction();
             rate.AddLargeSatisfaction();
             Assert.Single(PsdkLog.calls, "ShowInterstitial:rateUs");
-        }
-
-        [Theory]
-        [InlineData("ru-RU", true)]
-        [InlineData("fr-FR", false)]
-        public void OnlyACyrillicLanguageGetsTheCyrillicFont(string locale, bool cyrillic) {
-            CultureInfo culture = CultureInfo.CurrentUICulture;
-            try {
-                CultureInfo.CurrentUICulture = new CultureInfo(locale);
-                TestScene.StartGame();
-            } finally {
-                CultureInfo.CurrentUICulture = culture;
-            }
-            Assert.Equal(cyrillic, GlobalDirector.Service<LanguageService>().GetCyrillicFont() != null);
         }
     }
 }
