@@ -6,6 +6,7 @@ using MoreMountains.CorgiEngine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Goth.Tests {
@@ -16,6 +17,7 @@ namespace Goth.Tests {
     public class LevelTests {
         LevelLocalDirector m_director;
         LevelUIController m_ui;
+        TopHUDController m_hud;
         LevelController m_level;
         GothInputManager m_input;
         GameObject m_controls;
@@ -52,11 +54,13 @@ namespace Goth.Tests {
             input.SetActive(true);
 
             GameObject ui = TestScene.Inactive("LevelUI");
-            TopHUDController hud = Child(ui, "TopHUD").AddComponent<TopHUDController>();
+            TopHUDController hud = m_hud = Child(ui, "TopHUD").AddComponent<TopHUDController>();
             foreach (string text in new[] { "Level", "Health", "Score", "Grind", "Heads", "Time" }) {
                 TestScene.Set(hud, "m_text" + text, Child(hud.gameObject, text).AddComponent<TextMeshProUGUI>());
             }
             TestScene.Set(hud, "m_portraits", Child(hud.gameObject, "Portraits").transform);
+            Child(hud.gameObject, "Pause").AddComponent<Button>().onClick.AddListener(hud.TriggerPause);
+            Child(hud.gameObject, "Debug").AddComponent<Button>().onClick.AddListener(hud.TriggerDebugMenu);
             m_ui = TestScene.Set(ui.AddComponent<LevelUIController>(), "m_topHUDController", hud);
             TestScene.Set(m_ui, "m_backgroundObject", Child(ui, "Background"));
             TestScene.Set(m_ui, "m_levelVignette", Child(ui, "Vignette"));
@@ -71,9 +75,11 @@ namespace Goth.Tests {
             m_level = (LevelController)TestScene.Get(m_ui, "m_levelController");
         }
 
+        /// <summary>Presses Play and waits for the boost picker's Hide clip.</summary>
         void Play() {
-            m_ui.BoostSelectionUIController.TriggerPlay();
-            TestScene.Frames(1);
+            TestScene.Press(m_ui.BoostSelectionUIController, "Play");
+            TestScene.Seconds(0.3f);
+            Assert.False(m_ui.BoostSelectionUIController.gameObject.activeSelf);
         }
 
         T View<T>(string field) where T : Component {
@@ -113,7 +119,7 @@ namespace Goth.Tests {
             ProgressionService progression = GlobalDirector.Service<ProgressionService>();
             progression.ProgressionData.m_levelData[3] = new ProgressionData.LevelProgress { m_score = 10, m_stars = 1 };
             progression.ProgressionData.m_levelData[6] = new ProgressionData.LevelProgress { m_score = 10, m_stars = 1 };
-            m_playerAccount.Deposit("HP", 1);
+            m_playerAccount.Deposit("HP", 2);
             StartLevel(7);
 
             BoostSelectionView picker = m_ui.BoostSelectionUIController;
@@ -125,30 +131,36 @@ namespace Goth.Tests {
             Assert.Equal("Extra Heart", Text(hp, "Title"));
             Assert.Equal("8", Text(hoover, "Buy/Cost"));
 
-            hp.OnButtonClicked();
+            TestScene.Press(hp, "");
             Assert.True(Active(hp, "Selected"));
-            hp.OnButtonClicked();
+            TestScene.Press(hp, "");
             Assert.False(Active(hp, "Selected"));
-            hp.OnButtonClicked();
+            TestScene.Press(hp, "");
+            TestScene.Press(picker, "Info");
+            Assert.True(Active(hp, "Description") && !Active(hp, "Icon"));
+            TestScene.Press(picker, "Info");
 
             m_playerAccount.Withdraw("Premium", m_playerAccount.GetBalance("Premium") - 5);
-            hoover.OnButtonClicked();
+            TestScene.Press(hoover, "");
             Assert.Contains("ShowStore:Premium", TabTale.PsdkLog.calls);
             Assert.False(Active(hoover, "Selected"));
 
             m_playerAccount.Deposit("Premium", 5);
-            hoover.OnButtonClicked();
+            TestScene.Press(hoover, "");
             Assert.Equal(2, m_playerAccount.GetBalance("Premium"));
             Assert.True(Active(hoover, "Selected"));
             Assert.Equal("1", Text(hoover, "Use/Quantity"));
 
             Play();
-            Assert.Equal(0, m_playerAccount.GetBalance("HP"));
-            Assert.Equal(0, m_playerAccount.GetBalance("Hoover"));
             Assert.Equal(new[] { BoostType.HP, BoostType.Hoover }, progression.ProgressionData.m_lastSelectedBoosts);
             Assert.True(m_level.IsGameplayState());
             Assert.True(m_input.InputDetectionActive);
-            Assert.NotNull(m_ui.GetComponentInChildren<TopHUDController>());
+            Assert.True(m_hud.gameObject.activeSelf);
+
+            Input.PressKey(KeyCode.Escape);
+            TestScene.Frames(1);
+            Assert.Equal(1, m_playerAccount.GetBalance("HP"));
+            Assert.Equal(0, m_playerAccount.GetBalance("Hoover"));
         }
 
         [Fact]
@@ -162,9 +174,8 @@ namespace Goth.Tests {
             TestScene.Seconds(2.0f);
             float time = m_director.GetService<LevelTimeService>().GetCurrentTime();
 
-            TopHUDController hud = m_ui.GetComponentInChildren<TopHUDController>();
-            Assert.Equal("2000", Text(hud, "Score"));
-            hud.TriggerPause();
+            Assert.Equal("2000", Text(m_hud, "Score"));
+            TestScene.Press(m_hud, "Pause");
 
             PauseScreenView pause = View<PauseScreenView>("m_pauseScreenView");
             Assert.True(pause.gameObject.activeSelf);
@@ -183,7 +194,15 @@ namespace Goth.Tests {
             TestScene.Seconds(1.0f);
             Assert.Equal(time, m_director.GetService<LevelTimeService>().GetCurrentTime());
 
-            m_ui.TogglePauseUI();
+            TestScene.Press(pause, "Settings");
+            GothDialogView settings = Object.FindObjectOfType<GothDialogView>();
+            TestScene.Press(settings, "Close");
+            TestScene.Seconds(1.0f);
+            Assert.True(settings == null);
+            Assert.True(pause.gameObject.activeSelf);
+            Assert.Equal(0.0f, Time.timeScale);
+
+            TestScene.Press(pause, "Resume");
             Assert.True(pause.gameObject.activeSelf);
             TestScene.Seconds(0.3f);
             Assert.False(pause.gameObject.activeSelf);
@@ -193,26 +212,12 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void PauseIsRefusedWhileTheSettingsDialogIsOpen() {
-            StartLevel(1);
-            Play();
-            PauseScreenView pause = View<PauseScreenView>("m_pauseScreenView");
-            pause.OnPausePressed();
-            pause.TriggerShowSettings();
-            Assert.True(GlobalDirector.Service<DialogService>().AreDialogsOpen());
-
-            m_ui.TogglePauseUI();
-            Assert.True(pause.gameObject.activeSelf);
-            Assert.Equal(0.0f, Time.timeScale);
-        }
-
-        [Fact]
         public void RetryFromPauseReloadsTheLevelAndQuitGoesToLevelSelect() {
             StartLevel(1);
             Play();
             PauseScreenView pause = View<PauseScreenView>("m_pauseScreenView");
-            pause.OnPausePressed();
-            pause.OnRetryPressed();
+            TestScene.Press(m_hud, "Pause");
+            TestScene.Press(pause, "Retry");
             Assert.Equal(1.0f, Time.timeScale);
             TestScene.Frames(3);
             Assert.Equal("Level", SceneManager.GetActiveScene().name);
@@ -221,10 +226,10 @@ namespace Goth.Tests {
             StartLevel(1);
             Play();
             pause = View<PauseScreenView>("m_pauseScreenView");
-            pause.OnPausePressed();
+            TestScene.Press(m_hud, "Pause");
             PlayerPrefs.SetInt("InterstitialQuitCount", 2);
             ExpectLevelSelect();
-            pause.OnQuitPressed();
+            TestScene.Press(pause, "Quit");
             Assert.Equal(3, PlayerPrefs.GetInt("InterstitialQuitCount"));
             Assert.DoesNotContain(TabTale.PsdkLog.calls, c => c.StartsWith("ShowInterstitial"));
             Assert.False(m_level.IsGameplayState());
@@ -255,7 +260,7 @@ namespace Goth.Tests {
             Assert.True(Active(failed, "Panel/Portraits/Hank"));
             Assert.False(Active(failed, "Panel/Portraits/Wendy"));
             Assert.False(Active(failed, "Panel/RetryCost"));
-            Assert.False(m_ui.GetComponentInChildren<TopHUDController>(true).gameObject.activeSelf);
+            Assert.False(m_hud.gameObject.activeSelf);
         }
 
         [Fact]
@@ -263,12 +268,12 @@ namespace Goth.Tests {
             StartLevel(1);
             Play();
             DebugMenuUIController debug = View<DebugMenuUIController>("m_debugMenuView");
-            m_ui.GetComponentInChildren<TopHUDController>().TriggerDebugMenu();
+            TestScene.Press(m_hud, "Debug");
             Assert.True(debug.gameObject.activeSelf);
             Assert.Equal("Level1", Text(debug, "LevelName"));
             Assert.Equal(0.0f, Time.timeScale);
 
-            debug.TriggerClose();
+            TestScene.Press(debug, "Close");
             Assert.False(debug.gameObject.activeSelf);
             Assert.Equal(1.0f, Time.timeScale);
         }
@@ -298,20 +303,18 @@ namespace Goth.Tests {
             Assert.Equal("4", Text(success.transform, "Panel/Heads"));
             Assert.True(Active(success.transform, "Panel/WolfPup/Collected"));
 
-            SuccessAnimationCallbacks callbacks = success.GetComponentInChildren<SuccessAnimationCallbacks>();
-            callbacks.TriggerShowScore();
-            TestScene.Seconds(1.1f);
+            TestScene.Seconds(1.8f);
             Assert.Equal("2000", Text(success.transform, "Panel/Score"));
             Assert.True(Active(success.transform, "Panel/HighScoreBadge"));
+            Assert.False(Active(success.transform, "Panel/Stars/Star1/Icon"));
 
-            callbacks.TriggerAnimateStars();
             TestScene.Seconds(2.5f);
             Assert.All(new[] { 1, 2, 3 }, i => Assert.True(Active(success.transform, "Panel/Stars/Star" + i + "/Icon")));
-
-            callbacks.TriggerAnimateNavigationButtons();
-            Assert.True(Active(success.transform, "Panel/Buttons"));
+            Assert.True(success.transform.Find("Panel/Stars/Star3/Burst").GetComponent<ParticleSystem>().isPlaying);
+            Assert.False(Active(success.transform, "Panel/Buttons"));
+            TestScene.Seconds(0.5f);
             ExpectLevelSelect();
-            success.GetComponent<SuccessUIView>().TriggerQuit();
+            TestScene.Press(success.transform, "Panel/Buttons/Quit");
             AssertEnteredLevelSelect();
         }
 
@@ -324,15 +327,17 @@ namespace Goth.Tests {
             TestScene.Seconds(80.0f);
 
             m_ui.TriggerSuccessUI(m_director, 2, () => Vector2.zero);
-            TestScene.Seconds(1.1f);
+            TestScene.Seconds(4.5f);
             Transform success = ((GameObject)TestScene.Get(m_ui, "m_successUIObject")).transform;
-            SuccessAnimationCallbacks callbacks = success.GetComponentInChildren<SuccessAnimationCallbacks>();
-            callbacks.TriggerShowScore();
-            callbacks.TriggerAnimateStars();
-            TestScene.Seconds(2.5f);
+            Assert.True(Active(success, "Panel/Buttons"));
             Assert.False(Active(success, "Panel/HighScoreBadge"));
             Assert.False(Active(success, "Panel/WolfPup"));
             Assert.Equal(new[] { true, false, false }, new[] { 1, 2, 3 }.Select(i => Active(success, "Panel/Stars/Star" + i + "/Icon")));
+
+            TestScene.Press(success, "Panel/Buttons/Retry");
+            TestScene.Frames(3);
+            Assert.Equal("Level", SceneManager.GetActiveScene().name);
+            Assert.True(m_ui == null);
         }
     }
 }
