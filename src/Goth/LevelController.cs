@@ -75,7 +75,7 @@ namespace Goth
 		}
 
 		/// <summary>
-		/// The chosen boosts are used up and remembered as the last selection.
+		/// The chosen boosts are used up and remembered as the last selection; the level time starts.
 		/// </summary>
 		private void OnPlayPressed(List<BoostType> selectedBoosts)
 		{
@@ -90,6 +90,7 @@ namespace Goth
 			progressionService.Save();
 
 			m_state = State.Gameplay;
+			m_localDirector.GetService<LevelTimeService>().StartPlay();
 			m_levelUIController.TriggerGameUI();
 		}
 

@@ -7,12 +7,17 @@ namespace Goth
 {
 	/// <summary>
 	/// The level scene's director: it holds the pause, objectives and level time services, and on
-	/// Start, once the scene's objects are awake, loads the level's sounds and makes the level
-	/// controller for its level and the Corgi level manager's player, handing them to the level UI.
+	/// Start, once the scene's objects are awake, loads the level's sounds, empties the level account
+	/// and makes the level controller for its level and the Corgi level manager's player, handing
+	/// them to the level UI.
 	/// </summary>
 	public sealed class LevelLocalDirector : LocalDirector
 	{
 		private const string k_audioBank = "Level";
+		/// <summary>
+		/// What a level collects into "LevelAccount"; each attempt starts with none.
+		/// </summary>
+		private static readonly string[] k_levelCurrencies = { "Score", "Grind", "ShrunkenHead", "WolfPup" };
 
 		[SerializeField] private LevelUIController m_levelUIController = null;
 		[SerializeField] private GothInputManager m_inputManager = null;
@@ -38,6 +43,16 @@ namespace Goth
 			PlayerController player = Singleton<LevelManager>.Instance.Player.GetComponent<PlayerController>();
 
 			LevelController levelController = new LevelController(this, levelData, player, m_levelUIController);
+			BankAccount levelAccount = GlobalDirector.Service<BankService>().GetAccount("LevelAccount");
+			foreach (string currency in k_levelCurrencies)
+			{
+				// Withdraw throws for a currency that the account has never held.
+				int balance = levelAccount.GetBalance(currency);
+				if (balance > 0)
+				{
+					levelAccount.Withdraw(currency, balance);
+				}
+			}
 			GetService<ObjectivesService>().Initialise(levelData, GetService<LevelTimeService>());
 
 			m_levelUIController.Initialise(this);

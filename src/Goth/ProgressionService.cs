@@ -61,6 +61,24 @@ namespace Goth
 			}
 		}
 
+		/// <summary>
+		/// Keeps the level's best score, its most stars and its wolf pup once found, and saves them.
+		/// </summary>
+		public void RecordLevelResult(int levelNumber, int score, int stars, bool wolfPup)
+		{
+			ProgressionData.LevelProgress level;
+			if (!m_progressionData.m_levelData.TryGetValue(levelNumber, out level))
+			{
+				level = new ProgressionData.LevelProgress();
+				m_progressionData.m_levelData[levelNumber] = level;
+			}
+
+			level.m_score = Mathf.Max(level.m_score, score);
+			level.m_stars = Mathf.Max(level.m_stars, stars);
+			level.m_wolfPup |= wolfPup;
+			Save();
+		}
+
 		// ISAVABLE IMPLEMENTATION
 		public bool Load()
 		{

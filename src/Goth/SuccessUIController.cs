@@ -5,8 +5,8 @@ namespace Goth
     using CoreFramework;
 
     /// <summary>
-    /// Gathers end-of-level results into read-only properties and drives the success view's
-    /// ceremony.
+    /// Gathers end-of-level results into read-only properties, records them, and drives the success
+    /// view's ceremony.
     /// </summary>
     public sealed class SuccessUIController : Entity
     {
@@ -42,6 +42,7 @@ namespace Goth
         public void TriggerSuccessCeremony(LocalDirector localDirector, int levelNumber, Func<Vector2> getFocusTarget)
         {
             GatherData(localDirector, levelNumber);
+            RecordResult(levelNumber);
             m_view.TriggerHighlight(getFocusTarget, () => { TriggerReveal(); });
         }
 
@@ -89,6 +90,23 @@ namespace Goth
             m_grindcollected = account.GetBalance("Grind");
 
             m_view.Refresh(this, m_objectivesService.GetObjectives(), levelNumber);
+        }
+
+        /// <summary>
+        /// Keeps the level's result with the stars that the ceremony shows, and moves the grind
+        /// collected to the player's bank.
+        /// </summary>
+        private void RecordResult(int levelNumber)
+        {
+            GlobalDirector.Service<ProgressionService>().RecordLevelResult(levelNumber, m_score, m_view.NumStars, m_wolfpupCollected);
+
+            // Withdraw throws for a currency that the account has never held.
+            if (m_grindcollected > 0)
+            {
+                BankService bankService = GlobalDirector.Service<BankService>();
+                bankService.GetAccount("LevelAccount").Withdraw("Grind", m_grindcollected);
+                bankService.GetAccount("DefaultPlayerBank").Deposit("Grind", m_grindcollected);
+            }
         }
 
         /// <summary>

@@ -53,6 +53,14 @@ namespace Goth
             }
         }
 
+        /// <summary>
+        /// The stars that Trigger shows: the first, then the second and third when complete.
+        /// </summary>
+        public int NumStars
+        {
+            get { return 1 + (m_star2Complete ? 1 : 0) + (m_star3Complete ? 1 : 0); }
+        }
+
         private void Awake()
         {
             m_animationKeyTrigger = Animator.StringToHash("TriggerPlay");

@@ -41,6 +41,11 @@ namespace Goth
 			TweenUtils.Stop(m_tween);
 		}
 
+		public int NumStars
+		{
+			get { return m_starsView.NumStars; }
+		}
+
 		public void Refresh(SuccessUIController controller, List<ISubObjective> objectives, int levelNumber)
 		{
 			m_controller = controller;

@@ -339,5 +339,54 @@ namespace Goth.Tests {
             Assert.Equal("Level", SceneManager.GetActiveScene().name);
             Assert.True(m_ui == null);
         }
+
+        [Fact]
+        public void EachAttemptStartsEmptyTimedFromPlayAndASuccessKeepsTheBestResult() {
+            ProgressionService progression = GlobalDirector.Service<ProgressionService>();
+            int grind = m_playerAccount.GetBalance("Grind");
+            StartLevel(5);
+            Play();
+            m_levelAccount.Deposit("Score", 900);
+            m_levelAccount.Deposit("Grind", 20);
+            TestScene.Seconds(1.0f);
+            TestScene.Press(m_hud, "Pause");
+            TestScene.Press(View<PauseScreenView>("m_pauseScreenView"), "Retry");
+            TestScene.Frames(3);
+
+            StartLevel(5);
+            TestScene.Seconds(2.0f);
+            Assert.Equal("0", Text(m_hud, "Score"));
+            Assert.Equal(0, m_levelAccount.GetBalance("Grind"));
+            Assert.Equal(0.0f, m_director.GetService<LevelTimeService>().GetCurrentTime());
+            Assert.False(progression.IsLevelCompleted(5));
+            Play();
+            m_levelAccount.Deposit("Score", 2000);
+            m_levelAccount.Deposit("ShrunkenHead", 4);
+            m_levelAccount.Deposit("WolfPup", 1);
+            m_levelAccount.Deposit("Grind", 30);
+            TestScene.Seconds(1.0f);
+            m_ui.TriggerSuccessUI(m_director, 5, () => Vector2.zero);
+            Assert.InRange(m_director.GetService<LevelTimeService>().GetCurrentTime(), 1.2f, 1.4f);
+            Assert.Equal(0, m_levelAccount.GetBalance("Grind"));
+            TestScene.Frames(1);
+
+            Engine.Reset();
+            TestScene.StartGame();
+            ExpectLevelSelect();
+            SceneManager.LoadScene("LevelSelect");
+            TestScene.Frames(1);
+            var cards = (List<ZoneCardUIView>)TestScene.Get(Object.FindObjectOfType<ZoneSelectUIView>(), "m_zoneCardUIViews");
+            Assert.Equal("3/60", Text(cards[1], "Stars"));
+            Assert.Equal("1/3", Text(cards[1], "WolfPups"));
+            Assert.Equal(grind + 30, GlobalDirector.Service<BankService>().GetBalance("Grind", "DefaultPlayerBank"));
+
+            StartLevel(5);
+            Play();
+            GlobalDirector.Service<BankService>().GetAccount("LevelAccount").Deposit("Score", 100);
+            m_ui.TriggerSuccessUI(m_director, 5, () => Vector2.zero);
+            ProgressionData.LevelProgress record = GlobalDirector.Service<ProgressionService>().ProgressionData.m_levelData[5];
+            Assert.Equal(new[] { 2000, 3 }, new[] { record.m_score, record.m_stars });
+            Assert.True(record.m_wolfPup);
+        }
     }
 }
