@@ -41,7 +41,10 @@ namespace CoreFramework {
             if (!CanAfford(currencyId, amount)) {
                 return false;
             }
-            m_currencies[currencyId].m_value -= amount;
+            CurrencyItem item;
+            if (m_currencies.TryGetValue(currencyId, out item)) {
+                item.m_value -= amount;
+            }
             OnBalanceChanged.SafeInvoke();
             return true;
         }

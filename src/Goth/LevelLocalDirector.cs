@@ -46,12 +46,7 @@ namespace Goth
 			BankAccount levelAccount = GlobalDirector.Service<BankService>().GetAccount("LevelAccount");
 			foreach (string currency in k_levelCurrencies)
 			{
-				// Withdraw throws for a currency that the account has never held.
-				int balance = levelAccount.GetBalance(currency);
-				if (balance > 0)
-				{
-					levelAccount.Withdraw(currency, balance);
-				}
+				levelAccount.Withdraw(currency, levelAccount.GetBalance(currency));
 			}
 			GetService<ObjectivesService>().Initialise(levelData, GetService<LevelTimeService>());
 

@@ -100,13 +100,9 @@ namespace Goth
         {
             GlobalDirector.Service<ProgressionService>().RecordLevelResult(levelNumber, m_score, m_view.NumStars, m_wolfpupCollected);
 
-            // Withdraw throws for a currency that the account has never held.
-            if (m_grindcollected > 0)
-            {
-                BankService bankService = GlobalDirector.Service<BankService>();
-                bankService.GetAccount("LevelAccount").Withdraw("Grind", m_grindcollected);
-                bankService.GetAccount("DefaultPlayerBank").Deposit("Grind", m_grindcollected);
-            }
+            BankService bankService = GlobalDirector.Service<BankService>();
+            bankService.GetAccount("LevelAccount").Withdraw("Grind", m_grindcollected);
+            bankService.GetAccount("DefaultPlayerBank").Deposit("Grind", m_grindcollected);
         }
 
         /// <summary>

@@ -228,11 +228,15 @@ namespace Goth.Tests {
             pause = View<PauseScreenView>("m_pauseScreenView");
             TestScene.Press(m_hud, "Pause");
             PlayerPrefs.SetInt("InterstitialQuitCount", 2);
+            TabTale.Plugins.PSDK.PSDKMgr.Instance.GetLocationManager().readyLocations.Add(InterstitialLocation.FAIL);
             ExpectLevelSelect();
             TestScene.Press(pause, "Quit");
             Assert.Equal(3, PlayerPrefs.GetInt("InterstitialQuitCount"));
-            Assert.DoesNotContain(TabTale.PsdkLog.calls, c => c.StartsWith("ShowInterstitial"));
+            Assert.Contains("ShowInterstitial:" + InterstitialLocation.FAIL, TabTale.PsdkLog.calls);
             Assert.False(m_level.IsGameplayState());
+            TestScene.Frames(3);
+            Assert.Equal("Level", SceneManager.GetActiveScene().name);
+            TabTale.Plugins.PSDK.PSDKMgr.Instance.GetLocationManager().RaiseLocationClosed(InterstitialLocation.FAIL);
             AssertEnteredLevelSelect();
         }
 

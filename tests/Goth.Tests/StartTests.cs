@@ -135,23 +135,6 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void LocationCallsBackAtOnceWhenNothingIsReadyElseWhenItCloses() {
-            TestScene.StartGame();
-            LocationService locations = GlobalDirector.Service<LocationService>();
-            LocationManager psdkLocations = PSDKMgr.Instance.GetLocationManager();
-            int completed = 0;
-
-            locations.TryShowLocation(InterstitialLocation.FAIL, () => ++completed);
-            Assert.Equal(1, completed);
-
-            psdkLocations.readyLocations.Add(InterstitialLocation.FAIL);
-            locations.TryShowLocation(InterstitialLocation.FAIL, () => ++completed);
-            Assert.Equal(1, completed);
-            psdkLocations.RaiseLocationClosed(InterstitialLocation.FAIL);
-            Assert.Equal(2, completed);
-        }
-
-        [Fact]
         public void RateUsIsShownOnceWhenSatisfactionFirstReachesItsThreshold() {
             TestScene.StartGame();
             RateService rate = GlobalDirector.Service<RateService>();
