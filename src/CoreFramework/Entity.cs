@@ -10,10 +10,6 @@ namespace CoreFramework {
             m_localDirector.RegisterEntity(this);
         }
 
-        public virtual void Initialise() {
-            // Do nothing by default, can be overridden
-        }
-
         public virtual void EntityUpdate() {
             // Do nothing by default, can be overridden
         }

@@ -32,7 +32,7 @@ namespace Goth
 		/// Runs once the level UI is built: listens to the boost picker and the success ceremony, and
 		/// opens the boost picker.
 		/// </summary>
-		public override void Initialise()
+		public void Initialise()
 		{
 			m_levelUIController.SuccessUIController.OnLevelRetry += Retry;
 			m_levelUIController.SuccessUIController.OnLevelQuit += QuitToLevelSelect;
