@@ -98,6 +98,8 @@ namespace Goth.Tests {
             foreach (string field in new[] { "m_objectMainCanvas", "m_buttonHome", "m_buttonZoomOut", "m_buttonToggleRenovations", "m_buttonSettings", "m_objectCurrenciesContainer" }) {
                 TestScene.Set(uiController, field, Child(ui, field));
             }
+            ((GameObject)TestScene.Get(uiController, "m_buttonZoomOut")).AddComponent<Button>().onClick.AddListener(uiController.TriggerZoomOut);
+            ((GameObject)TestScene.Get(uiController, "m_buttonSettings")).AddComponent<Button>().onClick.AddListener(uiController.TriggerSettingsDialog);
             TestScene.Set(uiController, "m_currencyUIGrind", Currency(ui, "Grind", IAPType.Grind));
             TestScene.Set(uiController, "m_currencyUIPremium", Currency(ui, "Premium", IAPType.Premium));
             StarsUIItem stars = Add<StarsUIItem>(ui, "Stars");
@@ -126,7 +128,7 @@ namespace Goth.Tests {
         }
 
         void Focus(HotelRoomView room) {
-            room.TriggerRoomClicked();
+            TestScene.Press(room, "");
             TestScene.Seconds(1);
             Assert.Equal("RoomFocused", State());
         }
@@ -144,15 +146,27 @@ namespace Goth.Tests {
         /// <summary>
         /// Opens the catalog for the focused room's slot, previews the named item and confirms it.
         /// </summary>
-        void BuyDecor(Action openCatalog, string name) {
-            openCatalog();
-            ShownDecor().Single(e => e.DecorData.m_prefabName == name).TriggerClicked();
-            RoomUI.TriggerConfirmPurchaseDecor();
+        void BuyDecor(string slot, string name) {
+            TestScene.Press(RoomUI, slot);
+            TestScene.Press(ShownDecor().Single(e => e.DecorData.m_prefabName == name), "");
+            TestScene.Press(RoomUI, "Confirm/Buy");
             TestScene.Frames(1);
         }
 
-        static void FastForward() {
-            UnityEngine.Object.FindObjectOfType<HotelDebugMenu>().DebugFastForwardRenovation();
+        static void DebugMenu(string button) {
+            TestScene.Press(UnityEngine.Object.FindObjectOfType<HotelDebugMenu>(), button);
+        }
+
+        /// <summary>
+        /// Opens the loot box dialog on top, takes its reward and waits for it to close.
+        /// </summary>
+        static void CollectLootBox() {
+            LootBoxDialog box = UnityEngine.Object.FindObjectOfType<LootBoxDialog>();
+            TestScene.Frames(2);
+            TestScene.Press(box, "TapToOpen");
+            TestScene.Press(box, "Contents");
+            TestScene.Seconds(1);
+            Assert.True(box == null);
         }
 
         [Fact]
@@ -184,9 +198,13 @@ namespace Goth.Tests {
             TestScene.Seconds(10.5f);
             Assert.Contains(GameObject.Find("HotelBats").GetComponentsInChildren<HotelBatView>(true), bat => !bat.m_idle);
 
+            // The settings button opens the settings dialog.
+            TestScene.Press(Ui, "m_buttonSettings");
+            TestScene.Press(UnityEngine.Object.FindObjectOfType<GothDialogView>(), "Close");
+
             // A renovation bought here is saved; the rebuilt hotel leaves its slot empty.
             Focus(View.m_roomViews[0]);
-            BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
+            BuyDecor("Left", "Coffin");
             GlobalDirector.Service<SceneService>().SwitchToScene("LevelSelect");
             TestScene.Frames(3);
             EnterHotel();
@@ -205,7 +223,7 @@ namespace Goth.Tests {
             float defaultSize = camera.orthographicSize;
 
             HotelRoomView room = View.m_roomViews[1];
-            room.TriggerRoomClicked();
+            TestScene.Press(room, "");
             TestScene.Frames(3);
             Assert.Equal("ZoomingInRoom", State());
             Assert.False(Scene.AllowExit);
@@ -215,7 +233,7 @@ namespace Goth.Tests {
             TestScene.Near(new Vector3(4.25f, 5, -10), camera.transform.position);
             Assert.True(camera.orthographicSize < defaultSize);
 
-            Ui.TriggerZoomOut();
+            TestScene.Press(Ui, "m_buttonZoomOut");
             TestScene.Seconds(1);
             Assert.Equal("Idle", State());
             Assert.Equal(0, camera.transform.position.x);
@@ -229,12 +247,12 @@ namespace Goth.Tests {
             HotelRoomView room = View.m_roomViews[0];
             Focus(room);
 
-            RoomUI.TriggerRenovateDecorLeft();
+            TestScene.Press(RoomUI, "Left");
             Assert.Equal("Decorating", State());
             Assert.Equal(new[] { "Coffin", "Candelabra" }, ShownDecor().Select(e => e.DecorData.m_prefabName));
-            ShownDecor()[1].TriggerClicked();
+            TestScene.Press(ShownDecor()[1], "");
             Assert.Equal("Candelabra", DecorName(room, "m_decorObjectLeft"));
-            RoomUI.TriggerCancelPurchaseDecor();
+            TestScene.Press(RoomUI, "Confirm/Cancel");
             TestScene.Frames(1);
             Assert.Equal("OldArmchair", DecorName(room, "m_decorObjectLeft"));
             Assert.Equal("RoomFocused", State());
@@ -242,16 +260,16 @@ namespace Goth.Tests {
 
             // Too little Grind: no preview, the Grind store opens instead.
             Bank.Withdraw("Grind", 480);
-            RoomUI.TriggerRenovateDecorLeft();
-            ShownDecor()[0].TriggerClicked();
+            TestScene.Press(RoomUI, "Left");
+            TestScene.Press(ShownDecor()[0], "");
             Assert.Contains("ShowStore:Grind", PsdkLog.calls);
             Assert.Equal("OldArmchair", DecorName(room, "m_decorObjectLeft"));
             Assert.Equal("Decorating", State());
             PSDKMgr.Instance.GetBilling().RaiseStoreClosed();
-            Ui.m_decorCatalogView.TriggerBackButton();
+            TestScene.Press(Ui.m_decorCatalogView, "Back");
 
             Bank.Deposit("Grind", 480);
-            BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
+            BuyDecor("Left", "Coffin");
             Assert.Equal(450, Bank.GetBalance("Grind"));
             Assert.Equal("450", Text(TestScene.Get(Ui, "m_currencyUIGrind"), "m_textValue"));
             Assert.Matches("^(1m 00s|59s)$", Text(RoomUI, "m_textRenovationTime"));
@@ -268,18 +286,18 @@ namespace Goth.Tests {
             EnterHotel();
             HotelRoomView room = View.m_roomViews[1];
             Focus(room);
-            RoomUI.TriggerRenovatePaint();
+            TestScene.Press(RoomUI, "Paint");
             Assert.Equal("Painting", State());
 
             var paints = (List<PaintUIElementView>)TestScene.Get(TestScene.Get(Ui, "m_paintCatalogView"), "m_paintElements");
             Assert.Equal(new[] { 1, 2, 3 }, paints.Where(p => p.gameObject.activeSelf).Select(p => p.m_index));
             var background = (SpriteRenderer)TestScene.Get(room, "m_backgroundSprite");
-            paints[2].TriggerClicked();
+            TestScene.Press(paints[2], "");
             Assert.Equal(Data.PaintDataTable.GetData(2).m_primaryColour, background.color);
-            paints[1].TriggerClicked();
+            TestScene.Press(paints[1], "");
             Assert.Equal(Data.PaintDataTable.GetData(1).m_primaryColour, background.color);
 
-            ((RoomPaintCatalogView)TestScene.Get(Ui, "m_paintCatalogView")).TriggerAcceptButton();
+            TestScene.Press((RoomPaintCatalogView)TestScene.Get(Ui, "m_paintCatalogView"), "Accept");
             Assert.Equal("RoomFocused", State());
             Assert.Equal(460, Bank.GetBalance("Grind"));
             Assert.Equal(HotelSceneController.RenovationTarget.Paint, Data.HotelData.m_renovationData.m_renovationTarget);
@@ -293,13 +311,13 @@ namespace Goth.Tests {
             Focus(room);
 
             // Rushed with Premium through the rush dialog.
-            BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
-            RoomUI.TriggerFinishRenovation();
+            BuyDecor("Left", "Coffin");
+            TestScene.Press(RoomUI, "Progress/Rush");
             TestScene.Frames(2);
             RushRenovationDialog rush = UnityEngine.Object.FindObjectOfType<RushRenovationDialog>();
             Assert.Equal("1", Text(rush, "m_textCost"));
             Assert.False(((GameObject)TestScene.Get(rush, "m_objectWatchAd")).activeSelf);
-            rush.TriggerPurchase();
+            TestScene.Press(rush, "Purchase");
             TestScene.Frames(2);
             Assert.Equal(19, Bank.GetBalance("Premium"));
             Assert.Null(Data.HotelData.m_renovationData);
@@ -308,28 +326,28 @@ namespace Goth.Tests {
             Assert.True(((List<ParticleSystem>)TestScene.Get(TestScene.Get(Scene, "m_fxController"), "m_particleItemReveal"))[0].isPlaying);
 
             // The ad rush finishes only when the ad reports its reward.
-            BuyDecor(RoomUI.TriggerRenovateDecorRight, "Candelabra");
+            BuyDecor("Right", "Candelabra");
             PSDKMgr.Instance.GetRewardedAds().adReady = true;
-            RoomUI.TriggerFinishRenovation();
+            TestScene.Press(RoomUI, "Progress/Rush");
             TestScene.Frames(2);
             Assert.True(((GameObject)TestScene.Get(rush, "m_objectWatchAd")).activeSelf);
-            rush.TriggerWatchAd();
+            TestScene.Press(rush, "WatchAd");
             Assert.Contains("ShowRewardedAd", PsdkLog.calls);
             PSDKMgr.Instance.GetRewardedAds().RaiseAdClosed(false);
             TestScene.Frames(2);
             Assert.NotNull(Data.HotelData.m_renovationData);
-            RoomUI.TriggerFinishRenovation();
+            TestScene.Press(RoomUI, "Progress/Rush");
             TestScene.Frames(2);
-            rush.TriggerWatchAd();
+            TestScene.Press(rush, "WatchAd");
             PSDKMgr.Instance.GetRewardedAds().RaiseAdClosed(true);
             Assert.Null(Data.HotelData.m_renovationData);
             Assert.Equal(5, room.m_roomData.m_decorRight);
             PSDKMgr.Instance.GetRewardedAds().adReady = false;
 
             // By hand once the (debug fast-forwarded) time is up: no dialog, no charge.
-            BuyDecor(RoomUI.TriggerRenovateDecorMiddle, "Organ");
-            FastForward();
-            RoomUI.TriggerFinishRenovation();
+            BuyDecor("Middle", "Organ");
+            DebugMenu("FastForward");
+            TestScene.Press(RoomUI, "Progress/Rush");
             Assert.Equal(6, room.m_roomData.m_decorMiddle);
             Assert.Equal(19, Bank.GetBalance("Premium"));
             Assert.Equal(3, Data.HotelData.m_numUniqueRenovations);
@@ -357,14 +375,18 @@ namespace Goth.Tests {
             Encounter("TutorialHotel1", "TutorialHotel2", "TutorialHotel3", "TutorialHotel4", "TutorialHotel5", "TutorialHotel6", "RenovationChanges");
             EnterHotel();
 
-            View.LobbyView.LobbyInfoClick();
+            TestScene.Press(View.LobbyView, "Info");
             SpecialOfferDialog offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
-            Button open = offer.m_ConfirmButtonObject.GetComponent<Button>();
             Assert.Single(View.LobbyView.m_roomsWithGifts);
-            offer.TriggerDismiss();
+            TestScene.Press(offer, "Close");
             TestScene.Frames(2);
 
-            FastForward();
+            // A zoom-out brings each room's gift up to date.
+            Focus(View.m_roomViews[0]);
+            TestScene.Press(Ui, "m_buttonZoomOut");
+            TestScene.Seconds(1);
+
+            DebugMenu("FastForward");
             TestScene.Frames(2);
             HotelRoomView room3 = View.m_roomViews[2];
             Assert.Null(Data.HotelData.m_renovationData);
@@ -372,25 +394,27 @@ namespace Goth.Tests {
             Assert.Equal(2, View.LobbyView.m_roomsWithGifts.Count);
 
             // The randomly chosen gift is the last entry, which the old second Remove overran.
+            // The gift dialog closes by itself after Open.
             for (int opened = 0; opened < 2; ++opened) {
-                View.LobbyView.LobbyInfoClick();
+                TestScene.Press(View.LobbyView, "Info");
                 TestScene.Frames(2);
+                offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
                 UnityEngine.Random.InitState(0);
-                open.onClick.Invoke();
-                TestScene.Frames(2);
-                UnityEngine.Object.FindObjectOfType<LootBoxDialog>().TriggerDismiss();
-                UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>().TriggerDismiss();
-                TestScene.Frames(3);
+                TestScene.Press(offer, "Confirm");
+                CollectLootBox();
+                Assert.True(offer == null);
             }
             Assert.Empty(View.LobbyView.m_roomsWithGifts);
             Assert.Equal((2, 2), (View.m_roomViews[1].m_roomData.m_lootBoxAvailable, room3.m_roomData.m_lootBoxAvailable));
 
-            // The locked gift of an unrenovated room offers to renovate it.
+            // The locked gift of an unrenovated room offers to renovate it; its dialog closes.
             HotelRoomView room4 = View.m_roomViews[3];
-            room4.LockedGiftButtonClicked();
+            TestScene.Press(room4, "GiftLocked");
             Assert.False(Scene.AllowExit);
-            UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>().m_ConfirmButtonObject.GetComponent<Button>().onClick.Invoke();
+            offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
+            TestScene.Press(offer, "Confirm");
             TestScene.Seconds(1);
+            Assert.True(offer == null);
             Assert.Equal("RoomFocused", State());
             Assert.Same(room4, Scene.m_focusedRoom);
         }
@@ -408,18 +432,18 @@ namespace Goth.Tests {
             Assert.Equal("12", Text(Ui.StarsUI, "m_textStars"));
 
             // A cancelled confirmation buys nothing.
-            buyFloor.TriggerBuyFloor();
+            TestScene.Press(buyFloor, "");
             TestScene.Frames(2);
             PurchaseConfirmationDialog dialog = UnityEngine.Object.FindObjectOfType<PurchaseConfirmationDialog>();
             Assert.Equal("10", Text(dialog, "m_textCost"));
-            dialog.TriggerCancel();
+            TestScene.Press(dialog, "Cancel");
             TestScene.Frames(2);
             Assert.False(dialog.gameObject.activeSelf);
             Assert.Equal(2, View.m_roomViews.Count);
 
-            buyFloor.TriggerBuyFloor();
+            TestScene.Press(buyFloor, "");
             TestScene.Frames(2);
-            dialog.TriggerConfirm();
+            TestScene.Press(dialog, "Confirm");
             Input.PressKey(KeyCode.Escape);
             TestScene.Frames(3);
             Assert.Equal("NewFloorCeremony", State());
@@ -441,7 +465,7 @@ namespace Goth.Tests {
             // The next floor needs 20 stars: no offer.
             TestScene.Near(HotelFactory.k_floorOffset * 3, buyFloor.transform.localPosition);
             Assert.Equal("12/20", Text(buyFloor, "m_textStars"));
-            buyFloor.TriggerBuyFloor();
+            TestScene.Press(buyFloor, "");
             TestScene.Frames(2);
             Assert.False(dialog.gameObject.activeSelf);
         }
@@ -458,20 +482,19 @@ namespace Goth.Tests {
             GameObject extras = GameObject.Find("TutorialExtrasPrefab(Clone)");
             Assert.NotNull(extras);
             HotelRoomView room = View.m_roomViews[0];
-            room.TriggerRoomClicked();
+            TestScene.Press(room, "");
             TestScene.Seconds(1.5f);
             Assert.False(extras.activeSelf);
             TestScene.Near(new Vector3(-4.25f, 5, -10), Camera.main.transform.position);
             Assert.True(((GameObject)TestScene.Get(RoomUI, "m_objectStartRenovationDecorLeft")).activeSelf);
 
-            RoomUI.TriggerRenovateDecorLeft();
+            TestScene.Press(RoomUI, "Left");
             TestScene.Frames(2);
             List<DecorUIElementView> shown = ShownDecor();
             Assert.Equal(new[] { false, true }, shown.Select(e => ((GameObject)TestScene.Get(e, "m_objectTutorialDarken")).activeSelf));
-            shown[1].TriggerClicked();
-            Assert.Equal("OldArmchair", DecorName(room, "m_decorObjectLeft"));
-            shown[0].TriggerClicked();
-            RoomUI.TriggerConfirmPurchaseDecor();
+            Assert.False(shown[1].GetComponent<Button>().interactable);
+            TestScene.Press(shown[0], "");
+            TestScene.Press(RoomUI, "Confirm/Buy");
             TestScene.Frames(3);
 
             Assert.Equal("Idle", State());
@@ -490,16 +513,16 @@ namespace Goth.Tests {
                 TestScene.Frames(2);
             }
 
-            RoomUI.TriggerRenovateDecorLeft();
+            TestScene.Press(RoomUI, "Left");
             Back();
             Assert.Equal("RoomFocused", State());
-            RoomUI.TriggerRenovatePaint();
+            TestScene.Press(RoomUI, "Paint");
             Back();
             Assert.Equal("RoomFocused", State());
 
             // The rush dialog takes the back press; the room stays focused.
-            BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
-            RoomUI.TriggerFinishRenovation();
+            BuyDecor("Left", "Coffin");
+            TestScene.Press(RoomUI, "Progress/Rush");
             TestScene.Frames(2);
             RushRenovationDialog rush = UnityEngine.Object.FindObjectOfType<RushRenovationDialog>();
             Back();
@@ -508,7 +531,7 @@ namespace Goth.Tests {
             Assert.NotNull(Data.HotelData.m_renovationData);
 
             // Focused on a room that is not renovating, its room panel is hidden and back zooms out.
-            Ui.TriggerZoomOut();
+            TestScene.Press(Ui, "m_buttonZoomOut");
             TestScene.Seconds(1);
             Focus(View.m_roomViews[1]);
             Back();
@@ -528,9 +551,9 @@ namespace Goth.Tests {
         public void DebugResetRestoresTheDefaultHotelAndReloadsTheScene() {
             EnterHotel();
             Focus(View.m_roomViews[0]);
-            BuyDecor(RoomUI.TriggerRenovateDecorLeft, "Coffin");
+            BuyDecor("Left", "Coffin");
 
-            UnityEngine.Object.FindObjectOfType<HotelDebugMenu>().DebugResetHotel();
+            DebugMenu("ResetHotel");
             TestScene.Frames(3);
             Assert.Null(Data.HotelData.m_renovationData);
             Assert.Equal(3, Data.HotelData.m_floors.Count);
