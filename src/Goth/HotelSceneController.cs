@@ -176,6 +176,11 @@ namespace Goth
         public override void OnEntityDispose()
         {
             RemoveObservers();
+
+            if (m_backButtonService != null)
+            {
+                m_backButtonService.OnBackButtonPressed -= OnBackButtonPressed;
+            }
         }
 
 		public void Initialise()
@@ -1626,11 +1631,6 @@ namespace Goth
             if (m_listeningRoomOneClicks)
             {
                 m_firstRoom.OnRoomClicked -= OnTutorialRoomClicked;
-            }
-
-            if (m_backButtonService != null)
-            {
-                m_backButtonService.OnBackButtonPressed -= OnBackButtonPressed;
             }
         }
 

@@ -505,7 +505,13 @@ namespace Goth.Tests {
 
         [Fact]
         public void BackButtonStepsBackFromEachState() {
+            // The last hotel tutorial plays by itself; back works after it as before.
+            Encounter("TutorialHotel1", "TutorialHotel2", "TutorialHotel3", "TutorialHotel4", "TutorialHotel5");
+            GlobalDirector.Service<TutorialService>().CheckHotelTutorialProgress();
             EnterHotel();
+            Assert.Equal("Tutorial", State());
+            TestScene.Seconds(6);
+            Assert.Equal("Idle", State());
             Focus(View.m_roomViews[0]);
 
             void Back() {
