@@ -255,6 +255,7 @@ namespace Goth
 			// Moving the start back by one full duration makes the remaining time at most zero
 			// without touching the duration table.
 			renovationData.m_timeStarted -= GetRenovationDuration();
+			Save();
 		}
 
 		// ISERIALIZABLE IMPLEMENTATION

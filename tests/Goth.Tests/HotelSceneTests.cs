@@ -127,6 +127,12 @@ namespace Goth.Tests {
             TestScene.Frames(1);
         }
 
+        void ReenterHotel() {
+            GlobalDirector.Service<SceneService>().SwitchToScene("LevelSelect");
+            TestScene.Frames(3);
+            EnterHotel();
+        }
+
         void Focus(HotelRoomView room) {
             TestScene.Press(room, "");
             TestScene.Seconds(1);
@@ -205,9 +211,7 @@ namespace Goth.Tests {
             // A renovation bought here is saved; the rebuilt hotel leaves its slot empty.
             Focus(View.m_roomViews[0]);
             BuyDecor("Left", "Coffin");
-            GlobalDirector.Service<SceneService>().SwitchToScene("LevelSelect");
-            TestScene.Frames(3);
-            EnterHotel();
+            ReenterHotel();
 
             Assert.Null(DecorName(View.m_roomViews[0], "m_decorObjectLeft"));
             Assert.Equal("OldTable", DecorName(View.m_roomViews[0], "m_decorObjectMiddle"));
@@ -554,11 +558,17 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void DebugResetRestoresTheDefaultHotelAndReloadsTheScene() {
+        public void DebugMenuFastForwardsOrResetsTheHotelAndSavesIt() {
             EnterHotel();
             Focus(View.m_roomViews[0]);
             BuyDecor("Left", "Coffin");
 
+            // The next entry loads the fast-forwarded time.
+            DebugMenu("FastForward");
+            ReenterHotel();
+            Assert.True(Data.GetRenovationTimeRemaining() <= 0);
+
+            // The reset reloads the scene with the default hotel.
             DebugMenu("ResetHotel");
             TestScene.Frames(3);
             Assert.Null(Data.HotelData.m_renovationData);
