@@ -1,13 +1,18 @@
 using System;
 using System.Collections.Generic;
 using CoreFramework;
+using CoreFramework.Json;
+using CoreFramework.Json;
 
 namespace Goth
 {
 	/// <summary>
 	/// Starts the hotel tutorials in their data order: the first one not yet encountered, once its
-	/// level is completed and no renovation is still running. Its commands run on the tutorial's
-	/// CommandProcessingService; the hotel scene enters it through ActiveHotelTutorial.
+	/// level is completed and no renovation is still running. One that begins by collecting a
+	/// renovation starts only while the first room, where it plays, has one to collect; any other
+	/// only while none waits, since the waiting renovation's finish button would hide its steps.
+	/// Its commands run on the tutorial's CommandProcessingService; the hotel scene enters it
+	/// through ActiveHotelTutorial.
 	/// </summary>
 	public class TutorialService : Service
 	{
@@ -48,6 +53,12 @@ namespace Goth
 					continue;
 				}
 
+				HotelRenovationData renovation = hotelDataService.HotelData.m_renovationData;
+				if (BeginsByCollecting(tutorial) ? renovation == null || renovation.m_room != 1 : renovation != null)
+				{
+					return;
+				}
+
 				if (tutorial.m_requiredLevel <= 0 || GlobalDirector.Service<ProgressionService>().IsLevelCompleted(tutorial.m_requiredLevel))
 				{
 					m_activeTutorial = tutorial;
@@ -60,6 +71,15 @@ namespace Goth
 				}
 				return;
 			}
+		}
+
+		/// <summary>
+		/// Whether the first notification the tutorial waits for is the renovation collected.
+		/// </summary>
+		private static bool BeginsByCollecting(TutorialData tutorial)
+		{
+			Command wait = tutorial.m_commands.Find(command => command.m_type == "WaitForNotification");
+			return wait != null && wait.m_value.AsInt() == (int) NotificationType.k_tutorialPurchaseItemClicked;
 		}
 
 		/// <summary>

@@ -475,9 +475,10 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void HotelTutorialOneRunsOnItsNotifications() {
+        public void HotelTutorialsStartWhenTheyCanBePlayedThroughByPresses() {
             GlobalDirector.Service<ProgressionService>().ProgressionData.m_levelData[7] = new ProgressionData.LevelProgress { m_stars = 3 };
-            GlobalDirector.Service<TutorialService>().CheckHotelTutorialProgress();
+            TutorialService tutorials = GlobalDirector.Service<TutorialService>();
+            tutorials.CheckHotelTutorialProgress();
             EnterHotel();
             Assert.Equal("Tutorial", State());
 
@@ -505,6 +506,66 @@ namespace Goth.Tests {
             Assert.True(GlobalDirector.Service<FirstEncounterService>().IsEncountered("TutorialHotel1"));
             Assert.Equal(450, Bank.GetBalance("Grind"));
             Assert.Equal(4, Data.HotelData.m_renovationData.m_targetID);
+
+            // Tutorial 2 begins by collecting: not while the renovation was rushed outside it, nor
+            // for another room's.
+            ReenterHotel();
+            room = View.m_roomViews[0];
+            Focus(room);
+            TestScene.Press(RoomUI, "Progress/Rush");
+            TestScene.Frames(2);
+            TestScene.Press(UnityEngine.Object.FindObjectOfType<RushRenovationDialog>(), "Purchase");
+            tutorials.CheckHotelTutorialProgress();
+            Assert.Equal(0, tutorials.ActiveHotelTutorial);
+            TestScene.Press(Ui, "m_buttonZoomOut");
+            TestScene.Seconds(1);
+            Focus(View.m_roomViews[1]);
+            BuyDecor("Left", "Coffin");
+            DebugMenu("FastForward");
+            tutorials.CheckHotelTutorialProgress();
+            Assert.Equal(0, tutorials.ActiveHotelTutorial);
+            TestScene.Press(RoomUI, "Progress/Rush");
+            TestScene.Press(Ui, "m_buttonZoomOut");
+            TestScene.Seconds(1);
+            Focus(room);
+            BuyDecor("Right", "Candelabra");
+            DebugMenu("FastForward");
+            tutorials.CheckHotelTutorialProgress();
+
+            // Tutorials 2 and 3 collect with the finish button they reveal, then renovate the
+            // middle and right; tutorial 3 rushes its renovation.
+            for (int tutorial = 2; tutorial <= 3; ++tutorial) {
+                Assert.Equal(tutorial, tutorials.ActiveHotelTutorial);
+                ReenterHotel();
+                TestScene.Seconds(3.5f);
+                TestScene.Press(RoomUI, "Progress/Rush");
+                TestScene.Frames(2);
+                TestScene.Press(RoomUI, tutorial == 2 ? "Middle" : "Right");
+                TestScene.Frames(2);
+                TestScene.Press(ShownDecor()[0], "");
+                TestScene.Press(RoomUI, "Confirm/Buy");
+                TestScene.Frames(2);
+                if (tutorial == 2) {
+                    DebugMenu("FastForward");
+                    tutorials.CheckHotelTutorialProgress();
+                }
+            }
+            Assert.Equal("Tutorial", State());
+            TestScene.Press(RoomUI, "Progress/Rush");
+            TestScene.Frames(2);
+            TestScene.Press(UnityEngine.Object.FindObjectOfType<RushRenovationDialog>(), "Purchase");
+            TestScene.Frames(2);
+            Assert.Equal("Idle", State());
+            HotelRoomData room1 = View.m_roomViews[0].m_roomData;
+            Assert.Equal((6, 4, 4), (room1.m_decorMiddle, room1.m_decorRight, Bank.GetBalance("Premium")));
+            Assert.Null(Data.HotelData.m_renovationData);
+
+            // Tutorial 4 begins with the paint button: not while a renovation waits.
+            Focus(View.m_roomViews[1]);
+            BuyDecor("Right", "Candelabra");
+            DebugMenu("FastForward");
+            tutorials.CheckHotelTutorialProgress();
+            Assert.Equal(0, tutorials.ActiveHotelTutorial);
         }
 
         [Fact]

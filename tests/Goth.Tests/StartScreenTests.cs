@@ -167,7 +167,9 @@ namespace Goth.Tests {
             tutorials.CheckHotelTutorialProgress();
             Assert.Equal(0, tutorials.ActiveHotelTutorial);
 
+            // The second begins by collecting the first room's renovation: its time is up.
             encounters.SetEncountered("TutorialHotel1", false);
+            GlobalDirector.Service<HotelDataService>().HotelData.m_renovationData = new HotelRenovationData { m_floor = 1, m_room = 1, m_timeStarted = DateTime.UtcNow.AddDays(-1) };
             tutorials.CheckHotelTutorialProgress();
             Assert.Equal(2, tutorials.ActiveHotelTutorial);
             Assert.True(encounters.IsEncountered("HotelTutorialEncounter"));
@@ -175,7 +177,7 @@ namespace Goth.Tests {
             TestScene.Frames(3);
             tutorials.SetReadyToContinueTutorial(2, true);
             TestScene.Frames(3);
-            Assert.Empty(posted);
+            Assert.Equal(new[] { NotificationType.k_tutorialRevealRushRenovation }, posted);
 
             Notification revealed = null;
             notifications.AddObserver(NotificationType.k_tutorialRevealDecorCatalog, n => revealed = n);
@@ -184,7 +186,7 @@ namespace Goth.Tests {
                 TestScene.Frames(2);
             }
 
-            Assert.Equal(new[] { NotificationType.k_tutorialRevealDecorateButton, NotificationType.k_tutorialRevealDecorCatalog,
+            Assert.Equal(new[] { NotificationType.k_tutorialRevealRushRenovation, NotificationType.k_tutorialRevealDecorateButton, NotificationType.k_tutorialRevealDecorCatalog,
                 NotificationType.k_tutorialRevealDecorProgress, NotificationType.k_tutorialRevealMenuIcon, NotificationType.k_tutorialComplete }, posted);
             Assert.Equal(HotelSceneController.RenovationTarget.DecorMiddle, revealed.m_data["RenovationTarget"].AsEnum<HotelSceneController.RenovationTarget>());
             Assert.True(encounters.IsEncountered("TutorialHotel2"));
