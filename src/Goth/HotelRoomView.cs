@@ -77,6 +77,7 @@ namespace Goth {
 			// Adds another listener each time it runs, so a repeat call makes one click open more
 			// than one dialog.
 			m_lockedLootBoxButton.onClick.AddListener(LockedGiftButtonClicked);
+			m_unlockedLootBoxButton.onClick.AddListener(UnlockedGiftButtonClicked);
 			Color primaryColour, secondaryColour;
 			m_dataService.GetRoomColours(roomData.m_backgroundID, out primaryColour, out secondaryColour);
 			SetPaintColours(primaryColour, secondaryColour);
@@ -168,8 +169,6 @@ namespace Goth {
 				m_giftImageUnlocked.SetActive(true);
 				m_giftImageLocked.SetActive(false);
 				m_renovateButton.SetActive(false);
-				// Adds another listener each time this branch runs.
-				m_unlockedLootBoxButton.onClick.AddListener(UnlockedGiftButtonClicked);
 			}
 			else if ( HotelDataService.IsRoomFullyRenovated(roomData) && roomData.m_lootBoxAvailable == 0 )
 			{

@@ -38,6 +38,15 @@ namespace Goth
 			}
 
 			LobbyView.OnLobbyClicked += m_hotelController.TriggerLobbyClicked;
+
+			// Each room shows its gift or renovate button from the start, once all rooms are known.
+			foreach (HotelFloorView floorView in m_floorViews)
+			{
+				foreach (HotelRoomView roomView in floorView.m_roomViews)
+				{
+					roomView.UpdateGiftState(roomView.m_roomData, floorView);
+				}
+			}
 		}
 
 		/// <summary>

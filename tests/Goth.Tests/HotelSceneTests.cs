@@ -379,13 +379,17 @@ namespace Goth.Tests {
             Encounter("TutorialHotel1", "TutorialHotel2", "TutorialHotel3", "TutorialHotel4", "TutorialHotel5", "TutorialHotel6", "RenovationChanges");
             EnterHotel();
 
+            // On entering, room 2 shows its waiting gift and room 4 its locked gift and renovate button.
+            HotelRoomView room2 = View.m_roomViews[1];
+            HotelRoomView room4 = View.m_roomViews[3];
+            Assert.Equal((true, true, true), (room2.m_giftImageUnlocked.activeSelf, room4.m_giftImageLocked.activeSelf, room4.transform.Find("Renovate").gameObject.activeSelf));
+
             TestScene.Press(View.LobbyView, "Info");
             SpecialOfferDialog offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
             Assert.Single(View.LobbyView.m_roomsWithGifts);
             TestScene.Press(offer, "Close");
             TestScene.Frames(2);
 
-            // A zoom-out brings each room's gift up to date.
             Focus(View.m_roomViews[0]);
             TestScene.Press(Ui, "m_buttonZoomOut");
             TestScene.Seconds(1);
@@ -399,20 +403,24 @@ namespace Goth.Tests {
 
             // The randomly chosen gift is the last entry, which the old second Remove overran.
             // The gift dialog closes by itself after Open.
-            for (int opened = 0; opened < 2; ++opened) {
-                TestScene.Press(View.LobbyView, "Info");
-                TestScene.Frames(2);
-                offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
-                UnityEngine.Random.InitState(0);
-                TestScene.Press(offer, "Confirm");
-                CollectLootBox();
-                Assert.True(offer == null);
-            }
+            TestScene.Press(View.LobbyView, "Info");
+            TestScene.Frames(2);
+            offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
+            UnityEngine.Random.InitState(0);
+            TestScene.Press(offer, "Confirm");
+            CollectLootBox();
+            Assert.True(offer == null);
+            Assert.Equal(new[] { room2 }, View.LobbyView.m_roomsWithGifts);
+
+            // After the zoom-out, a tap on room 2's gift opens it once.
+            TestScene.Press(room2, "GiftUnlocked");
+            Assert.Single(GameObject.Find("DialogContainer").GetComponentsInChildren<LootBoxDialog>());
+            CollectLootBox();
             Assert.Empty(View.LobbyView.m_roomsWithGifts);
-            Assert.Equal((2, 2), (View.m_roomViews[1].m_roomData.m_lootBoxAvailable, room3.m_roomData.m_lootBoxAvailable));
+            Assert.Equal((2, 2), (room2.m_roomData.m_lootBoxAvailable, room3.m_roomData.m_lootBoxAvailable));
+            Assert.False(room2.m_giftImageUnlocked.activeSelf);
 
             // The locked gift of an unrenovated room offers to renovate it; its dialog closes.
-            HotelRoomView room4 = View.m_roomViews[3];
             TestScene.Press(room4, "GiftLocked");
             Assert.False(Scene.AllowExit);
             offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
