@@ -382,8 +382,8 @@ namespace Goth
 
         public bool IsPurchaseDecorUiActive()
         {
-            // Reports whether the whole overlay is active, not the purchase confirmation object.
-            return gameObject.activeSelf;
+            // Reports whether the decor purchase confirmation is shown.
+            return m_decorPurchaseConfirmationObject.activeInHierarchy;
         }
 
         private string GetMissionName()

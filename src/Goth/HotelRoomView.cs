@@ -98,7 +98,7 @@ namespace Goth {
 			specialOfferDialog.SetItems(contentDataLoader.GetItem("LootBoxRestorationFloorFour+").m_contents);
 			specialOfferDialog.SetCost(SpecialOfferCostType.RenovationLocked, m_localizationService.GetLocalisedText("Game", "ButtonRenovate"));
 			// Confirming sends the player to renovate this room, not to open a gift.
-			specialOfferDialog.m_ConfirmButtonObject.GetComponent<Button>().onClick.AddListener(TriggerRoomClicked);
+			specialOfferDialog.OnDialogResult += HandleRenovateFromLockedGiftDialog;
 
 			AnalyticsService analyticsService = GlobalDirector.Service<AnalyticsService>();
 			analyticsService.LogParameter("UIAction", "click");
@@ -113,8 +113,12 @@ namespace Goth {
 		private void HandleRenovateFromLockedGiftDialog(SpecialOfferDialog specialOfferDialog, bool isConfirm)
 		{
 			specialOfferDialog.OnDialogResult -= HandleRenovateFromLockedGiftDialog;
+			hotelView.m_hotelController.ModifyAllowExit(true);
 
-			TriggerRoom();
+			if ( isConfirm )
+			{
+				TriggerRoom();
+			}
 		}
 
 		public void UnlockedGiftButtonClicked()

@@ -420,9 +420,15 @@ namespace Goth.Tests {
             Assert.Equal((2, 2), (room2.m_roomData.m_lootBoxAvailable, room3.m_roomData.m_lootBoxAvailable));
             Assert.False(room2.m_giftImageUnlocked.activeSelf);
 
-            // The locked gift of an unrenovated room offers to renovate it; its dialog closes.
+            // The locked gift of an unrenovated room offers to renovate it: closed, exit is
+            // allowed again; confirmed, the dialog closes and the room is focused.
             TestScene.Press(room4, "GiftLocked");
             Assert.False(Scene.AllowExit);
+            TestScene.Press(UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>(), "Close");
+            TestScene.Seconds(1);
+            Assert.Equal("Idle", State());
+            Assert.True(Scene.AllowExit);
+            TestScene.Press(room4, "GiftLocked");
             offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
             TestScene.Press(offer, "Confirm");
             TestScene.Seconds(1);
@@ -598,6 +604,18 @@ namespace Goth.Tests {
             TestScene.Press(RoomUI, "Paint");
             Back();
             Assert.Equal("RoomFocused", State());
+
+            // Back does nothing while the decor purchase confirmation shows, and zooms out from
+            // the room panel.
+            TestScene.Press(RoomUI, "Left");
+            TestScene.Press(ShownDecor()[0], "");
+            Back();
+            Assert.Equal("Decorating", State());
+            TestScene.Press(RoomUI, "Confirm/Cancel");
+            Back();
+            TestScene.Seconds(1);
+            Assert.Equal("Idle", State());
+            Focus(View.m_roomViews[0]);
 
             // The rush dialog takes the back press; the room stays focused.
             BuyDecor("Left", "Coffin");
