@@ -375,7 +375,7 @@ namespace Goth
                     LogDecorationTransactionEvent(RenovationTarget.Paint, paintID, grindCost);
 
                     // The stage slot is set to 4 after SetRenovating, so a paint renovation in
-                    // progress is recorded in the room data before it is serialized.
+                    // progress is recorded in the room data before it is saved.
                     int num = m_focusedRoom.m_roomData.m_renovationStage;
                     if (num == 0)
                     {
@@ -394,7 +394,7 @@ namespace Goth
                         m_focusedRoom.m_roomData.m_stageFour = 4;
                     }
 
-                    m_focusedRoom.m_roomData.Serialize();
+                    m_hotelDataService.Save();
 
                     m_fsm.ExecuteAction(HotelSceneFSMDescriptor.Action.Back);
                 }
@@ -524,7 +524,7 @@ namespace Goth
                         m_focusedRoom.m_roomData.m_stageFour = 3;
                     }
 
-                    m_focusedRoom.m_roomData.Serialize();
+                    m_hotelDataService.Save();
                 }
                 else
                 {
@@ -564,7 +564,7 @@ namespace Goth
                     }
 
                     Debug.Log(" RENOVATION STAGE IN SCENE IS " + num);
-                    m_focusedRoom.m_roomData.Serialize();
+                    m_hotelDataService.Save();
                     m_fsm.ExecuteAction(HotelSceneFSMDescriptor.Action.Back);
                 }
                 else

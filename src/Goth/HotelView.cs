@@ -63,9 +63,10 @@ namespace Goth
 
 		/// <summary>
 		/// Builders stand at the slot being renovated (side decor offset to its side), or idle at
-		/// the lobby when nothing is renovating.
+		/// the lobby when nothing is renovating. They arrive with the reveal burst, unless told not
+		/// to as the hotel loads.
 		/// </summary>
-		public void RefreshBuilders(HotelDataService dataService, bool initialising = true)
+		public void RefreshBuilders(HotelDataService dataService, bool reveal = true)
 		{
 			if (!dataService.RenovationInProgress())
 			{
@@ -84,7 +85,7 @@ namespace Goth
 				position.x += HotelBuildersView.k_sideDecorOffset;
 			}
 
-			m_builders.TriggerBuilding(position, initialising);
+			m_builders.TriggerBuilding(position, !reveal);
 		}
 
 		private void OnDestroy()

@@ -208,16 +208,20 @@ namespace Goth.Tests {
             TestScene.Press(Ui, "m_buttonSettings");
             TestScene.Press(UnityEngine.Object.FindObjectOfType<GothDialogView>(), "Close");
 
-            // A renovation bought here is saved; the rebuilt hotel leaves its slot empty.
+            // A renovation bought here is saved; the builders arrive with their burst. The rebuilt
+            // hotel leaves its slot empty and shows the builders at work without it.
             Focus(View.m_roomViews[0]);
             BuyDecor("Left", "Coffin");
+            Assert.True(UnityEngine.Object.FindObjectOfType<HotelBuildersView>().transform.Find("Reveal").GetComponent<ParticleSystem>().isPlaying);
             ReenterHotel();
 
             Assert.Null(DecorName(View.m_roomViews[0], "m_decorObjectLeft"));
             Assert.Equal("OldTable", DecorName(View.m_roomViews[0], "m_decorObjectMiddle"));
+            Assert.Equal(3, View.m_roomViews[0].m_roomData.m_stageOne);
             HotelBuildersView builders = UnityEngine.Object.FindObjectOfType<HotelBuildersView>();
             Assert.Equal("Build_Timer", builders.GetComponent<Spine.Unity.SkeletonAnimation>().state.GetCurrent(0).Animation.Name);
             TestScene.Near(View.m_roomViews[0].transform.position - new Vector3(HotelBuildersView.k_sideDecorOffset, 0, 0), builders.transform.localPosition);
+            Assert.False(builders.transform.Find("Reveal").GetComponent<ParticleSystem>().isPlaying);
         }
 
         [Fact]
