@@ -296,24 +296,15 @@ namespace CoreFramework {
             float newVelocityY = 0.0f;
 
             if (m_horizontalBounds.Length() > 0) {
-                if (!enabled) {
-                    // When enabled, the ratio is measured from zero. When disabled, it is measured
-                    // from the lower bound, so the two branches agree only when the lower bound is
-                    // 0.
-                    currentTime.x = ((m_movementTotal.x - m_horizontalBounds.Lower) / m_horizontalBounds.Length());
-                } else {
-                    currentTime.x = m_movementTotal.x / m_horizontalBounds.Length();
-                }
+                // The ratio is measured from the lower bound, enabled or not, as a drag keeps the
+                // total between the bounds.
+                currentTime.x = ((m_movementTotal.x - m_horizontalBounds.Lower) / m_horizontalBounds.Length());
 
                 newVelocityX = (axisXRatio - currentTime.x) * m_horizontalBounds.Length();
             }
 
             if (m_verticalBounds.Length() > 0) {
-                if (!enabled) {
-                    currentTime.y = ((m_movementTotal.y - m_verticalBounds.Lower) / m_verticalBounds.Length());
-                } else {
-                    currentTime.y = m_movementTotal.y / m_verticalBounds.Length();
-                }
+                currentTime.y = ((m_movementTotal.y - m_verticalBounds.Lower) / m_verticalBounds.Length());
 
                 newVelocityY = (axisYRatio - currentTime.y) * m_verticalBounds.Length();
             }
@@ -329,9 +320,9 @@ namespace CoreFramework {
             Vector3 newPos = GetPositionOnAxis(axisXRatio, axisYRatio);
             m_cameraTransform.localPosition = newPos;
 
-            // This assumes a lower bound of 0, since a ratio of 0 maps to a total of 0.
-            m_movementTotal.x = axisXRatio * m_horizontalBounds.Length();
-            m_movementTotal.y = axisYRatio * m_verticalBounds.Length();
+            // A ratio of 0 maps to the lower bound and 1 to the upper.
+            m_movementTotal.x = m_horizontalBounds.Lower + axisXRatio * m_horizontalBounds.Length();
+            m_movementTotal.y = m_verticalBounds.Lower + axisYRatio * m_verticalBounds.Length();
         }
 
         public void ResetVelocity() {

@@ -209,7 +209,12 @@ namespace Goth.Tests {
             camera.transform.position += new Vector3(5.0f, 0.0f, 0.0f);
             pan.enabled = true;
             Assert.Equal(1.0f, camera.transform.position.x, 3);
-            TestScene.Near(new Vector3(2.0f, 0.0f, -10.0f), pan.GetPositionOnAxis(1.0f, 0.0f));
+
+            // Ratios run from the lower bound to the upper one; a reset leaves the total there.
+            TestScene.Near(new Vector3(1.0f, -1.0f, -10.0f), pan.GetPositionOnAxis(1.0f, 0.0f));
+            pan.ResetToAxisRatio(0.0f, 1.0f);
+            pan.ApplyDrag(Vector2.zero);
+            TestScene.Near(new Vector3(-1.0f, 1.0f, -10.0f), camera.transform.position);
         }
 
         [Fact]
