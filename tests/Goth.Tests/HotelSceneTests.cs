@@ -383,7 +383,8 @@ namespace Goth.Tests {
             Encounter("TutorialHotel1", "TutorialHotel2", "TutorialHotel3", "TutorialHotel4", "TutorialHotel5", "TutorialHotel6", "RenovationChanges");
             EnterHotel();
 
-            // On entering, room 2 shows its waiting gift and room 4 its locked gift and renovate button.
+            // On entering, room 2 shows its waiting gift, room 4 its locked gift and renovate
+            // button.
             HotelRoomView room2 = View.m_roomViews[1];
             HotelRoomView room4 = View.m_roomViews[3];
             Assert.Equal((true, true, true), (room2.m_giftImageUnlocked.activeSelf, room4.m_giftImageLocked.activeSelf, room4.transform.Find("Renovate").gameObject.activeSelf));
@@ -394,6 +395,7 @@ namespace Goth.Tests {
             TestScene.Press(offer, "Close");
             TestScene.Frames(2);
 
+            // A zoom-out brings the gifts up to date again.
             Focus(View.m_roomViews[0]);
             TestScene.Press(Ui, "m_buttonZoomOut");
             TestScene.Seconds(1);
