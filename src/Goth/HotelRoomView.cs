@@ -77,6 +77,7 @@ namespace Goth {
 			// Adds another listener each time it runs, so a repeat call makes one click open more
 			// than one dialog.
 			m_lockedLootBoxButton.onClick.AddListener(LockedGiftButtonClicked);
+			m_unlockedLootBoxButton.onClick.AddListener(UnlockedGiftButtonClicked);
 			Color primaryColour, secondaryColour;
 			m_dataService.GetRoomColours(roomData.m_backgroundID, out primaryColour, out secondaryColour);
 			SetPaintColours(primaryColour, secondaryColour);
@@ -97,7 +98,7 @@ namespace Goth {
 			specialOfferDialog.SetItems(contentDataLoader.GetItem("LootBoxRestorationFloorFour+").m_contents);
 			specialOfferDialog.SetCost(SpecialOfferCostType.RenovationLocked, m_localizationService.GetLocalisedText("Game", "ButtonRenovate"));
 			// Confirming sends the player to renovate this room, not to open a gift.
-			specialOfferDialog.m_ConfirmButtonObject.GetComponent<Button>().onClick.AddListener(TriggerRoomClicked);
+			specialOfferDialog.OnDialogResult += HandleRenovateFromLockedGiftDialog;
 
 			AnalyticsService analyticsService = GlobalDirector.Service<AnalyticsService>();
 			analyticsService.LogParameter("UIAction", "click");
@@ -112,8 +113,12 @@ namespace Goth {
 		private void HandleRenovateFromLockedGiftDialog(SpecialOfferDialog specialOfferDialog, bool isConfirm)
 		{
 			specialOfferDialog.OnDialogResult -= HandleRenovateFromLockedGiftDialog;
+			hotelView.m_hotelController.ModifyAllowExit(true);
 
-			TriggerRoom();
+			if ( isConfirm )
+			{
+				TriggerRoom();
+			}
 		}
 
 		public void UnlockedGiftButtonClicked()
@@ -168,8 +173,6 @@ namespace Goth {
 				m_giftImageUnlocked.SetActive(true);
 				m_giftImageLocked.SetActive(false);
 				m_renovateButton.SetActive(false);
-				// Adds another listener each time this branch runs.
-				m_unlockedLootBoxButton.onClick.AddListener(UnlockedGiftButtonClicked);
 			}
 			else if ( HotelDataService.IsRoomFullyRenovated(roomData) && roomData.m_lootBoxAvailable == 0 )
 			{

@@ -176,6 +176,11 @@ namespace Goth
         public override void OnEntityDispose()
         {
             RemoveObservers();
+
+            if (m_backButtonService != null)
+            {
+                m_backButtonService.OnBackButtonPressed -= OnBackButtonPressed;
+            }
         }
 
 		public void Initialise()
@@ -370,7 +375,7 @@ namespace Goth
                     LogDecorationTransactionEvent(RenovationTarget.Paint, paintID, grindCost);
 
                     // The stage slot is set to 4 after SetRenovating, so a paint renovation in
-                    // progress is recorded in the room data before it is serialized.
+                    // progress is recorded in the room data before it is saved.
                     int num = m_focusedRoom.m_roomData.m_renovationStage;
                     if (num == 0)
                     {
@@ -389,7 +394,7 @@ namespace Goth
                         m_focusedRoom.m_roomData.m_stageFour = 4;
                     }
 
-                    m_focusedRoom.m_roomData.Serialize();
+                    m_hotelDataService.Save();
 
                     m_fsm.ExecuteAction(HotelSceneFSMDescriptor.Action.Back);
                 }
@@ -519,7 +524,7 @@ namespace Goth
                         m_focusedRoom.m_roomData.m_stageFour = 3;
                     }
 
-                    m_focusedRoom.m_roomData.Serialize();
+                    m_hotelDataService.Save();
                 }
                 else
                 {
@@ -559,7 +564,7 @@ namespace Goth
                     }
 
                     Debug.Log(" RENOVATION STAGE IN SCENE IS " + num);
-                    m_focusedRoom.m_roomData.Serialize();
+                    m_hotelDataService.Save();
                     m_fsm.ExecuteAction(HotelSceneFSMDescriptor.Action.Back);
                 }
                 else
@@ -1626,11 +1631,6 @@ namespace Goth
             if (m_listeningRoomOneClicks)
             {
                 m_firstRoom.OnRoomClicked -= OnTutorialRoomClicked;
-            }
-
-            if (m_backButtonService != null)
-            {
-                m_backButtonService.OnBackButtonPressed -= OnBackButtonPressed;
             }
         }
 

@@ -38,6 +38,15 @@ namespace Goth
 			}
 
 			LobbyView.OnLobbyClicked += m_hotelController.TriggerLobbyClicked;
+
+			// Each room shows its gift or renovate button from the start, once all rooms are known.
+			foreach (HotelFloorView floorView in m_floorViews)
+			{
+				foreach (HotelRoomView roomView in floorView.m_roomViews)
+				{
+					roomView.UpdateGiftState(roomView.m_roomData, floorView);
+				}
+			}
 		}
 
 		/// <summary>
@@ -54,9 +63,10 @@ namespace Goth
 
 		/// <summary>
 		/// Builders stand at the slot being renovated (side decor offset to its side), or idle at
-		/// the lobby when nothing is renovating.
+		/// the lobby when nothing is renovating. They arrive with the reveal burst, unless told not
+		/// to as the hotel loads.
 		/// </summary>
-		public void RefreshBuilders(HotelDataService dataService, bool initialising = true)
+		public void RefreshBuilders(HotelDataService dataService, bool reveal = true)
 		{
 			if (!dataService.RenovationInProgress())
 			{
@@ -75,7 +85,7 @@ namespace Goth
 				position.x += HotelBuildersView.k_sideDecorOffset;
 			}
 
-			m_builders.TriggerBuilding(position, initialising);
+			m_builders.TriggerBuilding(position, !reveal);
 		}
 
 		private void OnDestroy()
