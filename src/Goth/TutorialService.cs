@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CoreFramework;
 using CoreFramework.Json;
-using CoreFramework.Json;
 
 namespace Goth
 {
