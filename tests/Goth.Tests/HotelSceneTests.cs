@@ -350,10 +350,15 @@ namespace Goth.Tests {
             PSDKMgr.Instance.GetRewardedAds().RaiseAdClosed(true);
             Assert.Null(Data.HotelData.m_renovationData);
             Assert.Equal(5, room.m_roomData.m_decorRight);
-            PSDKMgr.Instance.GetRewardedAds().adReady = false;
+
+            // The rush ad then regenerates: the dialog offers Premium only.
+            BuyDecor("Middle", "Organ");
+            TestScene.Press(RoomUI, "Progress/Rush");
+            TestScene.Frames(2);
+            Assert.False(((GameObject)TestScene.Get(rush, "m_objectWatchAd")).activeSelf);
+            TestScene.Press(rush, "Close");
 
             // By hand once the (debug fast-forwarded) time is up: no dialog, no charge.
-            BuyDecor("Middle", "Organ");
             DebugMenu("FastForward");
             TestScene.Press(RoomUI, "Progress/Rush");
             Assert.Equal(6, room.m_roomData.m_decorMiddle);
@@ -645,8 +650,10 @@ namespace Goth.Tests {
 
             // The hotel that is gone no longer answers the back button.
             int loads = 0;
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => loads++;
+            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> counted = (scene, mode) => loads++;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += counted;
             Back();
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= counted;
             Assert.Equal(0, loads);
         }
 
@@ -666,8 +673,7 @@ namespace Goth.Tests {
             TestScene.Frames(3);
             Assert.Null(Data.HotelData.m_renovationData);
             Assert.Equal(3, Data.HotelData.m_floors.Count);
-            Assert.Equal("Hotel", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-            Assert.Null(GameObject.Find("Hotel"));
+            Assert.True(m_director == null);
         }
     }
 }

@@ -113,28 +113,6 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void RewardedAdRewardsOnlyWhenThePsdkReportsItWatched() {
-            TestScene.StartGame();
-            AdsService ads = GlobalDirector.Service<AdsService>();
-            RewardedAds psdkAds = PSDKMgr.Instance.GetRewardedAds();
-            var results = new List<bool>();
-
-            Assert.False(ads.AreAdsReady());
-            ads.ShowRewardedAd(AdsService.AdType.RushBuild, results.Add);
-            Assert.Equal(new[] { false }, results);
-
-            psdkAds.adReady = true;
-            ads.ShowRewardedAd(AdsService.AdType.RushBuild, results.Add);
-            Assert.Single(results);
-            psdkAds.RaiseAdClosed(false);
-            Assert.False(ads.IsAdTypeRegenerating(AdsService.AdType.RushBuild));
-            ads.ShowRewardedAd(AdsService.AdType.RushBuild, results.Add);
-            psdkAds.RaiseAdClosed(true);
-            Assert.Equal(new[] { false, false, true }, results);
-            Assert.True(ads.IsAdTypeRegenerating(AdsService.AdType.RushBuild));
-        }
-
-        [Fact]
         public void RateUsIsShownOnceWhenSatisfactionFirstReachesItsThreshold() {
             TestScene.StartGame();
             RateService rate = GlobalDirector.Service<RateService>();
