@@ -347,9 +347,8 @@ namespace Goth.Tests {
 
             Assert.Equal(new[] { true, true, true, false }, new[] { "Bg1", "Bg2", "Bg3", "Bg4" }.Select(n => Part(n).enabled));
             Assert.Equal(new[] { true, true, false, false }, new[] { "Check1", "Check2", "Check3", "Check4" }.Select(n => Part(n).enabled));
-            Assert.Same(TestScene.Get(bar, "m_redBackground"), Part("Bg3").sprite);
-            Assert.Same(TestScene.Get(bar, "m_paintJobIcon"), Part("Icon2").sprite);
-            Assert.Same(TestScene.Get(bar, "m_furnitureRenovationIcon"), Part("Icon3").sprite);
+            Assert.Equal(new[] { "GreenBackground", "GreenBackground", "RedBackground" }, new[] { "Bg1", "Bg2", "Bg3" }.Select(n => Part(n).sprite.name));
+            Assert.Equal(new[] { "FurnitureRenovation", "PaintJob", "FurnitureRenovation" }, new[] { "Icon1", "Icon2", "Icon3" }.Select(n => Part(n).sprite.name));
         }
     }
 }
