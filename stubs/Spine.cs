@@ -39,13 +39,9 @@ namespace Spine {
             return entry;
         }
 
-        public TrackEntry GetCurrent(int trackIndex) {
-            return m_tracks.TryGetValue(trackIndex, out TrackEntry entry) ? entry : null;
-        }
-
         /// <summary>Raises an animation event, with its string, on the current entry of track 0, as an animation would.</summary>
         public void RaiseEvent(string stringValue) {
-            Event?.Invoke(GetCurrent(0), new Event(new EventData { String = stringValue }));
+            Event?.Invoke(m_tracks.TryGetValue(0, out TrackEntry entry) ? entry : null, new Event(new EventData { String = stringValue }));
         }
     }
 }

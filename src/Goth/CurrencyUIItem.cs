@@ -7,14 +7,12 @@ namespace Goth
 {
 	/// <summary>
 	/// Shows the balance of one currency of the player's bank, starting from a given value and
-	/// following the balance from the next frame on; a click opens that currency's store.
+	/// following the balance from the next frame on.
 	/// </summary>
 	public sealed class CurrencyUIItem : MonoBehaviour
 	{
 		[SerializeField]
 		private string m_currencyID = "Grind";
-		[SerializeField]
-		private IAPType m_storeType = IAPType.Grind;
 		[SerializeField]
 		private TextMeshProUGUI m_textValue = null;
 		[SerializeField]
@@ -32,14 +30,6 @@ namespace Goth
 		public void SetClickable(bool state)
 		{
 			m_button.interactable = state;
-		}
-
-		public void TriggerClicked()
-		{
-			if (m_button.interactable)
-			{
-				GlobalDirector.Service<IAPService>().ShowStore(m_storeType);
-			}
 		}
 
 		private void Update()

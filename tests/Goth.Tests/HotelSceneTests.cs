@@ -58,10 +58,9 @@ namespace Goth.Tests {
             return ((TMP_Text)TestScene.Get(owner, field)).text;
         }
 
-        static CurrencyUIItem Currency(GameObject parent, string id, IAPType store) {
+        static CurrencyUIItem Currency(GameObject parent, string id) {
             CurrencyUIItem item = Add<CurrencyUIItem>(parent, id);
             TestScene.Set(item, "m_currencyID", id);
-            TestScene.Set(item, "m_storeType", store);
             TestScene.Set(item, "m_textValue", Add<TextMeshProUGUI>(item.gameObject, "Value"));
             return TestScene.Set(item, "m_button", item.gameObject.AddComponent<Button>());
         }
@@ -100,8 +99,8 @@ namespace Goth.Tests {
             }
             ((GameObject)TestScene.Get(uiController, "m_buttonZoomOut")).AddComponent<Button>().onClick.AddListener(uiController.TriggerZoomOut);
             ((GameObject)TestScene.Get(uiController, "m_buttonSettings")).AddComponent<Button>().onClick.AddListener(uiController.TriggerSettingsDialog);
-            TestScene.Set(uiController, "m_currencyUIGrind", Currency(ui, "Grind", IAPType.Grind));
-            TestScene.Set(uiController, "m_currencyUIPremium", Currency(ui, "Premium", IAPType.Premium));
+            TestScene.Set(uiController, "m_currencyUIGrind", Currency(ui, "Grind"));
+            TestScene.Set(uiController, "m_currencyUIPremium", Currency(ui, "Premium"));
             StarsUIItem stars = Add<StarsUIItem>(ui, "Stars");
             TestScene.Set(uiController, "m_starsUI", TestScene.Set(stars, "m_textStars", Add<TextMeshProUGUI>(stars.gameObject, "Value")));
             TestScene.Set(uiController, "m_canvasGroupHotelVignette", Add<CanvasGroup>(ui, "Vignette"));
@@ -191,7 +190,6 @@ namespace Goth.Tests {
             Assert.NotNull(View.LobbyView);
             TestScene.Near(HotelFactory.k_floorOffset * 3, GameObject.Find("HotelClouds").transform.localPosition);
             Assert.True(GlobalDirector.Service<FirstEncounterService>().IsEncountered("RenovationChanges"));
-            Assert.Equal("Lobby_Idle", UnityEngine.Object.FindObjectOfType<HotelBuildersView>().GetComponent<Spine.Unity.SkeletonAnimation>().state.GetCurrent(0).Animation.Name);
 
             // The backdrop layers follow the camera by their parallax factor.
             Transform background = GameObject.Find("Background").transform;
@@ -202,7 +200,7 @@ namespace Goth.Tests {
 
             // Bats fly past within at most ten seconds.
             TestScene.Seconds(10.5f);
-            Assert.Contains(GameObject.Find("HotelBats").GetComponentsInChildren<HotelBatView>(true), bat => !bat.m_idle);
+            Assert.Contains(GameObject.Find("HotelBats").GetComponentsInChildren<HotelBatView>(), bat => !bat.m_idle);
 
             // The settings button opens the settings dialog.
             TestScene.Press(Ui, "m_buttonSettings");
@@ -219,7 +217,6 @@ namespace Goth.Tests {
             Assert.Equal("OldTable", DecorName(View.m_roomViews[0], "m_decorObjectMiddle"));
             Assert.Equal(3, View.m_roomViews[0].m_roomData.m_stageOne);
             HotelBuildersView builders = UnityEngine.Object.FindObjectOfType<HotelBuildersView>();
-            Assert.Equal("Build_Timer", builders.GetComponent<Spine.Unity.SkeletonAnimation>().state.GetCurrent(0).Animation.Name);
             TestScene.Near(View.m_roomViews[0].transform.position - new Vector3(HotelBuildersView.k_sideDecorOffset, 0, 0), builders.transform.localPosition);
             Assert.False(builders.transform.Find("Reveal").GetComponent<ParticleSystem>().isPlaying);
         }

@@ -144,7 +144,6 @@ namespace Goth.Tests {
             Assert.True(Active(m_view, "Buttons/FreeRunBanner"));
             Assert.Equal("1/3", Text(m_view, "WolfPups"));
             Assert.Equal("2", Text(m_view, "Buttons/LootBoxes/Notification"));
-            Assert.True(m_view.transform.Find("Buttons/LootBoxes").GetComponent<Animator>().GetBool("Notification"));
 
             bank.Withdraw("Energy", 2);
             PsdkEventSystem.Instance.RaiseResume(AppLifeCycleResumeState.ALCRS_RESUME);

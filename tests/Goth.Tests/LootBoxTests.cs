@@ -45,7 +45,7 @@ namespace Goth.Tests {
         }
 
         LootBoxDialog LootBoxDialog() {
-            return m_dialogs.DialogContainer.GetComponentInChildren<LootBoxDialog>(true);
+            return m_dialogs.DialogContainer.GetComponentInChildren<LootBoxDialog>();
         }
 
         static string Title(LootBoxDialog dialog) {
@@ -340,7 +340,7 @@ namespace Goth.Tests {
 
         [Fact]
         public void ProgressBarShowsDoneStagesGreenAndPendingOnesRed() {
-            ProgressBarManager bar = ResourceUtils.LoadAndInstantiateGameObject("Prefabs/UI/Hotel/HotelRoomUI").GetComponentInChildren<ProgressBarManager>(true);
+            ProgressBarManager bar = ResourceUtils.LoadAndInstantiateGameObject("Prefabs/UI/Hotel/HotelRoomUI").GetComponentInChildren<ProgressBarManager>();
             Image Part(string name) { return bar.transform.Find(name).GetComponent<Image>(); }
 
             bar.UpdateDynamicProgressBar(new HotelRoomData { m_renovationStage = 3, m_stageOne = 1, m_stageTwo = 2, m_stageThree = 3 });

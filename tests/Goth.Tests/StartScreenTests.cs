@@ -34,7 +34,7 @@ namespace Goth.Tests {
             Text text = root.AddComponent<Text>();
             GameObject button = new GameObject("AuthoriseButton");
             buttonText = new GameObject("Label").AddComponent<Text>();
-            buttonText.transform.SetParent(button.transform);
+            buttonText.transform.SetParent(button.transform, false);
             TestScene.Set(screen, "m_slider", root.AddComponent<Slider>());
             TestScene.Set(screen, "m_text", text);
             TestScene.Set(screen, "m_authoriseButton", button);
