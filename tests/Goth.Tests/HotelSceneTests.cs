@@ -588,6 +588,31 @@ namespace Goth.Tests {
             DebugMenu("FastForward");
             tutorials.CheckHotelTutorialProgress();
             Assert.Equal(0, tutorials.ActiveHotelTutorial);
+
+            // Once it is collected, tutorial 4 paints the first room, and tutorial 5 collects it.
+            TestScene.Press(RoomUI, "Progress/Rush");
+            tutorials.CheckHotelTutorialProgress();
+            Assert.Equal(4, tutorials.ActiveHotelTutorial);
+            ReenterHotel();
+            TestScene.Seconds(3.5f);
+            TestScene.Press(RoomUI, "Paint");
+            TestScene.Frames(2);
+            var paints = (List<PaintUIElementView>)TestScene.Get(TestScene.Get(Ui, "m_paintCatalogView"), "m_paintElements");
+            TestScene.Press(paints.First(p => p.gameObject.activeSelf), "");
+            TestScene.Press((RoomPaintCatalogView)TestScene.Get(Ui, "m_paintCatalogView"), "Accept");
+            TestScene.Frames(3);
+            Assert.Equal("Idle", State());
+            Assert.Equal(HotelSceneController.RenovationTarget.Paint, Data.HotelData.m_renovationData.m_renovationTarget);
+            DebugMenu("FastForward");
+            tutorials.CheckHotelTutorialProgress();
+            Assert.Equal(5, tutorials.ActiveHotelTutorial);
+            ReenterHotel();
+            TestScene.Seconds(3.5f);
+            TestScene.Press(RoomUI, "Progress/Rush");
+            TestScene.Frames(3);
+            Assert.Equal("Idle", State());
+            Assert.Null(Data.HotelData.m_renovationData);
+            Assert.True(GlobalDirector.Service<FirstEncounterService>().IsEncountered("TutorialHotel5"));
         }
 
         [Fact]
