@@ -82,6 +82,14 @@ namespace Goth.Tests {
             Assert.False(m_ui.BoostSelectionUIController.gameObject.activeSelf);
         }
 
+        /// <summary>What the level's play collects: a score of 2000, all four heads, the wolf pup and 30 Grind.</summary>
+        void CollectEverything() {
+            m_levelAccount.Deposit("Score", 2000);
+            m_levelAccount.Deposit("ShrunkenHead", 4);
+            m_levelAccount.Deposit("WolfPup", 1);
+            m_levelAccount.Deposit("Grind", 30);
+        }
+
         T View<T>(string field) where T : Component {
             return (T)TestScene.Get(m_ui, field);
         }
@@ -289,10 +297,7 @@ namespace Goth.Tests {
             GlobalDirector.Service<NotificationService>().AddObserver(16, n => posted.Add(16));
             StartLevel(5);
             Play();
-            m_levelAccount.Deposit("Score", 2000);
-            m_levelAccount.Deposit("ShrunkenHead", 4);
-            m_levelAccount.Deposit("WolfPup", 1);
-            m_levelAccount.Deposit("Grind", 30);
+            CollectEverything();
             TestScene.Seconds(1.0f);
 
             m_ui.TriggerSuccessUI(m_director, 5, () => Vector2.zero);
@@ -364,10 +369,7 @@ namespace Goth.Tests {
             Assert.Equal(0.0f, m_director.GetService<LevelTimeService>().GetCurrentTime());
             Assert.False(progression.IsLevelCompleted(5));
             Play();
-            m_levelAccount.Deposit("Score", 2000);
-            m_levelAccount.Deposit("ShrunkenHead", 4);
-            m_levelAccount.Deposit("WolfPup", 1);
-            m_levelAccount.Deposit("Grind", 30);
+            CollectEverything();
             TestScene.Seconds(1.0f);
             m_ui.TriggerSuccessUI(m_director, 5, () => Vector2.zero);
             Assert.InRange(m_director.GetService<LevelTimeService>().GetCurrentTime(), 1.2f, 1.4f);
