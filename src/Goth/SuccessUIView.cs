@@ -41,6 +41,9 @@ namespace Goth
 			TweenUtils.Stop(m_tween);
 		}
 
+		/// <summary>
+		/// The stars that the ceremony shows.
+		/// </summary>
 		public int NumStars
 		{
 			get { return m_starsView.NumStars; }
