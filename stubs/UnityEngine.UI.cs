@@ -1,6 +1,6 @@
 // Stand-in for Unity's UI package (UnityEngine.UI and UnityEngine.EventSystems): components that
 // only show, with plain fields, and pointer events that the host builds and hands to handlers.
-// Button.onClick.Invoke() calls its listeners.
+// Button.onClick.Invoke() runs the calls that its prefab holds, then its listeners.
 using UnityEngine;
 
 namespace UnityEngine.EventSystems {
