@@ -45,11 +45,12 @@ namespace Goth
 
 		/// <summary>
 		/// Back from the idle hotel returns to the level select, unless the scene has blocked
-		/// leaving (a room focus, a dialog or the new floor ceremony).
+		/// leaving (a room focus, a dialog or the new floor ceremony); while a dialog is open the
+		/// press is the dialog's alone.
 		/// </summary>
 		public void OnBackButton()
 		{
-			if (m_sceneController.AllowExit)
+			if (m_sceneController.AllowExit && !GlobalDirector.Service<DialogService>().AreDialogsOpen())
 			{
 				(GlobalDirector.Service<SceneService>() as GothSceneService).SwitchToScene("LevelSelect", null);
 			}

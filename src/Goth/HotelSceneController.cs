@@ -234,6 +234,10 @@ namespace Goth
 
 		public void TriggerLobbyClicked()
 		{
+			if (m_fsm.IsInState(HotelSceneFSMDescriptor.State.Idle))
+			{
+				m_fsm.ExecuteAction(HotelSceneFSMDescriptor.Action.FocusLobby);
+			}
 		}
 
 		/// <summary>

@@ -76,9 +76,15 @@ namespace Goth
 
 		/// <summary>
 		/// The chosen boosts are used up and remembered as the last selection; the level time starts.
+		/// Only the first Play counts: a press during the picker's hide clip does nothing.
 		/// </summary>
 		private void OnPlayPressed(List<BoostType> selectedBoosts)
 		{
+			if (m_state != State.BoostSelection)
+			{
+				return;
+			}
+
 			BankAccount playerAccount = GlobalDirector.Service<BankService>().GetAccount("DefaultPlayerBank");
 			foreach (BoostType boost in selectedBoosts)
 			{

@@ -222,10 +222,11 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void RoomFocusTweensTheCameraAndZoomOutOrBackReturns() {
+        public void RoomOrLobbyFocusTweensTheCameraAndZoomOutReturns() {
             EnterHotel();
             Camera camera = Camera.main;
             float defaultSize = camera.orthographicSize;
+            Vector3 opened = camera.transform.position;
 
             HotelRoomView room = View.m_roomViews[1];
             TestScene.Press(room, "");
@@ -244,6 +245,19 @@ namespace Goth.Tests {
             Assert.Equal(0, camera.transform.position.x);
             Assert.Equal(defaultSize, camera.orthographicSize, 3);
             Assert.True(Scene.AllowExit);
+
+            // A tap on the lobby focuses it; zoom-out returns to the overview's lowest view, where
+            // the hotel opened, with the pan on again.
+            TestScene.Press(View.LobbyView, "");
+            TestScene.Seconds(1);
+            Assert.Equal("LobbyFocused", State());
+            TestScene.Near(new Vector3(0, 0, -10), camera.transform.position);
+            Assert.True(((GameObject)TestScene.Get(Ui, "m_buttonZoomOut")).activeSelf);
+            TestScene.Press(Ui, "m_buttonZoomOut");
+            TestScene.Seconds(1);
+            Assert.Equal("Idle", State());
+            TestScene.Near(opened, camera.transform.position);
+            Assert.True(camera.GetComponent<CameraPanComponent>().enabled);
         }
 
         [Fact]
@@ -667,6 +681,19 @@ namespace Goth.Tests {
             Back();
             TestScene.Seconds(1);
             Assert.Equal("Idle", State());
+
+            // Back zooms out of the lobby too. Over the settings dialog it closes the dialog only.
+            TestScene.Press(View.LobbyView, "");
+            TestScene.Seconds(1);
+            Back();
+            TestScene.Seconds(1);
+            Assert.Equal("Idle", State());
+            TestScene.Press(Ui, "m_buttonSettings");
+            TestScene.Frames(2);
+            Back();
+            TestScene.Seconds(1);
+            Assert.True(UnityEngine.Object.FindObjectOfType<GothDialogView>() == null);
+            Assert.Equal("Hotel", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Back();
             Assert.Equal("LevelSelect", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 

@@ -116,10 +116,14 @@ namespace Goth.Tests {
             SceneManager.sceneLoaded += onLoaded;
         }
 
+        /// <summary>The level select opens on the levels of the zone, with its next level's objectives.</summary>
         static void AssertEnteredLevelSelect() {
             TestScene.Frames(3);
             Assert.Equal("LevelSelect", SceneManager.GetActiveScene().name);
-            Assert.True((bool)TestScene.Get(Object.FindObjectOfType<LevelSelectLocalDirector>(), "m_enteringFromLevel"));
+            Assert.True(Object.FindObjectOfType<ZoneSelectUIView>() == null);
+            LevelSelectUIView levels = Object.FindObjectOfType<LevelSelectUIView>();
+            Assert.True(Active(levels, "Buttons"));
+            Assert.NotEmpty(levels.GetComponentsInChildren<LSSubObjectiveUIView>());
         }
 
         [Fact]
@@ -159,14 +163,18 @@ namespace Goth.Tests {
             Assert.True(Active(hoover, "Selected"));
             Assert.Equal("1", Text(hoover, "Use/Quantity"));
 
-            Play();
+            // Play again, or back, during the Hide clip takes no second boost.
+            TestScene.Press(picker, "Play");
+            TestScene.Frames(1);
+            TestScene.Press(picker, "Play");
+            Input.PressKey(KeyCode.Escape);
+            TestScene.Seconds(0.3f);
+            Assert.False(picker.gameObject.activeSelf);
             Assert.Equal(new[] { BoostType.HP, BoostType.Hoover }, progression.ProgressionData.m_lastSelectedBoosts);
             Assert.True(m_level.IsGameplayState());
             Assert.True(m_input.InputDetectionActive);
             Assert.True(m_hud.gameObject.activeSelf);
 
-            Input.PressKey(KeyCode.Escape);
-            TestScene.Frames(1);
             Assert.Equal(1, m_playerAccount.GetBalance("HP"));
             Assert.Equal(0, m_playerAccount.GetBalance("Hoover"));
         }
