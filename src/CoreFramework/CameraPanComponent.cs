@@ -296,8 +296,8 @@ namespace CoreFramework {
             float newVelocityY = 0.0f;
 
             if (m_horizontalBounds.Length() > 0) {
-                // The ratio is measured from the lower bound, enabled or not, as a drag keeps the
-                // total between the bounds.
+                // The ratio is measured from the lower bound, as a drag keeps the total between
+                // the bounds.
                 currentTime.x = ((m_movementTotal.x - m_horizontalBounds.Lower) / m_horizontalBounds.Length());
 
                 newVelocityX = (axisXRatio - currentTime.x) * m_horizontalBounds.Length();

@@ -82,9 +82,7 @@ namespace CoreFramework {
             Action onDismissed = m_onDismissed;
             m_onDismissed = null;
             gameObject.SetActive(false);
-            if (onDismissed != null) {
-                onDismissed();
-            }
+            onDismissed.SafeInvoke();
         }
     }
 }

@@ -69,10 +69,6 @@ namespace CoreFramework {
             }
         }
 
-        void OnApplicationQuit() {
-            Dispose();
-        }
-
         void OnDestroy() {
             Dispose();
         }

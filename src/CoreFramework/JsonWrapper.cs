@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json;
@@ -40,36 +39,18 @@ namespace CoreFramework.Json {
         }
 
         public static List<object> AsList(this object data) {
-            IList list = data as IList;
-            if (list == null) {
-                return null;
-            }
-
-            List<object> result = new List<object>();
-            foreach (object item in list) {
-                result.Add(item);
-            }
-            return result;
+            return data as List<object>;
         }
 
         public static int AsInt(this object data) {
-            if (data is string) {
-                return int.Parse((string)data, CultureInfo.InvariantCulture);
-            }
             return Convert.ToInt32(data, CultureInfo.InvariantCulture);
         }
 
         public static float AsFloat(this object data) {
-            if (data is string) {
-                return float.Parse((string)data, CultureInfo.InvariantCulture);
-            }
             return Convert.ToSingle(data, CultureInfo.InvariantCulture);
         }
 
         public static bool AsBool(this object data) {
-            if (data is string) {
-                return bool.Parse((string)data);
-            }
             return Convert.ToBoolean(data, CultureInfo.InvariantCulture);
         }
 

@@ -74,9 +74,6 @@ namespace CoreFramework {
         }
 
         void WritePendingSaves() {
-            if (m_pendingSaves.Count == 0) {
-                return;
-            }
             foreach (KeyValuePair<string, PendingSave> save in m_pendingSaves) {
                 Write(save.Key, save.Value);
             }

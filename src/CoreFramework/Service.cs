@@ -4,8 +4,6 @@ namespace CoreFramework {
     /// every service of their director is registered, and updated every frame.
     /// </summary>
     public abstract class Service {
-        public Service() { }
-
         /// <summary>
         /// The director stays in its add-services state until every service answers true.
         /// </summary>

@@ -72,28 +72,14 @@ namespace Goth
 
 			m_sceneController.TriggerPurchaseFloor();
 			m_confirmDialog.Refresh(GetRequiredStars());
-			m_confirmDialog.OnPurchaseConfirmed += OnPurchaseConfirmed;
-			m_confirmDialog.OnPurchaseCancelled += OnPurchaseCancelled;
+			m_confirmDialog.OnPurchaseConfirmed += m_sceneController.OnPurchaseFloorConfirmed;
+			m_confirmDialog.OnPurchaseCancelled += m_sceneController.OnPurchaseFloorCancelled;
 			m_dialogService.PushPriorityDialog(m_confirmDialog);
 		}
 
 		private int GetRequiredStars()
 		{
 			return m_sceneController.m_hotelDataService.HotelData.GetUnlockableFloorIndex() * m_starsPerFloor;
-		}
-
-		private void OnPurchaseConfirmed(PurchaseConfirmationDialog dialog)
-		{
-			dialog.OnPurchaseConfirmed -= OnPurchaseConfirmed;
-			dialog.OnPurchaseCancelled -= OnPurchaseCancelled;
-			m_sceneController.OnPurchaseFloorConfirmed(dialog);
-		}
-
-		private void OnPurchaseCancelled(PurchaseConfirmationDialog dialog)
-		{
-			dialog.OnPurchaseConfirmed -= OnPurchaseConfirmed;
-			dialog.OnPurchaseCancelled -= OnPurchaseCancelled;
-			dialog.TriggerDismiss();
 		}
 	}
 }

@@ -9,8 +9,6 @@ namespace Goth
 	/// </summary>
 	public sealed class DecorDataTable
 	{
-		private const string k_decorPrefabBasePath = "Prefabs/Hotel/Decor/";
-
 		private const string k_keyPrefabName = "PrefabName";
 		private const string k_keyDecorType = "DecorType";
 		private const string k_keyFurnitureTier = "FurnitureTier";
@@ -48,7 +46,7 @@ namespace Goth
 			List<string> paths = new List<string>();
 			foreach (DecorData data in m_data)
 			{
-				paths.Add(k_decorPrefabBasePath + data.m_prefabName);
+				paths.Add(HotelFactory.k_decorPrefabBasePath + data.m_prefabName);
 			}
 			return paths;
 		}

@@ -54,10 +54,7 @@ namespace Goth
 
 		public void TriggerClicked()
 		{
-			if (m_button.interactable)
-			{
-				m_sceneController.TriggerPurchaseDecor(m_decorData.m_id, m_decorData.m_grindCost);
-			}
+			m_sceneController.TriggerPurchaseDecor(m_decorData.m_id, m_decorData.m_grindCost);
 		}
 	}
 }

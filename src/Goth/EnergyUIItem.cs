@@ -5,21 +5,19 @@ using UnityEngine;
 namespace Goth
 {
 	/// <summary>
-	/// The player's energy, "value/max". The refill button is hidden in a level.
+	/// The player's energy, "value/max".
 	/// </summary>
 	public sealed class EnergyUIItem : MonoBehaviour
 	{
 		private const string k_energyId = "Energy";
 
 		[SerializeField] private TextMeshProUGUI m_textEnergy = null;
-		[SerializeField] private GameObject m_buttonRefill = null;
 
 		private EnergyService m_energyService;
 
 		public void Initialise(bool inLevel)
 		{
 			m_energyService = GlobalDirector.Service<EnergyService>();
-			m_buttonRefill.SetActive(!inLevel);
 			RefreshEnergyAmmount();
 		}
 

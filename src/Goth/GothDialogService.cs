@@ -69,10 +69,7 @@ namespace Goth
 			return () =>
 			{
 				UnityEngine.Object.Destroy(dialog.gameObject);
-				if (onDismiss != null)
-				{
-					onDismiss();
-				}
+				onDismiss.SafeInvoke();
 			};
 		}
 	}

@@ -206,7 +206,6 @@ namespace Goth
 			// gives (60/3540)*1770+10 = 40.
 			int rushCost = 0;
 
-			// No time left costs nothing.
 			if (secondsRemaining == 0)
 			{
 				rushCost = 0;

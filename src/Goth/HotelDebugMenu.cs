@@ -19,7 +19,7 @@ namespace Goth
 		public void DebugResetHotel()
 		{
 			m_hotelDataService.DebugResetHotel();
-			(GlobalDirector.Service<SceneService>() as GothSceneService).SwitchToScene("Hotel", null);
+			GlobalDirector.Service<SceneService>().SwitchToScene("Hotel");
 		}
 
 		/// <summary>

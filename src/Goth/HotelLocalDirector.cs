@@ -52,7 +52,7 @@ namespace Goth
 		{
 			if (m_sceneController.AllowExit && !GlobalDirector.Service<DialogService>().AreDialogsOpen())
 			{
-				(GlobalDirector.Service<SceneService>() as GothSceneService).SwitchToScene("LevelSelect", null);
+				GlobalDirector.Service<SceneService>().SwitchToScene("LevelSelect");
 			}
 		}
 	}

@@ -382,7 +382,6 @@ namespace Goth
 
         public bool IsPurchaseDecorUiActive()
         {
-            // Reports whether the decor purchase confirmation is shown.
             return m_decorPurchaseConfirmationObject.activeInHierarchy;
         }
 

@@ -964,7 +964,7 @@ namespace Goth
 			}
         }
 
-        private void OnPurchaseFloorCancelled(PurchaseConfirmationDialog dialogView)
+        public void OnPurchaseFloorCancelled(PurchaseConfirmationDialog dialogView)
         {
             dialogView.OnPurchaseConfirmed -= OnPurchaseFloorConfirmed;
             dialogView.OnPurchaseCancelled -= OnPurchaseFloorCancelled;

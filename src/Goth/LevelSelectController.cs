@@ -238,7 +238,7 @@ namespace Goth
 			if (m_fsm.IsInState(LevelSelectFSMDescriptor.State.ViewingZoneLevels))
 			{
 				m_fsm.ExecuteAction(LevelSelectFSMDescriptor.Action.LeaveScene);
-				(GlobalDirector.Service<SceneService>() as GothSceneService).SwitchToScene("Hotel");
+				GlobalDirector.Service<SceneService>().SwitchToScene("Hotel");
 			}
 		}
 
@@ -373,7 +373,7 @@ namespace Goth
 			string boxId = m_storeOfferIsTimedBox ? LootBoxService.k_keyLootBoxTimed : LootBoxService.k_keyLootBoxKey;
 
 			SpecialOfferDialog dialog = m_dialogService.PushSpecialOfferDialog(m_view, true);
-			dialog.SetTitle(m_localisationService.GetLocalisedText("Dialog", m_storeOfferIsTimedBox ? "LootBoxTimedTitle" : "LootBoxKeysTitle"), m_storeOfferIsTimedBox ? "lootBox_timedLootBox" : "lootBox_lootBoxKey");
+			dialog.SetTitle(m_localisationService.GetLocalisedText("Dialog", m_storeOfferIsTimedBox ? "LootBoxTimeTitle" : "LootBoxKeyTitle"), m_storeOfferIsTimedBox ? "lootBox_timedLootBox" : "lootBox_lootBoxKey");
 			dialog.SetPicture(m_storeOfferIsTimedBox ? SpecialOfferPicture.TimedLootbox : SpecialOfferPicture.KeysLootbox);
 			dialog.SetItems(m_lootBoxDataLoader.GetItem(boxId).m_contents);
 			if (m_storeOfferIsTimedBox)

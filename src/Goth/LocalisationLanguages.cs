@@ -9,7 +9,7 @@ namespace Goth
 	{
 		private const string k_english = "English";
 
-		private static Dictionary<string, string> k_languageKeys = new Dictionary<string, string>()
+		private static readonly Dictionary<string, string> k_languageKeys = new Dictionary<string, string>()
 		{
 			{"en", k_english},
 			{"fr", "French"},

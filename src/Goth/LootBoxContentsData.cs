@@ -18,10 +18,10 @@ namespace Goth
 
 		public void Deserialize(object data)
 		{
-			Dictionary<string, object> dict = JsonWrapper.AsDictionary(data);
-			m_itemType = JsonWrapper.AsEnum<LootBoxData.LootBoxItem>(JsonWrapper.GetValueOrAssert(dict, k_keyItemType));
-			m_count = JsonWrapper.AsInt(JsonWrapper.GetValueOrAssert(dict, k_keyCount));
-			m_weight = JsonWrapper.AsInt(JsonWrapper.GetValueOrAssert(dict, k_keyWeight));
+			Dictionary<string, object> dict = data.AsDictionary();
+			m_itemType = dict.GetValueOrAssert(k_keyItemType).AsEnum<LootBoxData.LootBoxItem>();
+			m_count = dict.GetValueOrAssert(k_keyCount).AsInt();
+			m_weight = dict.GetValueOrAssert(k_keyWeight).AsInt();
 		}
 	}
 }

@@ -69,10 +69,10 @@ namespace Goth
 
 		public void Deserialize(object data)
 		{
-			Dictionary<string, object> dict = JsonWrapper.AsDictionary(data);
-			m_id = JsonWrapper.AsString(JsonWrapper.GetValueOrAssert(dict, k_keyId));
+			Dictionary<string, object> dict = data.AsDictionary();
+			m_id = dict.GetValueOrAssert(k_keyId).AsString();
 			m_contents.Clear();
-			foreach (object entry in JsonWrapper.AsList(JsonWrapper.GetValueOrAssert(dict, k_keyContents)))
+			foreach (object entry in dict.GetValueOrAssert(k_keyContents).AsList())
 			{
 				LootBoxContentsData item = new LootBoxContentsData();
 				item.Deserialize(entry);

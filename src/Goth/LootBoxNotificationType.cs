@@ -1,14 +1,12 @@
-using UnityEngine;
-
 namespace Goth
 {
-    /// <summary>
-    /// None means no alert; OnePlus, one box; TwoPlus, two or more.
-    /// </summary>
-    public enum LootBoxNotificationType
-    {
-        None,
-        OnePlus,
-        TwoPlus
-    }
+	/// <summary>
+	/// None means no alert; OnePlus, one box; TwoPlus, two or more.
+	/// </summary>
+	public enum LootBoxNotificationType
+	{
+		None,
+		OnePlus,
+		TwoPlus
+	}
 }

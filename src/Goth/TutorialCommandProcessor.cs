@@ -12,7 +12,7 @@ namespace Goth
 	public class TutorialCommandProcessor : CommandProcessor
 	{
 		private const string k_commandPostNotification = "PostNotification";
-		private const string k_commandWaitForNotification = "WaitForNotification";
+		internal const string k_commandWaitForNotification = "WaitForNotification";
 		private const string k_commandWaitForReadyToContinue = "WaitForReadyToContinue";
 		private const string k_commandCompleteTutorial = "CompleteTutorial";
 

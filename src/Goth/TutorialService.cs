@@ -77,7 +77,7 @@ namespace Goth
 		/// </summary>
 		private static bool BeginsByCollecting(TutorialData tutorial)
 		{
-			Command wait = tutorial.m_commands.Find(command => command.m_type == "WaitForNotification");
+			Command wait = tutorial.m_commands.Find(command => command.m_type == TutorialCommandProcessor.k_commandWaitForNotification);
 			return wait != null && wait.m_value.AsInt() == (int) NotificationType.k_tutorialPurchaseItemClicked;
 		}
 
