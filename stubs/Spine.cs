@@ -1,48 +1,29 @@
-// Stand-in for Spine's runtime (Spine, Spine.Unity): skeleton animations are looked up by name
-// and set on a track; nothing is animated. The host raises animation events with RaiseEvent.
-using System.Collections.Generic;
-
+// Stand-in for Spine's runtime (Spine, Spine.Unity): the calls that look up a skeleton's
+// animations, set them on a track and listen for animation events. Nothing is animated and no
+// event is raised, so listeners are not kept.
 namespace Spine {
-    public sealed class Animation {
-        public Animation(string name) { Name = name; }
-        public string Name { get; }
-    }
+    public sealed class Animation { }
 
     public sealed class EventData {
-        public string String { get; set; }
+        public string String { get; }
     }
 
     public sealed class Event {
-        public Event(EventData data) { Data = data; }
         public EventData Data { get; }
     }
 
-    public sealed class TrackEntry {
-        public TrackEntry(Animation animation) { Animation = animation; }
-        public Animation Animation { get; }
-    }
+    public sealed class TrackEntry { }
 
     public sealed class SkeletonData {
-        public Animation FindAnimation(string name) { return new Animation(name); }
+        public Animation FindAnimation(string name) { return new Animation(); }
     }
 
     public sealed class AnimationState {
         public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
 
-        readonly Dictionary<int, TrackEntry> m_tracks = new Dictionary<int, TrackEntry>();
+        public event TrackEntryEventDelegate Event { add { } remove { } }
 
-        public event TrackEntryEventDelegate Event;
-
-        public TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop) {
-            TrackEntry entry = new TrackEntry(animation);
-            m_tracks[trackIndex] = entry;
-            return entry;
-        }
-
-        /// <summary>Raises an animation event, with its string, on the current entry of track 0, as an animation would.</summary>
-        public void RaiseEvent(string stringValue) {
-            Event?.Invoke(m_tracks.TryGetValue(0, out TrackEntry entry) ? entry : null, new Event(new EventData { String = stringValue }));
-        }
+        public TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop) { return new TrackEntry(); }
     }
 }
 
