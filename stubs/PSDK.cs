@@ -35,17 +35,8 @@ namespace TabTale.Plugins.PSDK {
 
     /// <summary>Places campaigns at named locations; it fetches and shows nothing, and records what is shown.</summary>
     public sealed class NativeCampaign {
-        public readonly HashSet<string> shownLocations = new HashSet<string>();
-
-        public void ShowLocation(string location, RectTransform rectTransform, Camera camera) {
-            shownLocations.Add(location);
-            TabTale.PsdkLog.calls.Add("ShowLocation:" + location);
-        }
-
-        public void HideLocation(string location) {
-            shownLocations.Remove(location);
-            TabTale.PsdkLog.calls.Add("HideLocation:" + location);
-        }
+        public void ShowLocation(string location, RectTransform rectTransform, Camera camera) { TabTale.PsdkLog.calls.Add("ShowLocation:" + location); }
+        public void HideLocation(string location) { TabTale.PsdkLog.calls.Add("HideLocation:" + location); }
     }
 
     /// <summary>Sends nothing: records each event with its parameters.</summary>
@@ -54,7 +45,6 @@ namespace TabTale.Plugins.PSDK {
 
         public void LogEvent(string eventName, IDictionary<string, object> eventParams, bool timed) {
             sent.Add(new KeyValuePair<string, IDictionary<string, object>>(eventName, eventParams));
-            TabTale.PsdkLog.calls.Add("LogEvent:" + eventName);
         }
     }
 

@@ -113,9 +113,7 @@ namespace Goth.Tests {
             TestScene.Frames(1);
 
             TestScene.Press(show, "");
-            Assert.Contains("coverPage", PSDKMgr.Instance.GetNativeCampaign().shownLocations);
             TestScene.Press(hide, "");
-            Assert.Empty(PSDKMgr.Instance.GetNativeCampaign().shownLocations);
             Assert.Equal(new[] { "ShowLocation:coverPage", "HideLocation:coverPage" }, PsdkLog.calls);
         }
 
