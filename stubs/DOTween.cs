@@ -123,8 +123,8 @@ namespace DG.Tweening {
 
     public sealed class Sequence : Tween {
         readonly List<(float start, Tween tween)> m_items = new List<(float, Tween)>();
-        readonly List<(float time, TweenCallback callback)> m_callbacks = new List<(float, TweenCallback)>();
-        float m_lastAppendStart;
+        internal readonly List<(float time, TweenCallback callback)> m_callbacks = new List<(float, TweenCallback)>();
+        internal float m_lastAppendStart;
         float m_lastTime;
         int m_lastLoop = -1;
 
@@ -136,15 +136,6 @@ namespace DG.Tweening {
             m_items.Add((start, tween));
             m_duration = Math.Max(m_duration, start + tween.FullDuration);
         }
-
-        internal float End { get { return m_duration; } }
-
-        internal void AddInterval(float interval) { m_duration += interval; }
-
-        internal void AddCallback(float time, TweenCallback callback) { m_callbacks.Add((time, callback)); }
-
-        internal void SetLastAppendStart(float start) { m_lastAppendStart = start; }
-        internal float LastAppendStart { get { return m_lastAppendStart; } }
 
         internal override void ApplyAt(float time, int loop) {
             bool fresh = m_lastLoop < 0 || (loop != m_lastLoop && m_loopType != LoopType.Yoyo);
@@ -239,14 +230,13 @@ namespace DG.Tweening {
         public static T OnComplete<T>(this T tween, TweenCallback action) where T : Tween { tween.m_onComplete = action; return tween; }
 
         public static Sequence Append(this Sequence sequence, Tween tween) {
-            float start = sequence.End;
-            sequence.SetLastAppendStart(start);
-            sequence.AddTween(start, tween);
+            sequence.m_lastAppendStart = sequence.m_duration;
+            sequence.AddTween(sequence.m_lastAppendStart, tween);
             return sequence;
         }
 
         public static Sequence Join(this Sequence sequence, Tween tween) {
-            sequence.AddTween(sequence.LastAppendStart, tween);
+            sequence.AddTween(sequence.m_lastAppendStart, tween);
             return sequence;
         }
 
@@ -256,12 +246,12 @@ namespace DG.Tweening {
         }
 
         public static Sequence AppendInterval(this Sequence sequence, float interval) {
-            sequence.AddInterval(interval);
+            sequence.m_duration += interval;
             return sequence;
         }
 
         public static Sequence AppendCallback(this Sequence sequence, TweenCallback callback) {
-            sequence.AddCallback(sequence.End, callback);
+            sequence.m_callbacks.Add((sequence.m_duration, callback));
             return sequence;
         }
     }
