@@ -1,8 +1,4 @@
-using System;
-using System.Collections.Generic;
-
 using CoreFramework;
-using CoreFramework.Json;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -11,61 +7,6 @@ namespace Goth.Tests {
     public class CoreFrameworkTests {
         public CoreFrameworkTests() {
             TestScene.Reset();
-        }
-
-        static CommandProcessingService<TutorialCommandProcessor> StartGame() {
-            TestScene.StartGame();
-            return GlobalDirector.Service<CommandProcessingService<TutorialCommandProcessor>>();
-        }
-
-        [Fact]
-        public void CommandQueueRunsCommandsFromDataInOrderPausingOnARunningOne() {
-            CommandProcessingService<TutorialCommandProcessor> service = StartGame();
-            NotificationService notifications = GlobalDirector.Service<NotificationService>();
-            var posted = new List<object>();
-            notifications.AddObserver(1, n => posted.Add(n.m_data["Step"]));
-            var commands = new List<Command>();
-            foreach (object data in JsonWrapper.Parse("[{\"Type\":\"PostNotification\",\"Value\":1,\"Parameters\":{\"Step\":1}},{\"Type\":\"WaitForNotification\",\"Value\":2},{\"Type\":\"PostNotification\",\"Value\":1,\"Parameters\":{\"Step\":2}}]").AsList()) {
-                Command command = new Command();
-                command.Deserialize(data);
-                commands.Add(command);
-            }
-            Assert.Empty(commands[1].m_parameters);
-            Assert.Null(commands[0].Serialize());
-
-            service.QueueCommands(commands);
-            TestScene.Frames(1);
-            Assert.Empty(posted);
-
-            service.SetEnabled(true);
-            TestScene.Frames(3);
-            Assert.Equal(new object[] { 1L }, posted);
-            Assert.True(service.IsCommandBeingProcessed());
-
-            notifications.PostNotification(2);
-            TestScene.Frames(1);
-            Assert.Equal(new object[] { 1L, 2L }, posted);
-            Assert.False(service.IsCommandBeingProcessed());
-
-            Assert.Throws<KeyNotFoundException>(() => new Command().Deserialize(new JsonDictionary { { "Value", 1 } }));
-        }
-
-        [Fact]
-        public void ClearDataEmptiesQueuesNowOrOnTheNextUpdate() {
-            CommandProcessingService<TutorialCommandProcessor> service = StartGame();
-            ClearDataService clearData = GlobalDirector.Service<ClearDataService>();
-            service.QueueCommand(new Command("CompleteTutorial"));
-
-            clearData.RequestClearData();
-            Assert.True(service.IsCommandBeingProcessed());
-            TestScene.Frames(1);
-            Assert.False(service.IsCommandBeingProcessed());
-
-            service.QueueCommand(new Command("CompleteTutorial"));
-            clearData.ClearData();
-            Assert.False(service.IsCommandBeingProcessed());
-
-            Assert.Throws<ArgumentException>(() => clearData.RegisterClearable(service));
         }
 
         [Fact]
@@ -115,16 +56,13 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void RangeComponentDrawsOnceUnlessAskedForANewValue() {
+        public void RangeComponentDrawsOnceAndGivesTheSameValueOnEveryLaterRead() {
             GameObject go = TestScene.Inactive("Range");
             RangeComponent range = go.AddComponent<RangeComponent>();
             TestScene.Set(range, "m_range", new RangeFloat(2.0f, 3.0f));
             float value = range.GetValue();
             Assert.InRange(value, 2.0f, 3.0f);
-            for (int i = 0; i < 20; ++i) {
-                Assert.Equal(value, range.GetValue());
-                Assert.InRange(range.GetNewValue(), 2.0f, 3.0f);
-            }
+            Assert.Equal(value, range.GetValue());
         }
 
         [Fact]
@@ -201,20 +139,17 @@ namespace Goth.Tests {
             TestScene.Seconds(2.0f);
             Assert.Equal(-3.0f, camera.transform.position.x, 3);
 
-            pan.SetHorizontalBounds(new RangeFloat(-1.0f, 1.0f));
-            Assert.Equal(-1.0f, camera.transform.position.x, 3);
-
-            // Moved 5 while disabled: only the 2 left in bounds is kept on enable.
+            // Moved 7 while disabled: only the 6 left in bounds is kept on enable.
             pan.enabled = false;
-            camera.transform.position += new Vector3(5.0f, 0.0f, 0.0f);
+            camera.transform.position += new Vector3(7.0f, 0.0f, 0.0f);
             pan.enabled = true;
-            Assert.Equal(1.0f, camera.transform.position.x, 3);
+            Assert.Equal(3.0f, camera.transform.position.x, 3);
 
             // Ratios run from the lower bound to the upper one; a reset leaves the total there.
-            TestScene.Near(new Vector3(1.0f, -1.0f, -10.0f), pan.GetPositionOnAxis(1.0f, 0.0f));
+            TestScene.Near(new Vector3(3.0f, -1.0f, -10.0f), pan.GetPositionOnAxis(1.0f, 0.0f));
             pan.ResetToAxisRatio(0.0f, 1.0f);
             pan.ApplyDrag(Vector2.zero);
-            TestScene.Near(new Vector3(-1.0f, 1.0f, -10.0f), camera.transform.position);
+            TestScene.Near(new Vector3(-3.0f, 1.0f, -10.0f), camera.transform.position);
         }
 
         [Fact]

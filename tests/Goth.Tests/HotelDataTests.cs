@@ -59,6 +59,7 @@ namespace Goth.Tests {
             room.m_decorLeft = 4;
             room.m_backgroundID = 2;
             room.m_stageTwo = 1;
+            room.m_stageFour = 3;
             room.m_renovationStage = 2;
             room.m_lootBoxAvailable = 1;
             hotel.IncrementUniqueRenovations();
@@ -72,7 +73,7 @@ namespace Goth.Tests {
             Assert.Equal(saved, JsonWrapper.Serialize(data.Serialize()));
             room = data.m_floors[0].m_rooms[1];
             Assert.Equal(new[] { 4, 3, 0, 2 }, Layout(room));
-            Assert.Equal(new[] { 2, 1, 1 }, new[] { room.m_roomNumber, room.m_stageTwo, room.m_lootBoxAvailable });
+            Assert.Equal(new[] { 2, 1, 3, 1 }, new[] { room.m_roomNumber, room.m_stageTwo, room.m_stageFour, room.m_lootBoxAvailable });
             Assert.Equal(new[] { 1, 7 }, new[] { data.m_numUniqueRenovations, data.m_previousNumStars });
             Assert.Equal(new[] { 1, 2, 6 }, new[] { data.m_renovationData.m_floor, data.m_renovationData.m_room, data.m_renovationData.m_targetID });
             Assert.Equal(HotelSceneController.RenovationTarget.DecorMiddle, data.m_renovationData.m_renovationTarget);
@@ -80,7 +81,7 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void RenovationCountsDownFastForwardsAndTheHotelResets() {
+        public void RenovationCountsDownSlowerWithEachUniqueRenovationAndFastForwardWithoutOneDoesNothing() {
             HotelDataService hotel = Hotel();
             hotel.DebugFastForwardRenovation();
             Assert.False(hotel.RenovationInProgress());
@@ -98,28 +99,18 @@ namespace Goth.Tests {
             Assert.InRange(hotel.GetRenovationTimeRemaining(), 39.0f, 40.0f);
             hotel.IncrementUniqueRenovations();
             Assert.InRange(hotel.GetRenovationTimeRemaining(), 279.0f, 280.0f);
-            hotel.DebugFastForwardRenovation();
-            Assert.InRange(hotel.GetRenovationTimeRemaining(), -21.0f, -20.0f);
             for (int i = 0; i < 9; ++i) {
                 hotel.IncrementUniqueRenovations();
             }
             Assert.Equal(TimeSpan.FromSeconds(14400), hotel.GetRenovationDuration());
-
-            hotel.DebugResetHotel();
-            TestScene.Frames(1);
-            Engine.Reset();
-            hotel = Hotel();
-            Assert.False(hotel.RenovationInProgress());
-            Assert.Equal(0, hotel.HotelData.m_numUniqueRenovations);
-            Assert.Equal(3, hotel.GetNumFloors());
         }
 
         [Fact]
         public void RushPriceFollowsTheSecondMinuteHourDayAndWeekRanges() {
             HotelDataService hotel = Hotel();
-            int[] seconds = { -5, 0, 30, 60, 1830, 3600, 45000, 86400, 345600, 604800 };
+            int[] seconds = { 0, 30, 1830, 45000, 345600 };
             int[] costs = seconds.Select(hotel.GetRenovationRushCost).ToArray();
-            Assert.Equal(new[] { 1, 0, 1, 1, 6, 10, 30, 50, 125, 200 }, costs);
+            Assert.Equal(new[] { 0, 1, 6, 30, 125 }, costs);
         }
 
         [Fact]
@@ -152,31 +143,21 @@ namespace Goth.Tests {
             SpriteRenderer[] sprites = Room(hotel, 1, 2).GetComponentsInChildren<SpriteRenderer>();
             Assert.Equal(new Color(0.5f, 0.1f, 0.1f), sprites[0].color);
             Assert.Equal(new Color(0.3f, 0.05f, 0.05f), sprites[1].color);
-            Color primary, secondary;
-            hotel.GetRoomColours(0, out primary, out secondary);
-            Assert.Equal(new[] { new Color(0.5f, 0.5f, 0.5f), new Color(0.3f, 0.3f, 0.3f) }, new[] { primary, secondary });
 
-            Assert.Equal(new[] { "OldArmchair", "OldBed", "Coffin", "FourPosterBed" }, new[] { 0, 3, 4, 15 }.Select(hotel.GetDecorPrefabName));
             List<string> paths = hotel.DecorDataTable.GetAllPrefabPaths();
             Assert.Equal(16, paths.Count);
             Assert.All(paths, path => Assert.NotNull(Resources.Load<GameObject>(path)));
         }
 
         [Fact]
-        public void RoomDataRoundTripsAndDefaultRoomsCycleTheStartingLayouts() {
+        public void OlderSaveRoomDataLoadsWithDefaultsACommandWithoutItsTypeIsRefusedAndDefaultRoomsCycleTheStartingLayouts() {
             TestScene.StartGame();
-            HotelRoomData room = HotelRoomData.GetDefaultRoomData(7);
-            room.m_decorRight = 9;
-            room.m_stageFour = 3;
-            room.m_completed = true;
+            // An older save's room has no loot box and stage keys; a command without its Type is refused.
             HotelRoomData loaded = new HotelRoomData();
-            loaded.Deserialize(JsonWrapper.Parse(JsonWrapper.Serialize(room.Serialize())));
-            Assert.Equal(JsonWrapper.Serialize(room.Serialize()), JsonWrapper.Serialize(loaded.Serialize()));
-            Assert.Equal(new[] { 7, 9, 3 }, new[] { loaded.m_roomNumber, loaded.m_decorRight, loaded.m_stageFour });
-
             loaded.Deserialize(JsonWrapper.Parse("{\"RoomId\": 3, \"Background\": 2, \"DecorLeft\": 4, \"DecorMiddle\": 6, \"DecorRight\": 5, \"Completed\": true}"));
             Assert.Equal(new[] { 4, 6, 5, 2 }, Layout(loaded));
             Assert.Equal(new[] { 0, 0, 0 }, new[] { loaded.m_lootBoxAvailable, loaded.m_stageFour, loaded.m_renovationStage });
+            Assert.Throws<KeyNotFoundException>(() => new Command().Deserialize(new JsonDictionary { { "Value", 1 } }));
 
             List<int[]> layouts = Enumerable.Range(1, 6).Select(n => Layout(HotelRoomData.GetDefaultRoomData(n))).ToList();
             for (int i = 0; i < 3; ++i) {

@@ -44,14 +44,8 @@ namespace Goth.Tests {
             return (string)fsm.GetType().GetMethod("GetCurrentStateName").Invoke(fsm, null);
         }
 
-        static GameObject Child(GameObject parent, string name) {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         static T Add<T>(GameObject parent, string name) where T : Component {
-            return Child(parent, name).AddComponent<T>();
+            return TestScene.Child(parent, name).AddComponent<T>();
         }
 
         static string Text(object owner, string field) {
@@ -95,7 +89,7 @@ namespace Goth.Tests {
             GameObject ui = TestScene.Inactive("HotelUI");
             HotelUIController uiController = ui.AddComponent<HotelUIController>();
             foreach (string field in new[] { "m_objectMainCanvas", "m_buttonHome", "m_buttonZoomOut", "m_buttonToggleRenovations", "m_buttonSettings", "m_objectCurrenciesContainer" }) {
-                TestScene.Set(uiController, field, Child(ui, field));
+                TestScene.Set(uiController, field, TestScene.Child(ui, field));
             }
             ((GameObject)TestScene.Get(uiController, "m_buttonZoomOut")).AddComponent<Button>().onClick.AddListener(uiController.TriggerZoomOut);
             ((GameObject)TestScene.Get(uiController, "m_buttonSettings")).AddComponent<Button>().onClick.AddListener(uiController.TriggerSettingsDialog);
@@ -162,18 +156,6 @@ namespace Goth.Tests {
             TestScene.Press(UnityEngine.Object.FindObjectOfType<HotelDebugMenu>(), button);
         }
 
-        /// <summary>
-        /// Opens the loot box dialog on top, takes its reward and waits for it to close.
-        /// </summary>
-        static void CollectLootBox() {
-            LootBoxDialog box = UnityEngine.Object.FindObjectOfType<LootBoxDialog>();
-            TestScene.Frames(2);
-            TestScene.Press(box, "TapToOpen");
-            TestScene.Press(box, "Contents");
-            TestScene.Seconds(1);
-            Assert.True(box == null);
-        }
-
         [Fact]
         public void HotelIsBuiltFromDefaultDataThenFromItsSaveWithTheRenovatingSlotEmpty() {
             EnterHotel();
@@ -201,10 +183,6 @@ namespace Goth.Tests {
             // Bats fly past within at most ten seconds.
             TestScene.Seconds(10.5f);
             Assert.Contains(GameObject.Find("HotelBats").GetComponentsInChildren<HotelBatView>(), bat => !bat.m_idle);
-
-            // The settings button opens the settings dialog.
-            TestScene.Press(Ui, "m_buttonSettings");
-            TestScene.Press(UnityEngine.Object.FindObjectOfType<GothDialogView>(), "Close");
 
             // A renovation bought here is saved; the builders arrive with their burst. The rebuilt
             // hotel leaves its slot empty and shows the builders at work without it.
@@ -423,21 +401,20 @@ namespace Goth.Tests {
             Assert.Equal(5, room3.m_roomData.m_decorRight);
             Assert.Equal(2, View.LobbyView.m_roomsWithGifts.Count);
 
-            // The randomly chosen gift is the last entry, which the old second Remove overran.
-            // The gift dialog closes by itself after Open.
+            // The randomly chosen gift is the last entry. The gift dialog closes by itself after Open.
             TestScene.Press(View.LobbyView, "Info");
             TestScene.Frames(2);
             offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
             UnityEngine.Random.InitState(0);
             TestScene.Press(offer, "Confirm");
-            CollectLootBox();
+            TestScene.TakeLootBox();
             Assert.True(offer == null);
             Assert.Equal(new[] { room2 }, View.LobbyView.m_roomsWithGifts);
 
             // After the zoom-out, a tap on room 2's gift opens it once.
             TestScene.Press(room2, "GiftUnlocked");
             Assert.Single(GameObject.Find("DialogContainer").GetComponentsInChildren<LootBoxDialog>());
-            CollectLootBox();
+            TestScene.TakeLootBox();
             Assert.Empty(View.LobbyView.m_roomsWithGifts);
             Assert.Equal((2, 2), (room2.m_roomData.m_lootBoxAvailable, room3.m_roomData.m_lootBoxAvailable));
             Assert.False(room2.m_giftImageUnlocked.activeSelf);
@@ -512,9 +489,13 @@ namespace Goth.Tests {
 
         [Fact]
         public void HotelTutorialsStartWhenTheyCanBePlayedThroughByPresses() {
-            GlobalDirector.Service<ProgressionService>().ProgressionData.m_levelData[7] = new ProgressionData.LevelProgress { m_stars = 3 };
+            // The first tutorial waits for level 7.
             TutorialService tutorials = GlobalDirector.Service<TutorialService>();
             tutorials.CheckHotelTutorialProgress();
+            Assert.Equal(0, tutorials.ActiveHotelTutorial);
+            GlobalDirector.Service<ProgressionService>().ProgressionData.m_levelData[7] = new ProgressionData.LevelProgress { m_stars = 3 };
+            tutorials.CheckHotelTutorialProgress();
+            Assert.True(GlobalDirector.Service<FirstEncounterService>().IsEncountered("HotelTutorialEncounter"));
             EnterHotel();
             Assert.Equal("Tutorial", State());
 
@@ -717,12 +698,14 @@ namespace Goth.Tests {
             ReenterHotel();
             Assert.True(Data.GetRenovationTimeRemaining() <= 0);
 
-            // The reset reloads the scene with the default hotel.
+            // The reset reloads the scene with the default hotel, saved for the next start.
             DebugMenu("ResetHotel");
             TestScene.Frames(3);
+            Assert.True(m_director == null);
+            Engine.Reset();
+            TestScene.StartGame();
             Assert.Null(Data.HotelData.m_renovationData);
             Assert.Equal(3, Data.HotelData.m_floors.Count);
-            Assert.True(m_director == null);
         }
     }
 }

@@ -4,9 +4,10 @@ using System.Collections.Generic;
 using CoreFramework;
 using TabTale;
 using TabTale.Plugins.PSDK;
-using TMPro;
 using UnityEngine;
 using Xunit;
+
+using static Goth.Tests.TestScene;
 
 namespace Goth.Tests {
     public class LevelSelectTests {
@@ -46,25 +47,9 @@ namespace Goth.Tests {
             PlayerPrefs.SetString("LastDailyReward", DateTime.Now.ToBinary().ToString());
         }
 
-        static string Text(Component c, string path) {
-            return c.transform.Find(path).GetComponent<TextMeshProUGUI>().text;
-        }
-
-        static bool Active(Component c, string path) {
-            return c.transform.Find(path).gameObject.activeSelf;
-        }
-
         static int Played() {
             GameObject audio = GameObject.Find("AudioService");
             return audio == null ? 0 : audio.GetComponent<AudioSource>().played.Count;
-        }
-
-        /// <summary>Opens the loot box and takes its reward, which closes it.</summary>
-        static void TakeLootBox() {
-            LootBoxDialog dialog = UnityEngine.Object.FindObjectOfType<LootBoxDialog>();
-            TestScene.Press(dialog, "TapToOpen");
-            TestScene.Press(dialog, "Contents");
-            TestScene.Seconds(1.0f);
         }
 
         static IDictionary<string, object> LastEvent(string name) {
@@ -152,7 +137,7 @@ namespace Goth.Tests {
             GlobalDirector.Service<HotelDataService>().HotelData.m_renovationData = null;
             bank.Withdraw("LootBoxKey", 1);
             PSDKMgr.Instance.GetRewardedAds().adReady = false;
-            m_view.Refresh(1);
+            OpenScene(true);
             Assert.False(Active(m_view, "Buttons/Hotel/Notification") || Active(m_view, "Buttons/FreeRunBanner"));
             Assert.Equal("1", Text(m_view, "Buttons/LootBoxes/Notification"));
         }
@@ -218,7 +203,6 @@ namespace Goth.Tests {
 
             TestScene.Press(offer, "Confirm");
             Assert.False(GlobalDirector.Service<LootBoxService>().IsTimeBoxReady());
-            TestScene.Frames(2);
             TakeLootBox();
             offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
             Assert.Equal("Key Loot Box", Text(offer, "Title"));
@@ -240,7 +224,6 @@ namespace Goth.Tests {
             DateTime before = DateTime.Now;
             TestScene.Press(offer, "Close");
             Assert.InRange(DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("LastDailyReward"))), before, DateTime.Now);
-            TestScene.Frames(2);
             TakeLootBox();
 
             OpenScene();
@@ -255,7 +238,6 @@ namespace Goth.Tests {
         public void ALaterSpecialOfferDoesNotGiveTheDaysRewardAgain() {
             OpenScene(true);
             TestScene.Press(UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>(), "Confirm");
-            TestScene.Frames(2);
             TakeLootBox();
             string taken = DateTime.Now.AddSeconds(-1).ToBinary().ToString();
             PlayerPrefs.SetString("LastDailyReward", taken);

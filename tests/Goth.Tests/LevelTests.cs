@@ -9,6 +9,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
+using static Goth.Tests.TestScene;
+
 namespace Goth.Tests {
     /// <summary>
     /// A level's UI, started as the level scene starts it: its director, its UI root with the top
@@ -30,12 +32,6 @@ namespace Goth.Tests {
             BankService bank = GlobalDirector.Service<BankService>();
             m_levelAccount = bank.GetAccount("LevelAccount");
             m_playerAccount = bank.GetAccount("DefaultPlayerBank");
-        }
-
-        static GameObject Child(GameObject parent, string name) {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
         }
 
         void StartLevel(int levelNumber) {
@@ -92,14 +88,6 @@ namespace Goth.Tests {
 
         T View<T>(string field) where T : Component {
             return (T)TestScene.Get(m_ui, field);
-        }
-
-        static string Text(Component root, string path) {
-            return root.transform.Find(path).GetComponent<TextMeshProUGUI>().text;
-        }
-
-        static bool Active(Component root, string path) {
-            return root.transform.Find(path).gameObject.activeSelf;
         }
 
         /// <summary>

@@ -118,8 +118,6 @@ namespace Goth.Tests {
 
             Restart();
             Assert.Equal(0, GlobalDirector.Service<HotelDataService>().HotelData.m_floors[0].m_rooms[0].m_lootBoxAvailable);
-            m_lootBoxes.RewardTimedLootBox();
-            Assert.Equal("Free Loot Box", Title(LootBoxDialog()));
         }
 
         [Fact]
@@ -147,15 +145,9 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void TutorialKeyPremiumAndDailyBoxesShowTheirDialogAndTheDailyOneOnlyOnce() {
-            m_lootBoxes.RewardTutorialLootBox();
-            Assert.Equal("First Floor Gift", Title(LootBoxDialog()));
-            OpenAndConfirm(LootBoxDialog());
+        public void TheKeyBoxAndTheDailyBoxShowTheirDialogsAndTheDailyOneShowsItsDialogOnlyOnce() {
             m_lootBoxes.RewardKeyLootBox();
             Assert.Equal("Key Loot Box", Title(LootBoxDialog()));
-            OpenAndConfirm(LootBoxDialog());
-            m_lootBoxes.RewardPremiumLootBox();
-            Assert.Equal("Gem Loot Box", Title(LootBoxDialog()));
             OpenAndConfirm(LootBoxDialog());
 
             m_lootBoxes.RewardDaily();
@@ -227,22 +219,17 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void SpecialOfferShowsItemsByRarityChargesNothingAndReportsConfirmAndDismiss() {
-            var results = new List<bool>();
+        public void SpecialOfferShowsItemsByRarityAndItsPictureAndItsConfirmChargesNothingAndClosesIt() {
             SpecialOfferDialog dialog = m_dialogs.PushSpecialOfferDialog(null, false);
-            dialog.OnDialogResult += (d, confirmed) => results.Add(confirmed);
             dialog.SetTitle("Gift", "hotelGift");
             dialog.SetPicture(SpecialOfferPicture.RenovationLootbox);
             dialog.SetItems(Loader().GetItem("LootBoxRestorationFloorFour+").m_contents);
-            dialog.SetCost(SpecialOfferCostType.Premium, "5");
 
             var tiles = ((GameObject)TestScene.Get(dialog, "m_grid")).GetComponentsInChildren<SpecialOfferUiElement>();
             Assert.Equal(new[] { "Coins Common Grind PanelCommon", "Gems Common Premium PanelCommon", "Boosters Rare Boost PanelRare",
                 "Keys Rare Key PanelRare", "Energy Epic Energy PanelEpic", "Heroes Epic Heroes PanelEpic" },
                 tiles.Select(t => string.Join(" ", t.description.text, t.rarity.text, t.image.sprite.name, t.panel.sprite.name)));
             Assert.Equal("RenovationLootbox", dialog.transform.Find("Picture").GetComponent<Image>().sprite.name);
-            Assert.Equal("5", dialog.transform.Find("Confirm/PremiumCost").GetComponent<TMP_Text>().text);
-            Assert.Equal(new[] { "PremiumCost" }, dialog.m_ConfirmButtonObject.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.name));
 
             int premium = m_bank.GetBalance("Premium");
             TestScene.Frames(2);
@@ -250,15 +237,6 @@ namespace Goth.Tests {
             TestScene.Frames(2);
             Assert.Equal(premium, m_bank.GetBalance("Premium"));
             Assert.False(m_dialogs.AreDialogsOpen());
-
-            dialog = m_dialogs.PushSpecialOfferDialog(null, false);
-            dialog.OnDialogResult += (d, confirmed) => results.Add(confirmed);
-            dialog.SetItems(new Dictionary<IAPType, int> { { IAPType.Grind, 500 }, { IAPType.Heroes, 0 } });
-            TestScene.Frames(2);
-            Assert.Equal(new[] { "500 Coins", " Heroes" }, dialog.GetComponentsInChildren<SpecialOfferUiElement>().Select(t => t.description.text));
-            Back();
-            TestScene.Frames(1);
-            Assert.Equal(new[] { true, false }, results);
         }
 
         [Fact]

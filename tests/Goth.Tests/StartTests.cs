@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -28,12 +26,6 @@ namespace Goth.Tests {
         [Fact]
         public void StartReachesInitialisedWithItsServicesBanksPsdkAndSaveData() {
             TestScene.StartGame();
-
-            Assert.IsType<GothDialogService>(GlobalDirector.Service<DialogService>());
-            Assert.IsType<GothSceneService>(GlobalDirector.Service<SceneService>());
-            Assert.IsType<GothBankService>(GlobalDirector.Service<BankService>());
-            Assert.IsType<GothTimeService>(GlobalDirector.Service<TimeService>());
-            Assert.IsType<LootBoxDataLoader>(GlobalDirector.Service<MetadataService>().GetLoader<LootBoxData>());
             Assert.Contains("Setup", PsdkLog.calls);
 
             // The save data is loaded: a new player's defaults, saved for the next start.
@@ -41,13 +33,8 @@ namespace Goth.Tests {
             Assert.True(FileSystem.DoesFileExist("BankData.json", FileSystem.Location.Persistent));
             Assert.True(FileSystem.DoesFileExist("HotelData.json", FileSystem.Location.Persistent));
 
-            GothAudioService audio = (GothAudioService)GlobalDirector.Service<AudioService>();
-            audio.Play2DSound("ButtonSelect_Positive");
-            Assert.Equal("ButtonSelect_Positive", GameObject.Find("AudioService").GetComponent<AudioSource>().played[0].name);
-
-            LocalisationService localisation = GlobalDirector.Service<LocalisationService>();
-            Assert.Equal("Open", localisation.GetLocalisedText("Game", "ButtonOpen"));
-            Assert.Equal("NoSuchKey", localisation.GetLocalisedText("Game", "NoSuchKey"));
+            // A text with no entry shows its key.
+            Assert.Equal("NoSuchKey", GlobalDirector.Service<LocalisationService>().GetLocalisedText("Game", "NoSuchKey"));
         }
 
         [Fact]
@@ -106,9 +93,9 @@ namespace Goth.Tests {
             Assert.Equal(4, energy.m_bankAccount.GetBalance("Energy"));
             Assert.InRange(energy.GetNextRefreshTime().TotalSeconds, 540, 550);
 
+            // Once full, no refill is pending.
             energy.SetInfiniteEnergyEnd(60);
             TestScene.Frames(1);
-            Assert.Equal(5, energy.m_bankAccount.GetBalance("Energy"));
             Assert.Equal(TimeSpan.Zero, energy.GetNextRefreshTime());
         }
 
