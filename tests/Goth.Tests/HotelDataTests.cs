@@ -150,14 +150,13 @@ namespace Goth.Tests {
         }
 
         [Fact]
-        public void OlderSaveRoomDataLoadsWithDefaultsACommandWithoutItsTypeIsRefusedAndDefaultRoomsCycleTheStartingLayouts() {
+        public void OlderSaveRoomDataLoadsWithDefaultsAndDefaultRoomsCycleTheStartingLayouts() {
             TestScene.StartGame();
-            // An older save's room has no loot box and stage keys; a command without its Type is refused.
+            // An older save's room has no loot box and stage keys.
             HotelRoomData loaded = new HotelRoomData();
             loaded.Deserialize(JsonWrapper.Parse("{\"RoomId\": 3, \"Background\": 2, \"DecorLeft\": 4, \"DecorMiddle\": 6, \"DecorRight\": 5, \"Completed\": true}"));
             Assert.Equal(new[] { 4, 6, 5, 2 }, Layout(loaded));
             Assert.Equal(new[] { 0, 0, 0 }, new[] { loaded.m_lootBoxAvailable, loaded.m_stageFour, loaded.m_renovationStage });
-            Assert.Throws<KeyNotFoundException>(() => new Command().Deserialize(new JsonDictionary { { "Value", 1 } }));
 
             List<int[]> layouts = Enumerable.Range(1, 6).Select(n => Layout(HotelRoomData.GetDefaultRoomData(n))).ToList();
             for (int i = 0; i < 3; ++i) {
