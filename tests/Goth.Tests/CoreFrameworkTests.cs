@@ -1,3 +1,5 @@
+using System;
+
 using CoreFramework;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -7,6 +9,25 @@ namespace Goth.Tests {
     public class CoreFrameworkTests {
         public CoreFrameworkTests() {
             TestScene.Reset();
+        }
+
+        [Fact]
+        public void ClearDataEmptiesQueuesNowOrOnTheNextUpdate() {
+            TestScene.StartGame();
+            CommandProcessingService<TutorialCommandProcessor> service = GlobalDirector.Service<CommandProcessingService<TutorialCommandProcessor>>();
+            ClearDataService clearData = GlobalDirector.Service<ClearDataService>();
+            service.QueueCommand(new Command("CompleteTutorial"));
+
+            clearData.RequestClearData();
+            Assert.True(service.IsCommandBeingProcessed());
+            TestScene.Frames(1);
+            Assert.False(service.IsCommandBeingProcessed());
+
+            service.QueueCommand(new Command("CompleteTutorial"));
+            clearData.ClearData();
+            Assert.False(service.IsCommandBeingProcessed());
+
+            Assert.Throws<ArgumentException>(() => clearData.RegisterClearable(service));
         }
 
         [Fact]

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 
+using CoreFramework;
 using TabTale;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -111,6 +114,47 @@ namespace Goth.Tests {
             TestScene.Press(show, "");
             TestScene.Press(hide, "");
             Assert.Equal(new[] { "ShowLocation:coverPage", "HideLocation:coverPage" }, PsdkLog.calls);
+        }
+
+        [Fact]
+        public void TheObjectHighlightFollowsItsCameraAndRelaysThePointer() {
+            Camera target = new GameObject("GameCamera").AddComponent<Camera>();
+            target.orthographic = true;
+            target.orthographicSize = 7.0f;
+            target.transform.position = new Vector3(3, 4, -10);
+            GameObject root = TestScene.Inactive("ObjectHighlightView");
+            GameObject child = new GameObject("Camera");
+            child.transform.SetParent(root.transform, false);
+            ObjectHighlightView view = TestScene.Set(root.AddComponent<ObjectHighlightView>(), "m_camera", child.AddComponent<Camera>());
+            view.HighlightCamera.targetTexture = new RenderTexture();
+            TestScene.Set(view, "m_cameraFollow", TestScene.Set(child.AddComponent<FollowComponent>(), "m_startActive", false));
+            TestScene.Set(view, "m_inputCapture", root.AddComponent<ObjectHighlightInputCapture>());
+
+            view.Initialise(target);
+            Assert.True(view.gameObject.activeSelf);
+            Assert.Equal(7.0f, view.HighlightCamera.orthographicSize);
+            Assert.Equal(Screen.width, view.HighlightCamera.targetTexture.width);
+            Assert.Equal(Screen.height, view.HighlightCamera.targetTexture.height);
+
+            target.transform.position = new Vector3(5, 1, -10);
+            TestScene.Frames(1);
+            TestScene.Near(new Vector3(5, 1, -10), view.HighlightCamera.transform.position);
+
+            var events = new List<string>();
+            view.InputCapture.PointerDown += e => events.Add("down");
+            view.InputCapture.PointerUp += e => events.Add("up");
+            view.InputCapture.PointerClick += e => events.Add("click");
+            PointerEventData pointer = new PointerEventData(null);
+            view.InputCapture.OnPointerDown(pointer);
+            view.InputCapture.OnPointerUp(pointer);
+            view.InputCapture.OnPointerClick(pointer);
+            Assert.Equal(new[] { "down", "up", "click" }, events);
+
+            // A perspective camera cannot be mirrored: the overlay keeps the last one's view.
+            target.orthographic = false;
+            target.orthographicSize = 3.0f;
+            view.Initialise(target);
+            Assert.Equal(7.0f, view.HighlightCamera.orthographicSize);
         }
     }
 }
