@@ -271,6 +271,8 @@ namespace DG.Tweening {
             }
         }
 
+        public static bool IsActive(this Tween tween) { return tween.m_active; }
+
         public static void Kill(this Tween tween, bool complete = false) {
             if (!tween.m_active) return;
             if (complete) tween.Complete();

@@ -340,7 +340,7 @@ namespace Goth
 
 			var uiLocation = $"{"hotel"}_{click}";
 			m_analyticsService.LogParameter("UILocation", uiLocation);
-			m_analyticsService.LogParameter("UIType", "closeButton");
+			m_analyticsService.LogParameter("UIType", "button");
 
 			m_analyticsService.LogEvent("uiInteraction");
 
@@ -359,10 +359,10 @@ namespace Goth
 			m_roomVignetteCanvasGroup.alpha = 0.0f;
 
 			// Any running fade is stopped first so two fades never fight over the same alpha; a
-			// new sequence is made only if none exists.
+			// new sequence is made when none is alive, as a stopped or completed one plays nothing.
 			TweenUtils.Stop(m_sequenceRoomVignette, false);
 
-			if (m_sequenceRoomVignette == null)
+			if (m_sequenceRoomVignette == null || !m_sequenceRoomVignette.IsActive())
 			{
 				m_sequenceRoomVignette = DOTween.Sequence();
 			}
@@ -381,7 +381,7 @@ namespace Goth
 
 			TweenUtils.Stop(m_sequenceRoomVignette, false);
 
-			if (m_sequenceRoomVignette == null)
+			if (m_sequenceRoomVignette == null || !m_sequenceRoomVignette.IsActive())
 			{
 				m_sequenceRoomVignette = DOTween.Sequence();
 			}
@@ -431,7 +431,7 @@ namespace Goth
 		{
 			TweenUtils.Stop(m_sequenceHotelVignette, false);
 
-			if (m_sequenceHotelVignette == null)
+			if (m_sequenceHotelVignette == null || !m_sequenceHotelVignette.IsActive())
 			{
 				m_sequenceHotelVignette = DOTween.Sequence();
 			}

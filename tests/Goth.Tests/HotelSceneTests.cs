@@ -216,13 +216,20 @@ namespace Goth.Tests {
             Assert.Equal("RoomFocused", State());
             TestScene.Near(new Vector3(4.25f, 5, -10), camera.transform.position);
             Assert.True(camera.orthographicSize < defaultSize);
+            CanvasGroup roomVignette = (CanvasGroup)TestScene.Get(Ui, "m_roomVignetteCanvasGroup");
+            CanvasGroup hotelVignette = (CanvasGroup)TestScene.Get(Ui, "m_canvasGroupHotelVignette");
+            Assert.Equal(1.0f, roomVignette.alpha, 3);
+            Assert.Equal(0.0f, hotelVignette.alpha, 3);
 
+            // Each zoom fades the vignettes again: the hotel's back in, the room's out and hidden.
             TestScene.Press(Ui, "m_buttonZoomOut");
             TestScene.Seconds(1);
             Assert.Equal("Idle", State());
             Assert.Equal(0, camera.transform.position.x);
             Assert.Equal(defaultSize, camera.orthographicSize, 3);
             Assert.True(Scene.AllowExit);
+            Assert.Equal(1.0f, hotelVignette.alpha, 3);
+            Assert.False(roomVignette.gameObject.activeSelf);
 
             // A tap on the lobby focuses it; zoom-out returns to the overview's lowest view, where
             // the hotel opened, with the pan on again.
