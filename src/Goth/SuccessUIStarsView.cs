@@ -104,9 +104,11 @@ namespace Goth
                 m_star2Complete = star2score.IsCompleted();
             }
 
+            // Without a collect objective, star 3 uses the time objective; a level with neither
+            // leaves it out.
             if (star3collect == null)
             {
-                m_star3Complete = star2time.IsCompleted();
+                m_star3Complete = star2time != null && star2time.IsCompleted();
             }
             else
             {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using CoreFramework;
+using CoreFramework.Json;
 using MoreMountains.CorgiEngine;
 using TMPro;
 using UnityEngine;
@@ -343,6 +344,17 @@ namespace Goth.Tests {
             TestScene.Frames(3);
             Assert.Equal("Level", SceneManager.GetActiveScene().name);
             Assert.True(m_ui == null);
+
+            // A level that sets only a score has no third star to give.
+            LevelDataLoader levels = GlobalDirector.Service<MetadataService>().GetLoader<LevelData>() as LevelDataLoader;
+            levels.GetItem("3").Deserialize(JsonWrapper.Parse("{\"Level\": 3, \"Name\": \"Level3\", \"Score\": 1250}"));
+            StartLevel(3);
+            Play();
+            m_levelAccount.Deposit("Score", 1250);
+            m_ui.TriggerSuccessUI(m_director, 3, () => Vector2.zero);
+            TestScene.Seconds(4.5f);
+            success = ((GameObject)TestScene.Get(m_ui, "m_successUIObject")).transform;
+            Assert.Equal(new[] { true, true, false }, new[] { 1, 2, 3 }.Select(i => Active(success, "Panel/Stars/Star" + i + "/Icon")));
         }
 
         [Fact]
