@@ -103,6 +103,15 @@ namespace Goth
                 // The view is reset before the FSM action, because the descriptor has no Reset
                 // transition out of Idle.
                 m_view.Reset();
+
+                // A reset mid-fall drops the landing that would follow and stops the moving loop.
+                m_view.OnMovingCompleted -= OnMovingCompleted;
+                if (m_audioMoving != null)
+                {
+                    m_audioMoving.Stop();
+                    m_audioMoving = null;
+                }
+
                 m_fsm.ExecuteAction(CrusherFSMDescriptor.Action.Reset);
             }
         }
@@ -110,8 +119,8 @@ namespace Goth
         // State interface methods.
         private void StartMovingState()
         {
-            // Subscribed per fall and removed in OnMovingCompleted, so each fall yields exactly
-            // one FinishMoving.
+            // Subscribed per fall and removed in OnMovingCompleted or Reset, so each fall yields
+            // at most one FinishMoving.
             m_view.OnMovingCompleted += OnMovingCompleted;
 
             m_view.StartMoving(m_destination, m_importData.m_duration);
