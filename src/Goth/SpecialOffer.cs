@@ -329,11 +329,6 @@ namespace Goth
             
             base.TriggerDismiss();
             OnDialogResult.SafeInvoke(this, true);
-
-            if (string.Equals(SceneManager.GetActiveScene().name, "LevelSelect") && m_isForLootboxStore)
-            {
-                m_levelSelectUI.TriggerShowLootboxes();
-            }
         }
 
         protected override void OnBackButtonPressed()
