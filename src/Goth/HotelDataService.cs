@@ -364,13 +364,18 @@ namespace Goth
 						// CreateFloor fills them.
 						foreach (HotelRoomData roomData in floorData.m_rooms)
 						{
+							// Only the room being renovated gets a gift when the renovation ends.
+							if (roomData.m_roomNumber != m_hotelData.m_renovationData.m_room)
+							{
+								continue;
+							}
+
 							switch (m_hotelData.m_renovationData.m_renovationTarget)
 							{
 								case HotelSceneController.RenovationTarget.Paint:
 									// A gift reminder is due when the renovated slot is the only
 									// one still at its starting index and no loot box is already
-									// pending. Every room in the hotel is checked, not just the
-									// one being renovated.
+									// pending.
 									if (!DecorData.IsStartingDecorIndex(roomData.m_decorLeft) &&
 									!DecorData.IsStartingDecorIndex(roomData.m_decorMiddle) && !DecorData.IsStartingDecorIndex(roomData.m_decorRight) &&
 									PaintData.IsStartingPaintIndex(roomData.m_backgroundID) && roomData.m_lootBoxAvailable != 1)

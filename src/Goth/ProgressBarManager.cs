@@ -436,6 +436,9 @@ namespace Goth
                 else
                 {
                     groupBackground.enabled = true;
+                    // As in static mode, each shown group writes group four's own bar, which only
+                    // group four's done stage lights.
+                    m_groupFourFilledBar.enabled = lastStage && (renovationTarget == 1 || renovationTarget == 2);
 
                     // -- If Red, do Red; otherwise, do Green
                     if (renovationTarget == 3 || renovationTarget == 4)
