@@ -67,7 +67,9 @@ namespace CoreFramework {
             m_horizontalVector.Normalize();
 
             if (m_startActive) {
-                m_cameraTransform = m_camera.transform;
+                if (m_camera != null) {
+                    m_cameraTransform = m_camera.transform;
+                }
                 SetActive(true);
             } else {
                 SetActive(false);
@@ -85,14 +87,14 @@ namespace CoreFramework {
             } else {
                 Vector3 velocity = m_cameraTransform.position - m_positionWhenDisabled;
 
-                // Scale takes each component's magnitude, and the dot product's sign restores the
-                // direction. For an axis of (1,0,0) and a velocity of (-2,0,5), x is -2.
-                float x = Vector3.Magnitude(Vector3.Scale(m_horizontalVector, velocity));
+                // Each axis takes the length of the movement projected on it, and the dot
+                // product's sign restores the direction. For an axis of (1,0,0) and a velocity of (-2,0,5), x is -2.
+                float x = Mathf.Abs(Vector3.Dot(m_horizontalVector, velocity));
                 if (Vector3.Dot(m_horizontalVector, velocity) < 0.0f) {
                     x = -x;
                 }
 
-                float y = Vector3.Magnitude(Vector3.Scale(m_verticalVector, velocity));
+                float y = Mathf.Abs(Vector3.Dot(m_verticalVector, velocity));
                 if (Vector3.Dot(m_verticalVector, velocity) < 0.0f) {
                     y = -y;
                 }
@@ -157,7 +159,8 @@ namespace CoreFramework {
                         // Always divides by the full frame count, so the first frames of a drag
                         // give a lower velocity. Two deltas of 5 average to 2.
                         newVelocity *= (1.0f / k_numAverageFrames);
-                        m_velocity = newVelocity / Time.deltaTime;
+                        // A frame with no time passing (time scale 0) leaves no momentum.
+                        m_velocity = Time.deltaTime > 0.0f ? newVelocity / Time.deltaTime : Vector2.zero;
 
                         Vector3 hitPos;
                         // The camera has just moved, so the hit point is raycast again. Storing
@@ -231,6 +234,7 @@ namespace CoreFramework {
 
                 if (m_camera == null) {
                     Debug.LogError("Trying to enable CameraPanComponent with null camera");
+                    enabled = false;
                 } else {
                     m_cameraTransform = m_camera.transform;
                     enabled = true;
@@ -318,7 +322,7 @@ namespace CoreFramework {
 
         public void ResetToAxisRatio(float axisXRatio, float axisYRatio) {
             Vector3 newPos = GetPositionOnAxis(axisXRatio, axisYRatio);
-            m_cameraTransform.localPosition = newPos;
+            m_cameraTransform.position = newPos;
 
             // A ratio of 0 maps to the lower bound and 1 to the upper.
             m_movementTotal.x = m_horizontalBounds.Lower + axisXRatio * m_horizontalBounds.Length();
@@ -347,12 +351,13 @@ namespace CoreFramework {
         }
 
         /// <summary>
-        /// Snaps to bottom.
+        /// Snaps to bottom: pans along the vertical axis to its lower bound.
         /// </summary>
         public void SnapToBottom() {
             // Reset position
             Vector3 currentPosition = m_cameraTransform.position;
-            currentPosition.y = -1.0f;
+            currentPosition += m_verticalVector * (m_verticalBounds.Lower - m_movementTotal.y);
+            m_movementTotal.y = m_verticalBounds.Lower;
             m_cameraTransform.position = currentPosition;
         }
 

@@ -171,6 +171,24 @@ namespace Goth.Tests {
             pan.ResetToAxisRatio(0.0f, 1.0f);
             pan.ApplyDrag(Vector2.zero);
             TestScene.Near(new Vector3(-3.0f, 1.0f, -10.0f), camera.transform.position);
+
+            // Snapping to the bottom pans to the lower bound, from where a drag pans back up.
+            pan.SnapToBottom();
+            TestScene.Near(new Vector3(-3.0f, -1.0f, -10.0f), camera.transform.position);
+            pan.ApplyDrag(new Vector2(0.0f, -5.0f));
+            TestScene.Near(new Vector3(-3.0f, 1.0f, -10.0f), camera.transform.position);
+
+            // A drag while time stands still moves the camera but leaves no momentum to coast on.
+            Time.timeScale = 0.0f;
+            Input.mouseHeld = true;
+            Input.mousePosition = start;
+            pan.OnPointerDown(new PointerEventData(null) { pointerId = -1, position = start });
+            Input.mousePosition = start - new Vector2(192.0f, 0.0f);
+            TestScene.Frames(1);
+            Input.mouseHeld = false;
+            Time.timeScale = 1.0f;
+            TestScene.Frames(3);
+            TestScene.Near(new Vector3(-2.0f, 1.0f, -10.0f), camera.transform.position);
         }
 
         [Fact]
