@@ -188,8 +188,9 @@ namespace Goth
 		public void SetRoomFocusUIState(HotelRoomData roomData, bool renovationInHotel, bool renovatingThisRoom = false, HotelRenovationData renovationData = null, bool enableZoomOutButton = true, bool enableBackButton = true)
 		{
 			m_buttonZoomOut.SetActive(enableZoomOutButton);
-			// The toggle button appears only once the room is fully renovated.
-			m_buttonToggleRenovations.SetActive(HotelDataService.IsRoomFullyRenovated(roomData));
+			// The toggle button appears only once the room is fully renovated, and not while it is
+			// being renovated again.
+			m_buttonToggleRenovations.SetActive(HotelDataService.IsRoomFullyRenovated(roomData) && !renovatingThisRoom);
 			m_buttonHome.SetActive(enableBackButton);
 			m_buttonSettings.SetActive(false);
 			m_buyFloorView.gameObject.SetActive(false);

@@ -93,6 +93,7 @@ namespace Goth.Tests {
             }
             ((GameObject)TestScene.Get(uiController, "m_buttonZoomOut")).AddComponent<Button>().onClick.AddListener(uiController.TriggerZoomOut);
             ((GameObject)TestScene.Get(uiController, "m_buttonSettings")).AddComponent<Button>().onClick.AddListener(uiController.TriggerSettingsDialog);
+            ((GameObject)TestScene.Get(uiController, "m_buttonToggleRenovations")).AddComponent<Button>().onClick.AddListener(uiController.TriggerToggleRenovation);
             TestScene.Set(uiController, "m_currencyUIGrind", Currency(ui, "Grind"));
             TestScene.Set(uiController, "m_currencyUIPremium", Currency(ui, "Premium"));
             StarsUIItem stars = Add<StarsUIItem>(ui, "Stars");
@@ -441,6 +442,16 @@ namespace Goth.Tests {
             Assert.True(offer == null);
             Assert.Equal("RoomFocused", State());
             Assert.Same(room4, Scene.m_focusedRoom);
+
+            // Room 2, fully renovated, offers its start buttons again through the toggle, which is
+            // gone while the room is being renovated again.
+            TestScene.Press(Ui, "m_buttonZoomOut");
+            TestScene.Seconds(1);
+            Focus(room2);
+            TestScene.Press(Ui, "m_buttonToggleRenovations");
+            BuyDecor("Left", "Candelabra");
+            Assert.Equal("RoomFocused", State());
+            Assert.False(TestScene.Active(Ui, "m_buttonToggleRenovations"));
         }
 
         [Fact]
