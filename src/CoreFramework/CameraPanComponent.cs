@@ -88,7 +88,8 @@ namespace CoreFramework {
                 Vector3 velocity = m_cameraTransform.position - m_positionWhenDisabled;
 
                 // Each axis takes the length of the movement projected on it, and the dot
-                // product's sign restores the direction. For an axis of (1,0,0) and a velocity of (-2,0,5), x is -2.
+                // product's sign restores the direction. For an axis of (1,0,0) and a velocity of
+                // (-2,0,5), x is -2.
                 float x = Mathf.Abs(Vector3.Dot(m_horizontalVector, velocity));
                 if (Vector3.Dot(m_horizontalVector, velocity) < 0.0f) {
                     x = -x;
