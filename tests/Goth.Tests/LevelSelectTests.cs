@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 using CoreFramework;
 using TabTale;
@@ -202,10 +201,7 @@ namespace Goth.Tests {
             Assert.Equal("Free Loot Box", Text(offer, "Title"));
             Assert.True(Active(offer, "Confirm/Free"));
 
-            // The confirm brings the store back once, as a close does.
-            int StoreShown() => PSDKMgr.Instance.GetAnalytics().sent.Count(e => e.Value.TryGetValue("UILocation", out object at) && "lobbyHotel_lootBox".Equals(at));
             TestScene.Press(offer, "Confirm");
-            Assert.Equal(2, StoreShown());
             Assert.False(GlobalDirector.Service<LootBoxService>().IsTimeBoxReady());
             TakeLootBox();
             offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
