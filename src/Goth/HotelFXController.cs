@@ -1,4 +1,3 @@
-using Goth;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,8 +27,7 @@ namespace Goth {
 		/// </summary>
 		public void TriggerItemReveal(HotelRoomView focusedRoom, HotelSceneController.RenovationTarget renovationTarget)
 		{
-			Vector3 offsetPosition = Vector3.zero;
-			offsetPosition += focusedRoom.transform.position;
+			Vector3 offsetPosition = focusedRoom.transform.position;
 
 			switch(renovationTarget)
 			{

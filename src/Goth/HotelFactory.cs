@@ -32,13 +32,13 @@ namespace Goth
 
 		// CONTROLLER
 		private HotelView m_hotelView;
-		private HotelSceneController sceneController;
+		private HotelSceneController m_sceneController;
 
 		public bool PreLoadedData { get { return m_preLoadedData; } }
 
 		public HotelSceneController CreateHotel(LocalDirector localDirector, HotelUIController uiController, HotelFXController fxController, HotelCameraController cameraController)
 		{
-			if (m_preLoadedData == false)
+			if (!m_preLoadedData)
 			{
 				Debug.LogError("Hotel data has not been preloaded before creation");
 			}
@@ -78,8 +78,8 @@ namespace Goth
 			// Create the bats
 			GameObject hotelBats = ResourceUtils.LoadAndInstantiateGameObject(k_prefabHotelBats);
 			hotelBats.name = "HotelBats";
-			HotelBatsController hbc = hotelBats.GetComponentOrAssert<HotelBatsController>();
-			hbc.Initialise(cameraController);
+			HotelBatsController batsController = hotelBats.GetComponentOrAssert<HotelBatsController>();
+			batsController.Initialise(cameraController);
 
 			// Create the midground
 			GameObject midgroundObject = ResourceUtils.LoadAndInstantiateGameObject(k_prefabHotelMidground, hotelObject.transform);
@@ -104,47 +104,47 @@ namespace Goth
 			roofObject.transform.localPosition = k_floorOffset * ++floorIter;
 
 			// Create the controller
-			sceneController = new HotelSceneController(localDirector, m_hotelView, uiController, cameraController, fxController);
+			m_sceneController = new HotelSceneController(localDirector, m_hotelView, uiController, cameraController, fxController);
 
 			// Update views
-			m_hotelView.Initialise(sceneController, floorViews, roofObject, lobbyView, builders);
+			m_hotelView.Initialise(m_sceneController, floorViews, roofObject, lobbyView, builders);
 
 			// Update the unlock floor UI now hotelview is set
-			sceneController.m_buyFloorUI.CheckForFloorUnlock();
+			m_sceneController.m_buyFloorUI.CheckForFloorUnlock();
 
 			// Temporarily here, leaving it as it should save the currently invisible loot box that cannot be accessed
 			// due to the current implementation of FinishRenovation which requires a UI press to drop. It fixes 
 			// savegames where the user already finished a renovation but had not found it UI-wise.
-			if (!CoreFramework.GlobalDirector.Service<CoreFramework.FirstEncounterService>().IsEncountered("RenovationChanges"))
+			if (!GlobalDirector.Service<FirstEncounterService>().IsEncountered("RenovationChanges"))
 			{
 				Debug.Log("BACKWARDS COMPATIBILITY #1");
 
 				// This is to fix bugs pre-changes to renovation, as the hotel won't automatically save anything
 				// unless they perform an action like interact with the UI.
-				if (m_dataService.RenovationInProgress() && CoreFramework.GlobalDirector.Service<CoreFramework.FirstEncounterService>().IsEncountered("TutorialHotel5"))
+				if (m_dataService.RenovationInProgress() && GlobalDirector.Service<FirstEncounterService>().IsEncountered("TutorialHotel5"))
 				{
 					Debug.Log("BACKWARDS COMPATIBILITY #2");
 
 					// Finish the renovation
-					sceneController.FinishRenovation(true, true, m_hotelView.m_roomViews[m_dataService.HotelData.m_renovationData.m_room - 1]);
+					m_sceneController.FinishRenovation(true, true, m_hotelView.m_roomViews[m_dataService.HotelData.m_renovationData.m_room - 1]);
 					// Update the ZombieBuilders
 					builders.TriggerIdle();
 					// And also update the unlock-floor prompt again.
-					sceneController.m_buyFloorUI.CheckForFloorUnlock();
+					m_sceneController.m_buyFloorUI.CheckForFloorUnlock();
 				}
 
 				// Don't run this twice, mark it as encountered.
-				CoreFramework.GlobalDirector.Service<CoreFramework.FirstEncounterService>().SetEncountered("RenovationChanges", false);
-				CoreFramework.GlobalDirector.Service<HotelDataService>().Save();
+				GlobalDirector.Service<FirstEncounterService>().SetEncountered("RenovationChanges", false);
+				GlobalDirector.Service<HotelDataService>().Save();
 			}
 
-			return sceneController;
+			return m_sceneController;
 		}
 
 		public IEnumerator PreloadData(HotelDataService dataService)
 		{
 			// Only logs; loading still runs again and overwrites the service data.
-			if (m_preLoadedData == true)
+			if (m_preLoadedData)
 			{
 				Debug.LogError("Hotel data has already been loaded");
 			}
@@ -152,7 +152,7 @@ namespace Goth
 			m_dataService = dataService;
 
 			bool dataLoaded = m_dataService.Load();
-			if (dataLoaded == false)
+			if (!dataLoaded)
 			{
 				// No data saved, set to default
 				m_dataService.LoadDefaultData();
@@ -171,14 +171,14 @@ namespace Goth
 				k_prefabHotelBuilders,
 				k_prefabHotelClouds,
 				k_prefabHotelBats,
-				"Prefabs/UI/Hotel/HotelRoomUI",
-				"Prefabs/UI/Hotel/RoomDecorCatalogUI",
-				"Prefabs/UI/Hotel/RoomPaintCatalogUI",
-				"Prefabs/UI/Hotel/BuyNewFloorUI",
-				"Prefabs/Hotel/RoomVignette",
-				"Prefabs/Dialogs/RushRenovationDialog",
-				"Prefabs/UI/Hotel/RoomItemSelectionCanvas",
-				"Prefabs/UI/Hotel/RenovationProgressUI"
+				HotelUIController.k_prefabPathRoomUI,
+				HotelUIController.k_prefabPathDecorCatalogUI,
+				HotelUIController.k_prefabPathPaintCatalogUI,
+				HotelUIController.k_prefabPathBuyFloorUI,
+				HotelUIController.k_prefabPathRoomVignette,
+				HotelUIController.k_prefabPathRushDialog,
+				HotelUIController.k_prefabPathItemHighlight,
+				HotelUIController.k_prefabPathRenovationProgress
 			};
 			// Now load all decor prefabs
 			prefabsToLoad.AddRange(m_dataService.DecorDataTable.GetAllPrefabPaths());

@@ -1,11 +1,8 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using CoreFramework;
 using CoreFramework.Json;
-using DG.Tweening;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace Goth
 {
@@ -109,7 +106,7 @@ namespace Goth
         private HotelRoomView m_firstRoom;
         private int m_tutorialDecorIndex;
         private bool m_listeningRoomOneClicks;
-        private GameObject tutorialExtras;
+        private GameObject m_tutorialExtras;
 
         public Camera Camera
         {
@@ -130,12 +127,12 @@ namespace Goth
         public HotelSceneController(LocalDirector localDirector, HotelView view, HotelUIController uiController, HotelCameraController cameraController, HotelFXController fxController)
             : base(localDirector)
 		{
-			m_audioService = (GlobalDirector.Service<AudioService>() as GothAudioService);
+			m_audioService = GlobalDirector.Service<AudioService>() as GothAudioService;
 			m_hotelDataService = GlobalDirector.Service<HotelDataService>();
 			m_hotelFactory = localDirector.GetFactory<HotelFactory>();
 			m_view = view;
 			m_bankService = GlobalDirector.Service<BankService>();
-			m_dialogService = (GlobalDirector.Service<DialogService>() as GothDialogService);
+			m_dialogService = GlobalDirector.Service<DialogService>() as GothDialogService;
 			m_localisationService = GlobalDirector.Service<LocalisationService>();
 			m_lootBoxService = GlobalDirector.Service<LootBoxService>();
 			m_notificationService = GlobalDirector.Service<NotificationService>();
@@ -262,7 +259,7 @@ namespace Goth
         /// Sends Back with no state check; the FSM decides whether Back applies in the current
         /// state.
         /// </summary>
-        public void TriggerFloorunlockBack()
+        public void TriggerFloorUnlockBack()
         {
             m_fsm.ExecuteAction(HotelSceneFSMDescriptor.Action.Back);
         }
@@ -288,10 +285,10 @@ namespace Goth
             }
             else if (m_fsm.IsInState(HotelSceneFSMDescriptor.State.Tutorial))
             {
-                var data = new System.Collections.Generic.Dictionary<string, object>();
+                var data = new Dictionary<string, object>();
                 data.Add("RenovationTarget", renovationTarget);
                 m_renovationTarget = renovationTarget;
-                m_notificationService.PostNotification((uint) NotificationType.k_tutorialTapDecoratingButton, null, data);
+                m_notificationService.PostNotification(NotificationType.k_tutorialTapDecoratingButton, null, data);
             }
 		}
 
@@ -380,20 +377,20 @@ namespace Goth
 
                     // The stage slot is set to 4 after SetRenovating, so a paint renovation in
                     // progress is recorded in the room data before it is saved.
-                    int num = m_focusedRoom.m_roomData.m_renovationStage;
-                    if (num == 0)
+                    int renovationStage = m_focusedRoom.m_roomData.m_renovationStage;
+                    if (renovationStage == 0)
                     {
                         m_focusedRoom.m_roomData.m_stageOne = 4;
                     }
-                    if (num == 1)
+                    if (renovationStage == 1)
                     {
                         m_focusedRoom.m_roomData.m_stageTwo = 4;
                     }
-                    if (num == 2)
+                    if (renovationStage == 2)
                     {
                         m_focusedRoom.m_roomData.m_stageThree = 4;
                     }
-                    if (num == 3)
+                    if (renovationStage == 3)
                     {
                         m_focusedRoom.m_roomData.m_stageFour = 4;
                     }
@@ -426,7 +423,7 @@ namespace Goth
                     m_analyticsService.LogParameter("hotelLevel", 1);
                     m_analyticsService.LogEvent("hotelLevel");
                     LogDecorationTransactionEvent(RenovationTarget.Paint, paintID, grindCost);
-                    m_notificationService.PostNotification((uint) NotificationType.k_tutorialPurchaseItem);
+                    m_notificationService.PostNotification(NotificationType.k_tutorialPurchaseItem);
                     m_uiController.TutorialClearHotelUI();
                 }
             }
@@ -444,8 +441,7 @@ namespace Goth
 
         public void SetTemporaryDecoration(int decorID)
         {
-            string parentPath = "Prefabs/Hotel/Decor/";
-            string path = parentPath + m_hotelDataService.GetDecorPrefabName(decorID);
+            string path = HotelFactory.k_decorPrefabBasePath + m_hotelDataService.GetDecorPrefabName(decorID);
             m_focusedRoom.UpdateDecoration(m_renovationTarget, path);
         }
 
@@ -506,24 +502,24 @@ namespace Goth
                     // before UpdateTutorialState runs.
                     UpdateRoomFocusedState();
 
-                    m_notificationService.PostNotification((uint) NotificationType.k_tutorialPurchaseItem);
+                    m_notificationService.PostNotification(NotificationType.k_tutorialPurchaseItem);
 
                     // A stage slot value of 3 marks a purchased decor renovation that has not
                     // finished yet; 4 marks the same for paint; 1 and 2 are written on completion.
-                    int num = m_focusedRoom.m_roomData.m_renovationStage;
-                    if (num == 0)
+                    int renovationStage = m_focusedRoom.m_roomData.m_renovationStage;
+                    if (renovationStage == 0)
                     {
                         m_focusedRoom.m_roomData.m_stageOne = 3;
                     }
-                    if (num == 1)
+                    if (renovationStage == 1)
                     {
                         m_focusedRoom.m_roomData.m_stageTwo = 3;
                     }
-                    if (num == 2)
+                    if (renovationStage == 2)
                     {
                         m_focusedRoom.m_roomData.m_stageThree = 3;
                     }
-                    if (num == 3)
+                    if (renovationStage == 3)
                     {
                         m_focusedRoom.m_roomData.m_stageFour = 3;
                     }
@@ -549,25 +545,25 @@ namespace Goth
 
                     // Normal path: the slot write, save and Back run only after Withdraw and
                     // SetRenovating, so an unaffordable confirm never marks the stage.
-                    int num = m_focusedRoom.m_roomData.m_renovationStage;
-                    if (num == 0)
+                    int renovationStage = m_focusedRoom.m_roomData.m_renovationStage;
+                    if (renovationStage == 0)
                     {
                         m_focusedRoom.m_roomData.m_stageOne = 3;
                     }
-                    if (num == 1)
+                    if (renovationStage == 1)
                     {
                         m_focusedRoom.m_roomData.m_stageTwo = 3;
                     }
-                    if (num == 2)
+                    if (renovationStage == 2)
                     {
                         m_focusedRoom.m_roomData.m_stageThree = 3;
                     }
-                    if (num == 3)
+                    if (renovationStage == 3)
                     {
                         m_focusedRoom.m_roomData.m_stageFour = 3;
                     }
 
-                    Debug.Log(" RENOVATION STAGE IN SCENE IS " + num);
+                    Debug.Log(" RENOVATION STAGE IN SCENE IS " + renovationStage);
                     m_hotelDataService.Save();
                     m_fsm.ExecuteAction(HotelSceneFSMDescriptor.Action.Back);
                 }
@@ -629,7 +625,7 @@ namespace Goth
 		private void StartZoomingInRoomState()
 		{
             m_audioService.Play2DSound("ZoomIn");
-            m_cameraController.FocusOnRoom(m_focusedRoom, null, 0.8f);
+            m_cameraController.FocusOnRoom(m_focusedRoom, null, HotelCameraController.k_cameraFocusDuration);
             m_cameraController.SetCameraPanActive(false);
             m_uiController.TriggerHotelVignetteFade(false);
             m_uiController.SetRoomVignetteActive(m_focusedRoom.transform.position, 0.8f, 1);
@@ -888,7 +884,6 @@ namespace Goth
             Color paintSecondaryColour;
             m_hotelDataService.GetRoomColours(m_focusedRoom.m_roomData.m_backgroundID, out paintColour,out paintSecondaryColour);
             m_focusedRoom.SetPaintColours(paintColour, paintSecondaryColour);
-            m_focusedRoom.SetPaintColours(paintColour, paintSecondaryColour);
             m_renovationTarget = RenovationTarget.None;
 			m_uiController.ExitPaintingUIState();
 		}
@@ -1075,8 +1070,7 @@ namespace Goth
 
             if (validTarget)
             {
-                string parentPath = "Prefabs/Hotel/Decor/";
-                string path = parentPath + m_hotelDataService.GetDecorPrefabName(decorID);
+                string path = HotelFactory.k_decorPrefabBasePath + m_hotelDataService.GetDecorPrefabName(decorID);
                 m_focusedRoom.UpdateDecoration(m_renovationTarget, path);
             }
         }
@@ -1093,7 +1087,7 @@ namespace Goth
 			m_targetUnlockableFloor.m_roomViews[0].m_giftImageLocked.GetComponent<BoxCollider>().enabled = false;
 			m_targetUnlockableFloor.m_roomViews[1].m_giftImageLocked.GetComponent<BoxCollider>().enabled = false;
 
-			m_cameraController.FocusOnFloor(m_targetUnlockableFloor, 0.8f);
+			m_cameraController.FocusOnFloor(m_targetUnlockableFloor, HotelCameraController.k_cameraFocusDuration);
 
 			yield return new WaitUntil(() => !m_cameraController.IsMoving());
             
@@ -1205,21 +1199,21 @@ namespace Goth
                         // decor, 2 for paint; at stage 4 or more no slot is written but the
                         // counter still increments. Example: stage 1 sets m_stageTwo = 1 and
                         // leaves the stage at 2.
-                        int num = roomViewToUse.m_roomData.m_renovationStage;
+                        int renovationStage = roomViewToUse.m_roomData.m_renovationStage;
                                         
-                        if (num == 0)
+                        if (renovationStage == 0)
                         {
                             roomViewToUse.m_roomData.m_stageOne = 1;
                         }
-                        if (num == 1)
+                        if (renovationStage == 1)
                         {
                             roomViewToUse.m_roomData.m_stageTwo = 1;
                         }
-                        if (num == 2)
+                        if (renovationStage == 2)
                         {
                             roomViewToUse.m_roomData.m_stageThree = 1;
                         }
-                        if (num == 3)
+                        if (renovationStage == 3)
                         {
                             roomViewToUse.m_roomData.m_stageFour = 1;
                         }
@@ -1238,21 +1232,21 @@ namespace Goth
                     
                     if(!withBackwardsCompatibility)
                     {
-                        int num = roomViewToUse.m_roomData.m_renovationStage;
+                        int renovationStage = roomViewToUse.m_roomData.m_renovationStage;
                                         
-                        if (num == 0)
+                        if (renovationStage == 0)
                         {
                             roomViewToUse.m_roomData.m_stageOne = 1;
                         }
-                        if (num == 1)
+                        if (renovationStage == 1)
                         {
                             roomViewToUse.m_roomData.m_stageTwo = 1;
                         }
-                        if (num == 2)
+                        if (renovationStage == 2)
                         {
                             roomViewToUse.m_roomData.m_stageThree = 1;
                         }
-                        if (num == 3)
+                        if (renovationStage == 3)
                         {
                             roomViewToUse.m_roomData.m_stageFour = 1;
                         }
@@ -1271,21 +1265,21 @@ namespace Goth
                     
                     if(!withBackwardsCompatibility)
                     {
-                        int num = roomViewToUse.m_roomData.m_renovationStage;
+                        int renovationStage = roomViewToUse.m_roomData.m_renovationStage;
                                         
-                        if (num == 0)
+                        if (renovationStage == 0)
                         {
                             roomViewToUse.m_roomData.m_stageOne = 1;
                         }
-                        if (num == 1)
+                        if (renovationStage == 1)
                         {
                             roomViewToUse.m_roomData.m_stageTwo = 1;
                         }
-                        if (num == 2)
+                        if (renovationStage == 2)
                         {
                             roomViewToUse.m_roomData.m_stageThree = 1;
                         }
-                        if (num == 3)
+                        if (renovationStage == 3)
                         {
                             roomViewToUse.m_roomData.m_stageFour = 1;
                         }
@@ -1312,21 +1306,21 @@ namespace Goth
                     
                     if(!withBackwardsCompatibility)
                     {
-                        int num = roomViewToUse.m_roomData.m_renovationStage;
+                        int renovationStage = roomViewToUse.m_roomData.m_renovationStage;
                                         
-                        if (num == 0)
+                        if (renovationStage == 0)
                         {
                             roomViewToUse.m_roomData.m_stageOne = 2;
                         }
-                        if (num == 1)
+                        if (renovationStage == 1)
                         {
                             roomViewToUse.m_roomData.m_stageTwo = 2;
                         }
-                        if (num == 2)
+                        if (renovationStage == 2)
                         {
                             roomViewToUse.m_roomData.m_stageThree = 2;
                         }
-                        if (num == 3)
+                        if (renovationStage == 3)
                         {
                             roomViewToUse.m_roomData.m_stageFour = 2;
                         }
@@ -1367,8 +1361,7 @@ namespace Goth
 
 			if (roomContentChanged)
 			{
-				string parentPath = "Prefabs/Hotel/Decor/";
-                string path = parentPath + m_hotelDataService.GetDecorPrefabName(renovationData.m_targetID);
+                string path = HotelFactory.k_decorPrefabBasePath + m_hotelDataService.GetDecorPrefabName(renovationData.m_targetID);
 				roomViewToUse.UpdateDecoration(renovationData.m_renovationTarget, path);
 			}
    
@@ -1404,7 +1397,7 @@ namespace Goth
             if (m_fsm.IsInState(HotelSceneFSMDescriptor.State.Tutorial))
             {
                 m_uiController.DisableRoomUI();
-                m_notificationService.PostNotification((uint) NotificationType.k_tutorialPurchaseItemClicked);
+                m_notificationService.PostNotification(NotificationType.k_tutorialPurchaseItemClicked);
             }
             else
             {
@@ -1467,19 +1460,19 @@ namespace Goth
             m_analyticsService.LogParameter("locationSource", string.Format("{0}_{1}", "hotelRoom", roomId));
             m_analyticsService.LogParameter("impressionTrigger", "click");
 
-            string transactionType = "use";
-            string itemID = string.Empty;
+            string transactionContext = "use";
+            string itemName = string.Empty;
             string itemType = string.Empty;
             if (renovationTarget == RenovationTarget.Paint)
             {
                 // Example: paint 7 gives the item ID "paint_7"; decor 12 gives "decoration_12".
-                itemID = string.Format("{0}_{1}", "paint", itemId);
+                itemName = string.Format("{0}_{1}", "paint", itemId);
                 bool isInitialRenovation = PaintData.IsStartingPaintIndex(m_focusedRoom.m_roomData.m_backgroundID);
                 itemType = isInitialRenovation ? "decorate" : "k_itemTypeRedecorate";
             }
             else
             {
-                itemID = string.Format("{0}_{1}", "decoration", itemId);
+                itemName = string.Format("{0}_{1}", "decoration", itemId);
                 int previousDecorId = 0;
                 switch (renovationTarget)
                 {
@@ -1507,9 +1500,9 @@ namespace Goth
 
             Dictionary<string, object> transactionItem = new Dictionary<string, object>
             {
-                {"items", new List<object>{ AnalyticsUtils.CreateTransactionItem(itemID, itemType, 1) }}
+                {"items", new List<object>{ AnalyticsUtils.CreateTransactionItem(itemName, itemType, 1) }}
             };
-            m_analyticsService.LogTransaction(transactionType, transactionItem, virtualCurrencyItem, null, "TRADE");
+            m_analyticsService.LogTransaction(transactionContext, transactionItem, virtualCurrencyItem, null, "TRADE");
         }
 
         /// <summary>
@@ -1540,16 +1533,16 @@ namespace Goth
         /// </summary>
         private void StartTutorialState()
         {
-            m_notificationService.AddObserver((uint) NotificationType.k_tutorialStart, TriggerHighlightRoomOne);
-            m_notificationService.AddObserver((uint) NotificationType.k_tutorialFocusRoomOne, TriggerFocusRoomOne);
-            m_notificationService.AddObserver((uint) NotificationType.k_tutorialRevealDecorateButton, TriggerRevealDecorateButton);
-            m_notificationService.AddObserver((uint) NotificationType.k_tutorialRevealDecorCatalog, TriggerRevealDecorCatalog);
-            m_notificationService.AddObserver((uint) NotificationType.k_tutorialRevealMenuIcon, TriggerEnableHomeButton);
-            m_notificationService.AddObserver((uint) NotificationType.k_tutorialRevealDecorProgress, TriggerRevealDecorateProgress);
-            m_notificationService.AddObserver((uint) NotificationType.k_tutorialRevealRushRenovation, TriggerEnableRushRenovationButton);
-            m_notificationService.AddObserver((uint) NotificationType.k_tutorialRevealPaintCatalog, TriggerRevealPaintCatalog);
-            m_notificationService.AddObserver((uint) NotificationType.k_tutorialFocusHotel, TriggerFocusHotel);
-            m_notificationService.AddObserver((uint) NotificationType.k_tutorialComplete, TriggerCompletedTutorial);
+            m_notificationService.AddObserver(NotificationType.k_tutorialStart, TriggerHighlightRoomOne);
+            m_notificationService.AddObserver(NotificationType.k_tutorialFocusRoomOne, TriggerFocusRoomOne);
+            m_notificationService.AddObserver(NotificationType.k_tutorialRevealDecorateButton, TriggerRevealDecorateButton);
+            m_notificationService.AddObserver(NotificationType.k_tutorialRevealDecorCatalog, TriggerRevealDecorCatalog);
+            m_notificationService.AddObserver(NotificationType.k_tutorialRevealMenuIcon, TriggerEnableHomeButton);
+            m_notificationService.AddObserver(NotificationType.k_tutorialRevealDecorProgress, TriggerRevealDecorateProgress);
+            m_notificationService.AddObserver(NotificationType.k_tutorialRevealRushRenovation, TriggerEnableRushRenovationButton);
+            m_notificationService.AddObserver(NotificationType.k_tutorialRevealPaintCatalog, TriggerRevealPaintCatalog);
+            m_notificationService.AddObserver(NotificationType.k_tutorialFocusHotel, TriggerFocusHotel);
+            m_notificationService.AddObserver(NotificationType.k_tutorialComplete, TriggerCompletedTutorial);
 
             m_firstRoom = m_view.m_floorViews.GetFirst().m_roomViews.GetFirst();
             m_focusedRoom = m_firstRoom;
@@ -1644,7 +1637,7 @@ namespace Goth
 
             if (!GlobalDirector.Service<FirstEncounterService>().IsEncountered("TutorialHotel1"))
             {
-                tutorialExtras = ResourceUtils.LoadAndInstantiateGameObject("Prefabs/UI/Hotel/TutorialExtrasPrefab");
+                m_tutorialExtras = ResourceUtils.LoadAndInstantiateGameObject("Prefabs/UI/Hotel/TutorialExtrasPrefab");
             }
             m_firstRoom.OnRoomClicked += OnTutorialRoomClicked;
             m_listeningRoomOneClicks = true;
@@ -1652,21 +1645,21 @@ namespace Goth
 
         private void OnTutorialRoomClicked(HotelRoomView roomView)
         {
-            if (tutorialExtras != null)
+            if (m_tutorialExtras != null)
             {
-                tutorialExtras.SetActive(false);
+                m_tutorialExtras.SetActive(false);
             }
-            m_notificationService.PostNotification((uint) NotificationType.k_tutorialClickedRoomOne);
+            m_notificationService.PostNotification(NotificationType.k_tutorialClickedRoomOne);
         }
 
         private void TriggerFocusRoomOne(Notification notification)
         {
-            m_cameraController.FocusOnRoom(m_firstRoom, OnTutorialRoomFocused, 0.8f);
+            m_cameraController.FocusOnRoom(m_firstRoom, OnTutorialRoomFocused, HotelCameraController.k_cameraFocusDuration);
         }
 
         private void OnTutorialRoomFocused()
         {
-            m_notificationService.PostNotification((uint) NotificationType.k_tutorialFocusedRoomOne);
+            m_notificationService.PostNotification(NotificationType.k_tutorialFocusedRoomOne);
         }
 
         /// <summary>
@@ -1681,8 +1674,8 @@ namespace Goth
                 return;
             }
 
-            var renovateTarget = notification.m_data["RenovationTarget"].AsEnum<RenovationTarget>();
-            m_uiController.TutorialRevealRenovationButton(renovateTarget);
+            var renovationTarget = notification.m_data["RenovationTarget"].AsEnum<RenovationTarget>();
+            m_uiController.TutorialRevealRenovationButton(renovationTarget);
         }
 
         private void TriggerRevealDecorCatalog(Notification notification)
@@ -1728,7 +1721,7 @@ namespace Goth
         {
             m_cameraController.FocusOnHotel(false, () =>
             {
-                m_notificationService.PostNotification((uint) NotificationType.k_tutorialFocusedHotelHome);
+                m_notificationService.PostNotification(NotificationType.k_tutorialFocusedHotelHome);
             });
             m_uiController.SetRoomVignetteInactive(0.8f);
         }

@@ -1,5 +1,4 @@
 using CoreFramework;
-using CoreFramework.Json;
 using DG.Tweening;
 using UnityEngine;
 
@@ -308,10 +307,10 @@ namespace Goth
 			m_analyticsService.LogParameter("missionType", "regular");
 			m_analyticsService.LogParameter("UIAction", "click");
 
-			var click = "zoomOut";
-			m_analyticsService.LogParameter("UIName", click);
+			var uiName = "zoomOut";
+			m_analyticsService.LogParameter("UIName", uiName);
 
-			var uiLocation = $"{"hotel"}_{click}";
+			var uiLocation = $"hotel_{uiName}";
 			m_analyticsService.LogParameter("UILocation", uiLocation);
 			m_analyticsService.LogParameter("UIType", "button");
 
@@ -336,10 +335,10 @@ namespace Goth
 			m_analyticsService.LogParameter("missionType", "regular");
 			m_analyticsService.LogParameter("UIAction", "click");
 
-			var click = "settings";
-			m_analyticsService.LogParameter("UIName", click);
+			var uiName = "settings";
+			m_analyticsService.LogParameter("UIName", uiName);
 
-			var uiLocation = $"{"hotel"}_{click}";
+			var uiLocation = $"hotel_{uiName}";
 			m_analyticsService.LogParameter("UILocation", uiLocation);
 			m_analyticsService.LogParameter("UIType", "button");
 
@@ -405,9 +404,9 @@ namespace Goth
 
 			// The rush button is offered during the intro only once the "TutorialHotel3" encounter
 			// has been seen.
-			var tutorialRulehRenovationActive = m_encounterService.IsEncountered("TutorialHotel3");
+			var rushRenovationActive = m_encounterService.IsEncountered("TutorialHotel3");
 
-			m_roomUIView.SetRushRenovationActive(tutorialRulehRenovationActive);
+			m_roomUIView.SetRushRenovationActive(rushRenovationActive);
 			m_roomUIView.gameObject.SetActive(false);
 
 			m_currencyUIGrind.SetClickable(false);
@@ -450,10 +449,10 @@ namespace Goth
 			m_analyticsService.LogParameter("missionType", "regular");
 			m_analyticsService.LogParameter("UIAction", "click");
 
-			var click = "toggleRenovations";
-			m_analyticsService.LogParameter("UIName", click);
+			var uiName = "toggleRenovations";
+			m_analyticsService.LogParameter("UIName", uiName);
 
-			var uiLocation = $"{"hotel"}_{click}";
+			var uiLocation = $"hotel_{uiName}";
 			m_analyticsService.LogParameter("UILocation", uiLocation);
 			m_analyticsService.LogParameter("UIType", "button");
 

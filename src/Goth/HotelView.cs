@@ -1,4 +1,3 @@
-using CoreFramework;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,11 +1,5 @@
 using CoreFramework;
 
-using System;
-
-
-using MoreMountains.CorgiEngine;
-
-
 using UnityEngine;
 
 
