@@ -2,7 +2,6 @@ using CoreFramework;
 using CoreFramework.Json;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -32,7 +31,7 @@ namespace Goth
 		private PaintDataTable m_paintDataTable;
 		private HotelRenovationDurationsTable m_renovationDurationsDataTable;
 
-		private ILocalNotificationsService localNotificationsService;
+		private ILocalNotificationsService m_localNotificationsService;
 		private LocalisationService m_localisationService;
 
 		private int m_rushCostCoeffSecond = 0;
@@ -86,10 +85,10 @@ namespace Goth
 		public static HotelFloorData GetDefaultLockedFloorData()
 		{
 			// Default data for a locked floor
-			HotelFloorData d = new HotelFloorData();
-			d.m_state = HotelFloorData.State.Locked;
-			d.m_rooms = null;
-			return d;
+			HotelFloorData floorData = new HotelFloorData();
+			floorData.m_state = HotelFloorData.State.Locked;
+			floorData.m_rooms = null;
+			return floorData;
 		}
 
 		public void IncrementUniqueRenovations()
@@ -219,17 +218,17 @@ namespace Goth
 			else if (secondsRemaining <= 3600)
 			{
 				// lerp minute to hour coefficient over 1 minute to 1 hour
-				rushCost = Mathf.RoundToInt((((float)m_rushCostCoeffHour - (float)m_rushCostCoeffMinute) / 3540f) * ((float)secondsRemaining - (60f)) + (float)m_rushCostCoeffMinute);
+				rushCost = Mathf.RoundToInt((((float)m_rushCostCoeffHour - m_rushCostCoeffMinute) / 3540f) * (secondsRemaining - 60f) + m_rushCostCoeffMinute);
 			}
 			else if (secondsRemaining <= 86400)
 			{
 				// lerp hour to day coefficient over 1 hour to 1 day
-				rushCost = Mathf.RoundToInt((((float)m_rushCostCoeffDay - (float)m_rushCostCoeffHour) / 82800f) * ((float)secondsRemaining - (3600f)) + (float)m_rushCostCoeffHour);
+				rushCost = Mathf.RoundToInt((((float)m_rushCostCoeffDay - m_rushCostCoeffHour) / 82800f) * (secondsRemaining - 3600f) + m_rushCostCoeffHour);
 			}
 			else
 			{
 				// lerp day to week coefficient over 1 day to 1 week
-				rushCost = Mathf.RoundToInt((((float)m_rushCostCoeffWeek - (float)m_rushCostCoeffDay) / 518400f) * ((float)secondsRemaining - (86400f)) + (float)m_rushCostCoeffDay);
+				rushCost = Mathf.RoundToInt((((float)m_rushCostCoeffWeek - m_rushCostCoeffDay) / 518400f) * (secondsRemaining - 86400f) + m_rushCostCoeffDay);
 			}
 
 			return rushCost;
@@ -289,7 +288,7 @@ namespace Goth
 			m_localisationService = GlobalDirector.Service<LocalisationService>();
 			// Notifications go through the null implementation, so everything OnApplicationPause
 			// schedules is passed to that service.
-			localNotificationsService = GlobalDirector.Service<NullNotificationService>();
+			m_localNotificationsService = GlobalDirector.Service<NullNotificationService>();
 		}
 
 		public override void OnUnregister()
@@ -322,17 +321,17 @@ namespace Goth
 
 		public override void OnApplicationPause()
 		{
-			if (localNotificationsService == null) { return; }
+			if (m_localNotificationsService == null) { return; }
 
 			// All pending reminders are cleared first so each pause reschedules from the current
 			// state without duplicates.
-			localNotificationsService.CancelAllNotifications();
+			m_localNotificationsService.CancelAllNotifications();
 
 			// ENERGY
 			CurrencyItem currencyItem;
 			// The returned success flag is ignored; currencyItem is used below even if the lookup
 			// failed.
-			bool gotCurrencyItem = GlobalDirector.Service<EnergyService>().m_bankAccount.GetCurrencyItem("Energy", out currencyItem);
+			GlobalDirector.Service<EnergyService>().m_bankAccount.GetCurrencyItem("Energy", out currencyItem);
 			if (GlobalDirector.Service<EnergyService>().GetNextRefreshTime().TotalSeconds > 0)
 			{
 				// One energy arrives at the next refresh time and each remaining one needs a full
@@ -343,7 +342,7 @@ namespace Goth
 
 				string notificationMessage = m_localisationService.GetLocalisedText("Dialog", "LocalNotificationEnergyFull");
 				DateTime notificationTime = DateTime.Now.AddSeconds(energyNotificationRefreshTime);
-				localNotificationsService.ScheduleNotification(notificationTime, notificationMessage);
+				m_localNotificationsService.ScheduleNotification(notificationTime, notificationMessage);
 			}
 
 			// RENOVATION LOOT BOX
@@ -351,7 +350,7 @@ namespace Goth
 			{
 				string notificationMessage = m_localisationService.GetLocalisedText("Dialog", "LocalNotificationDecorationComplete");
 				DateTime notificationTime = DateTime.Now.AddSeconds(GetRenovationTimeRemaining());
-				localNotificationsService.ScheduleNotification(notificationTime, notificationMessage);
+				m_localNotificationsService.ScheduleNotification(notificationTime, notificationMessage);
 
 				// The gift check runs only in the Hotel scene, where floors' room lists have been
 				// filled by the factory.
@@ -383,7 +382,7 @@ namespace Goth
 										// Schedule a notification
 										string notificationMessageDecor = m_localisationService.GetLocalisedText("Dialog", "LocalNotificationRenovationGift");
 										DateTime notificationTimeDecor = DateTime.Now.AddSeconds(GetRenovationTimeRemaining());
-										localNotificationsService.ScheduleNotification(notificationTimeDecor, notificationMessageDecor);
+										m_localNotificationsService.ScheduleNotification(notificationTimeDecor, notificationMessageDecor);
 									}
 									break;
 								case HotelSceneController.RenovationTarget.DecorLeft:
@@ -394,7 +393,7 @@ namespace Goth
 										// Schedule a notification
 										string notificationMessageDecor = m_localisationService.GetLocalisedText("Dialog", "LocalNotificationRenovationGift");
 										DateTime notificationTimeDecor = DateTime.Now.AddSeconds(GetRenovationTimeRemaining());
-										localNotificationsService.ScheduleNotification(notificationTimeDecor, notificationMessageDecor);
+										m_localNotificationsService.ScheduleNotification(notificationTimeDecor, notificationMessageDecor);
 									}
 									break;
 								case HotelSceneController.RenovationTarget.DecorRight:
@@ -405,7 +404,7 @@ namespace Goth
 										// Schedule a notification
 										string notificationMessageDecor = m_localisationService.GetLocalisedText("Dialog", "LocalNotificationRenovationGift");
 										DateTime notificationTimeDecor = DateTime.Now.AddSeconds(GetRenovationTimeRemaining());
-										localNotificationsService.ScheduleNotification(notificationTimeDecor, notificationMessageDecor);
+										m_localNotificationsService.ScheduleNotification(notificationTimeDecor, notificationMessageDecor);
 									}
 									break;
 								case HotelSceneController.RenovationTarget.DecorMiddle:
@@ -416,7 +415,7 @@ namespace Goth
 										// Schedule a notification
 										string notificationMessageDecor = m_localisationService.GetLocalisedText("Dialog", "LocalNotificationRenovationGift");
 										DateTime notificationTimeDecor = DateTime.Now.AddSeconds(GetRenovationTimeRemaining());
-										localNotificationsService.ScheduleNotification(notificationTimeDecor, notificationMessageDecor);
+										m_localNotificationsService.ScheduleNotification(notificationTimeDecor, notificationMessageDecor);
 									}
 									break;
 							}

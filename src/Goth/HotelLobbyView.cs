@@ -2,7 +2,6 @@ using CoreFramework;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Goth {
@@ -17,7 +16,7 @@ namespace Goth {
 		private const float k_heightTowerSegmentRight = 3.487f;
 
 		private GothDialogService m_dialogService;
-		private HotelView hotelView;
+		private HotelView m_hotelView;
 		private HotelCameraController m_cameraController;
 		private SpecialOfferDialog m_specialDialog;
 		private LocalisationService m_localizationService;
@@ -78,13 +77,13 @@ namespace Goth {
 		/// Must run before any click handler, since those use the services and hotel view stored
 		/// here.
 		/// </summary>
-		public void Initialise( int numFloors, HotelView hotelViewParam )
+		public void Initialise( int numFloors, HotelView hotelView )
 		{
 			m_dialogService = GlobalDirector.Service<DialogService>() as GothDialogService;
 			m_localizationService = GlobalDirector.Service<LocalisationService>();
 			m_analyticsService = GlobalDirector.Service<AnalyticsService>();
 			m_dataService = GlobalDirector.Service<HotelDataService>();
-			hotelView = hotelViewParam;
+			m_hotelView = hotelView;
 			m_cameraController = FindObjectOfType<HotelCameraController>();
 
 			// Add extra Segments to show progress of rebuilding Tower
@@ -168,7 +167,7 @@ namespace Goth {
 			m_specialDialog.SetTitle(m_localizationService.GetLocalisedText("Dialog", "HotelRewardTitle"), "hotelGift");
 			m_specialDialog.SetPicture(SpecialOfferPicture.RenovationLootbox);
 			LootBoxDataLoader contentDataLoader = GlobalDirector.Service<MetadataService>().GetLoader<LootBoxData>() as LootBoxDataLoader;
-			m_specialDialog.SetItems(contentDataLoader.GetItem("LootBoxRestorationFloorFour+").m_contents);
+			m_specialDialog.SetItems(contentDataLoader.GetItem(LootBoxService.k_keyLootBoxRestorationFloorAbove).m_contents);
 			// GiftAvailable may add a room to m_roomsWithGifts, so it has to run before the
 			// confirm button opens a gift.
 			if ( GiftAvailable() )
@@ -217,19 +216,19 @@ namespace Goth {
 			{
 				// The renovation data holds a 1-based room number, while m_roomViews is 0-based.
 				int currentRoomsObjectIndex = m_dataService.HotelData.m_renovationData.m_room - 1;
-				hotelView.m_hotelController.TriggerRoomClicked(hotelView.m_roomViews[currentRoomsObjectIndex]);
+				m_hotelView.m_hotelController.TriggerRoomClicked(m_hotelView.m_roomViews[currentRoomsObjectIndex]);
 				return;
 			}
 
 			// With no renovation running, sends the player to the first room not fully renovated,
 			// floor by floor.
-			foreach (HotelFloorView floorView in hotelView.m_floorViews)
+			foreach (HotelFloorView floorView in m_hotelView.m_floorViews)
 			{
 				foreach (HotelRoomView roomView in floorView.m_roomViews)
 				{
 					if (!HotelDataService.IsRoomFullyRenovated(roomView.m_roomData))
 					{
-						hotelView.m_hotelController.TriggerRoomClicked(roomView);
+						m_hotelView.m_hotelController.TriggerRoomClicked(roomView);
 						return;
 					}
 				}
@@ -252,7 +251,7 @@ namespace Goth {
 				return true;
 			}
 
-			foreach ( HotelFloorView floorView in hotelView.m_floorViews )
+			foreach ( HotelFloorView floorView in m_hotelView.m_floorViews )
 			{
 				foreach ( HotelRoomView roomView in floorView.m_roomViews )
 				{

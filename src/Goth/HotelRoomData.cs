@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using CoreFramework;
 using CoreFramework.Json;
 

@@ -32,7 +32,7 @@ namespace Goth {
 
 		private GothDialogService m_dialogService;
 		private LootBoxService m_lootBoxService;
-		private HotelView hotelView;
+		private HotelView m_hotelView;
 		private HotelDataService m_dataService;
 		private LocalisationService m_localizationService;
 
@@ -58,7 +58,7 @@ namespace Goth {
 		/// The decor objects passed in become owned by this view; UpdateDecoration and
 		/// ClearDecoration destroy them.
 		/// </summary>
-		public void Initialise(LocalDirector localDirector, HotelView hotelViewParam, int floorNumber, int roomNumber, HotelFloorView floorView,
+		public void Initialise(LocalDirector localDirector, HotelView hotelView, int floorNumber, int roomNumber, HotelFloorView floorView,
 							   HotelRoomData roomData, GameObject decorObjectLeft, GameObject decorObjectMiddle, GameObject decorObjectRight)
 		{
 			m_roomNumber = roomNumber;
@@ -72,7 +72,7 @@ namespace Goth {
 			m_lootBoxService = GlobalDirector.Service<LootBoxService>();
 			m_localizationService = GlobalDirector.Service<LocalisationService>();
 
-			hotelView = hotelViewParam;
+			m_hotelView = hotelView;
 			m_textRoomNumber.text = m_roomNumber.ToString();
 			// Adds another listener each time it runs, so a repeat call makes one click open more
 			// than one dialog.
@@ -89,13 +89,13 @@ namespace Goth {
 			SpecialOfferDialog specialOfferDialog = m_dialogService.PushSpecialOfferDialog(null, false);
 
 			// Stops the player leaving the hotel while the dialog is open.
-			hotelView.m_hotelController.ModifyAllowExit(false);
+			m_hotelView.m_hotelController.ModifyAllowExit(false);
 
 			specialOfferDialog.m_ConfirmButtonObject.GetComponent<Button>().onClick.RemoveAllListeners();
 			specialOfferDialog.SetTitle(m_localizationService.GetLocalisedText("Dialog", "HotelRewardTitle"), "hotelGift");
 			specialOfferDialog.SetPicture(SpecialOfferPicture.RenovationLootbox);
 			LootBoxDataLoader contentDataLoader = GlobalDirector.Service<MetadataService>().GetLoader<LootBoxData>() as LootBoxDataLoader;
-			specialOfferDialog.SetItems(contentDataLoader.GetItem("LootBoxRestorationFloorFour+").m_contents);
+			specialOfferDialog.SetItems(contentDataLoader.GetItem(LootBoxService.k_keyLootBoxRestorationFloorAbove).m_contents);
 			specialOfferDialog.SetCost(SpecialOfferCostType.RenovationLocked, m_localizationService.GetLocalisedText("Game", "ButtonRenovate"));
 			// Confirming sends the player to renovate this room, not to open a gift.
 			specialOfferDialog.OnDialogResult += HandleRenovateFromLockedGiftDialog;
@@ -113,7 +113,7 @@ namespace Goth {
 		private void HandleRenovateFromLockedGiftDialog(SpecialOfferDialog specialOfferDialog, bool isConfirm)
 		{
 			specialOfferDialog.OnDialogResult -= HandleRenovateFromLockedGiftDialog;
-			hotelView.m_hotelController.ModifyAllowExit(true);
+			m_hotelView.m_hotelController.ModifyAllowExit(true);
 
 			if ( isConfirm )
 			{
@@ -126,9 +126,9 @@ namespace Goth {
 			// Set to 2 before the reward so UpdateGiftState below and GiftAvailable stop treating
 			// the room as holding a gift.
 			m_roomData.m_lootBoxAvailable = 2;
-			hotelView.LobbyView.m_roomsWithGifts.Remove(this);
+			m_hotelView.LobbyView.m_roomsWithGifts.Remove(this);
 
-			LootBoxData lootBoxData = m_lootBoxService.GetFloorDependantBox(hotelView, this);
+			LootBoxData lootBoxData = m_lootBoxService.GetFloorDependantBox(m_hotelView, this);
 			LootBoxContentsData itemData = lootBoxData.GetRandomizedItem();
 			m_lootBoxService.RewardLootBoxItem(itemData);
 
@@ -145,14 +145,14 @@ namespace Goth {
 		/// floor without data shows the locked gift and renovate button, and room 1 keeps its
 		/// current state.
 		/// </summary>
-		public void UpdateGiftState(HotelRoomData roomData, HotelFloorView floorData)
+		public void UpdateGiftState(HotelRoomData roomData, HotelFloorView floorView)
 		{
 			if ( !GlobalDirector.Service<FirstEncounterService>().IsEncountered("TutorialHotel5") )
 			{
 				return;
 			}
 
-			if ( floorData.m_data == null )
+			if ( floorView.m_data == null )
 			{
 				m_giftImageUnlocked.SetActive(false);
 				m_giftImageLocked.SetActive(true);
@@ -162,7 +162,7 @@ namespace Goth {
 			{
 				return;
 			}
-			else if ( floorData.m_data != null && floorData.m_data.m_state == HotelFloorData.State.Locked )
+			else if ( floorView.m_data != null && floorView.m_data.m_state == HotelFloorData.State.Locked )
 			{
 				m_giftImageUnlocked.SetActive(false);
 				m_giftImageLocked.SetActive(false);
@@ -184,7 +184,7 @@ namespace Goth {
 			{
 				// The room under renovation shows no gift or renovate button; 1-based room number
 				// to 0-based index.
-				bool thisRoomBeingRenovated = m_dataService.RenovationInProgress() && this == hotelView.m_roomViews[m_dataService.HotelData.m_renovationData.m_room - 1];
+				bool thisRoomBeingRenovated = m_dataService.RenovationInProgress() && this == m_hotelView.m_roomViews[m_dataService.HotelData.m_renovationData.m_room - 1];
 				if ( thisRoomBeingRenovated )
 				{
 					m_giftImageUnlocked.SetActive(false);
@@ -220,7 +220,7 @@ namespace Goth {
 		/// </summary>
 		public void TriggerRoomClicked()
 		{
-			if(hotelView.m_hotelController.IsIdleState())
+			if(m_hotelView.m_hotelController.IsIdleState())
 			{
 				SendRenovateAnalyticsEvent();
 			}

@@ -249,7 +249,7 @@ namespace Goth
         // == 2. PROGRESS BAR DIRECTOR
         public void UpdateDynamicProgressBar(HotelRoomData roomData)
         {
-            // -- Set nay already renovated progression
+            // -- Set any already renovated progression
             if (roomData.m_renovationStage == 0)
             {
                 // Fills stage values only while the room has no recorded stage; once
@@ -314,7 +314,7 @@ namespace Goth
                 return;
             }
 
-            // -- Set nay already renovated progression
+            // -- Set any already renovated progression
             if (roomData.m_renovationStage == 0)
             {
                 // Same back-fill as the dynamic path, so the groups below read filled-in stage

@@ -1,4 +1,3 @@
-using CoreFramework;
 using UnityEngine;
 
 namespace Goth
@@ -31,10 +30,9 @@ namespace Goth
         //---------------------------------------------------------------------
         public void Highlight(HotelRoomView focusedRoom, HotelSceneController.RenovationTarget renovationTarget)
         {
-            var hotelRoomView = focusedRoom;
             // Copies the room's world position into this object's local position; this only lines
             // up when the parent's transform has no offset, rotation or scale.
-            transform.localPosition = hotelRoomView.transform.position;
+            transform.localPosition = focusedRoom.transform.position;
 
             // Highlight never clears other markers; call Reset first, or switching slots leaves
             // earlier highlights showing.

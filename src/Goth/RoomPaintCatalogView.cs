@@ -73,7 +73,7 @@ namespace Goth
                 // real changes can be bought.
                 if (!PaintData.IsStartingPaintIndex(paintElement.m_index))
                 {
-                    paintElement.gameObject.SetActive(paintElement.m_index == currentPaintIndex ? false : true);
+                    paintElement.gameObject.SetActive(paintElement.m_index != currentPaintIndex);
                 }
 
                 else

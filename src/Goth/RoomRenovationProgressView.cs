@@ -51,25 +51,25 @@ namespace Goth
                 {
                     m_refreshed = true;
 
-                    // renovationInactive is set when the countdown is still running. It decides
-                    // whether the progress display stays visible and whether Update keeps ticking.
-                    bool renovationInactive     = false;
+                    // countdownRunning decides whether the progress display stays visible and
+                    // whether Update keeps ticking.
+                    bool countdownRunning       = false;
                     bool renovationFinalisation = false;
 
                     if (m_dataService.RenovationInProgress())
                     {
                         // set our position
-                        Vector3 position = HotelFactory.k_floorOffset * (float)m_dataService.HotelData.m_renovationData.m_floor;
+                        Vector3 position = HotelFactory.k_floorOffset * m_dataService.HotelData.m_renovationData.m_floor;
         
                         // Odd room numbers sit 4.25 units to the left and even ones 4.25 units to
                         // the right. For example, room 1 goes to x - 4.25 and room 2 to x + 4.25.
                         if (m_dataService.HotelData.m_renovationData.m_room % 2 > 0)
                         {
-                            position.x -= 4.25f;
+                            position.x -= HotelFloorView.k_roomXOffset;
                         }
                         else
                         {
-                            position.x += 4.25f;
+                            position.x += HotelFloorView.k_roomXOffset;
                         }
         
                         transform.localPosition = position;
@@ -78,7 +78,7 @@ namespace Goth
                         
                         if (timeRemaining > 0f)
                         {
-                            renovationInactive = true;
+                            countdownRunning = true;
 
                             // update the countdown
                             m_textRenovationTime.text = TimeUtils.GetFormattedTime(timeRemaining, k_timeFontSize);
@@ -120,10 +120,10 @@ namespace Goth
                     }
                         
                     // update the general renovation display
-                    m_objectRenovationProgress.SetActive(renovationInactive);
+                    m_objectRenovationProgress.SetActive(countdownRunning);
 
                     // keep updating only while the countdown runs
-                    m_state = renovationInactive;
+                    m_state = countdownRunning;
                 }
                 else
                 {

@@ -117,7 +117,7 @@ namespace Goth.Tests {
         public void PauseSchedulesEnergyRenovationAndGiftReminders() {
             HotelDataService hotel = Hotel();
             Reminders reminders = new Reminders();
-            TestScene.Set(hotel, "localNotificationsService", reminders);
+            TestScene.Set(hotel, "m_localNotificationsService", reminders);
             Engine.Pause(true);
             Assert.Empty(reminders.m_messages);
 
