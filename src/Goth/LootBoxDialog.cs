@@ -3,7 +3,6 @@ using System.Text;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
-using Random = UnityEngine.Random;
 using CoreFramework;
 
 namespace Goth
@@ -64,7 +63,7 @@ namespace Goth
 
 		public LootBoxDialog()
 		{
-			k_rotationAxis = new Vector3(0f, 0f, 1f);
+			k_rotationAxis = Vector3.forward;
 			k_itemPrefabPaths = new Dictionary<LootBoxData.LootBoxItem, string>
 			{
 				{ LootBoxData.LootBoxItem.Grind, "Prefabs/UI/LootBoxRewards/Grind" },
@@ -84,12 +83,12 @@ namespace Goth
 			m_stringBuilder = new StringBuilder();
 		}
 
-		private CoreFramework.BankAccount m_bankAccount;
+		private BankAccount m_bankAccount;
 
 		protected override void Awake()
 		{
 			base.Awake();
-			m_bankAccount = CoreFramework.GlobalDirector.Service<BankService>().GetAccount("DefaultPlayerBank");
+			m_bankAccount = GlobalDirector.Service<BankService>().GetAccount("DefaultPlayerBank");
 			
 			// Use Cyrillic font when game is in Cyrillic mode
 			TMP_FontAsset cyrillicFont = GlobalDirector.Service<LanguageService>().GetCyrillicFont();
@@ -430,9 +429,9 @@ namespace Goth
 			m_analyticsService.LogParameter("missionName", "hotelOverview");
 			m_analyticsService.LogParameter("missionType", "regular");
 			m_analyticsService.LogParameter("UIAction", "click");
-			string UINAme = "open";
-			m_analyticsService.LogParameter("UIName", UINAme);
-			string location = "lootBox" + "_" + UINAme;
+			string uiName = "open";
+			m_analyticsService.LogParameter("UIName", uiName);
+			string location = "lootBox" + "_" + uiName;
 			m_analyticsService.LogParameter("UILocation", location);
 			m_analyticsService.LogParameter("UIType", "button");
 			m_analyticsService.LogEvent("uiInteraction");

@@ -77,7 +77,7 @@ namespace Goth
         /// Per-instance and never saved, so only the first daily reward of a session shows a
         /// dialog; later ones still credit and save silently.
         /// </summary>
-        private bool dailyRewardPushed = false;
+        private bool m_dailyRewardPushed = false;
 
         public LootBoxService()
         {
@@ -247,9 +247,9 @@ namespace Goth
             LootBoxContentsData item = data.GetRandomizedItem();
             RewardLootBoxItem( item );
 
-            if(!dailyRewardPushed)
+            if(!m_dailyRewardPushed)
             {
-                dailyRewardPushed = true;
+                m_dailyRewardPushed = true;
                 m_dialogService.PushLootBoxDialog(data, item);
             }
 
@@ -287,7 +287,7 @@ namespace Goth
                 return PlayerType.Pedro;
             }
 
-            UnityEngine.Debug.LogError( "No character type returned!" );
+            Debug.LogError( "No character type returned!" );
 
             return PlayerType.None;
         }
@@ -298,9 +298,7 @@ namespace Goth
         /// </summary>
         public LootBoxData GetFloorDependantBox( HotelView hotelView, HotelRoomView roomView )
         {
-            int floorNum = 0;
-
-            floorNum = roomView.m_floorView.m_floorNumber;
+            int floorNum = roomView.m_floorView.m_floorNumber;
 
             currentHighestFloor = floorNum;
 
@@ -455,7 +453,7 @@ namespace Goth
 
         public void Save(bool immediate = false)
         {
-            Dictionary<string, object> toSave = (Dictionary<string, object>)this.Serialize();
+            Dictionary<string, object> toSave = (Dictionary<string, object>)Serialize();
             GlobalDirector.Service<SaveDataService>().Save(k_filePathSaveData, toSave, immediate, k_encrypted);
         }
 
@@ -475,14 +473,11 @@ namespace Goth
 
         public object Serialize()
         {
-            Dictionary<string, object> toReturn =
-                new JsonDictionary
-                {
-                    {k_keyRegenerating, m_regenerating},
-                    {k_keyTimeRegenEndTime, XmlConvert.ToString(m_timeRegenEnd, XmlDateTimeSerializationMode.RoundtripKind)}
-                };
-
-            return toReturn;
+            return new JsonDictionary
+            {
+                {k_keyRegenerating, m_regenerating},
+                {k_keyTimeRegenEndTime, XmlConvert.ToString(m_timeRegenEnd, XmlDateTimeSerializationMode.RoundtripKind)}
+            };
         }
 
         public void Deserialize(object data)

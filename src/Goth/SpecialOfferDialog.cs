@@ -66,7 +66,7 @@ namespace Goth
 
         private string m_AnalyticsLocation = string.Empty;
 
-        private TMP_FontAsset cyrillicFont;
+        private TMP_FontAsset m_cyrillicFont;
         
         protected override void Awake()
         {
@@ -96,14 +96,14 @@ namespace Goth
                 { SpecialOfferPicture.RenovationLootbox, m_renovationBoxPicture }
             };
             
-            cyrillicFont = GlobalDirector.Service<LanguageService>().GetCyrillicFont();
+            m_cyrillicFont = GlobalDirector.Service<LanguageService>().GetCyrillicFont();
         }
 
         public void SetTitle(string title, string analyticsLocation)
         {
-            if (cyrillicFont != null)
+            if (m_cyrillicFont != null)
             {
-                m_Title.font = cyrillicFont;
+                m_Title.font = m_cyrillicFont;
             }
             
             m_Title.text = title;
@@ -131,9 +131,9 @@ namespace Goth
                 var uiElementObj = Instantiate(m_SpecialOfferElementPrefab, m_grid.transform);
                 var uiElement = uiElementObj.GetComponent<SpecialOfferUiElement>();
 
-                if (cyrillicFont != null)
+                if (m_cyrillicFont != null)
                 {
-                    uiElement.description.font = cyrillicFont;
+                    uiElement.description.font = m_cyrillicFont;
                 }
 
                 uiElement.image.sprite = GetSpriteForItemType(item.Key);
@@ -187,15 +187,15 @@ namespace Goth
                 var uiElementObj = Instantiate(m_SpecialOfferElementPrefab, m_grid.transform);
                 var uiElement = uiElementObj.GetComponent<SpecialOfferUiElement>();
 
-                if (cyrillicFont != null)
+                if (m_cyrillicFont != null)
                 {
-                    uiElement.rarity.font = cyrillicFont;
-                    uiElement.description.font = cyrillicFont;
+                    uiElement.rarity.font = m_cyrillicFont;
+                    uiElement.description.font = m_cyrillicFont;
                 }
 
                 // Character has no single IAP counterpart, so it is shown as Heroes; every other
                 // grouped type must map through LootBoxItemToIAP to a key in the name map.
-                IAPType itemName = item.itemType == LootBoxData.LootBoxItem.Character ? IAPType.Heroes : IAPData.LootBoxItemToIAP(item.itemType);
+                IAPType iapType = item.itemType == LootBoxData.LootBoxItem.Character ? IAPType.Heroes : IAPData.LootBoxItemToIAP(item.itemType);
 
                 SpecialOfferItemRarity rarity = GetItemRarity(item, totalWeight);
                 uiElement.panel.sprite = GetPanelForRarity(rarity);
@@ -203,8 +203,8 @@ namespace Goth
 
                 uiElement.rarity.text = rarity.ToString();
 
-                uiElement.image.sprite = GetSpriteForItemType(itemName);
-                uiElement.description.text = m_ItemTypeToNameMap[itemName];
+                uiElement.image.sprite = GetSpriteForItemType(iapType);
+                uiElement.description.text = m_ItemTypeToNameMap[iapType];
             }
         }
 
@@ -232,11 +232,11 @@ namespace Goth
             m_RenovateObject.SetActive(false);
             m_OpenBoxObject.SetActive(false);
             // Only Unavailable hides the confirm button; every other type keeps it clickable.
-            m_ConfirmButtonObject.SetActive(type == SpecialOfferCostType.Unavailable ? false : true);
+            m_ConfirmButtonObject.SetActive(type != SpecialOfferCostType.Unavailable);
 
-            if (cyrillicFont != null)
+            if (m_cyrillicFont != null)
             {
-                m_IapCost.font = cyrillicFont;
+                m_IapCost.font = m_cyrillicFont;
             }
 
             switch (type)
