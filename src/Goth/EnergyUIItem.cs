@@ -18,10 +18,10 @@ namespace Goth
 		public void Initialise(bool inLevel)
 		{
 			m_energyService = GlobalDirector.Service<EnergyService>();
-			RefreshEnergyAmmount();
+			RefreshEnergyAmount();
 		}
 
-		public void RefreshEnergyAmmount()
+		public void RefreshEnergyAmount()
 		{
 			CurrencyItem energy;
 			m_energyService.m_bankAccount.GetCurrencyItem(k_energyId, out energy);

@@ -43,22 +43,22 @@ namespace Goth
         /// </summary>
         private void Awake()
         {
-            PsdkService.OnNewEngagementState += OnNewEgagementState;
+            PsdkService.OnNewEngagementState += OnNewEngagementState;
         }
 
         private void OnDestroy()
         {
-            PsdkService.OnNewEngagementState -= OnNewEgagementState;
+            PsdkService.OnNewEngagementState -= OnNewEngagementState;
         }
         /// <summary>
         /// This can fire before Initialise or after the energy item is gone, so the null check
         /// guards the refresh.
         /// </summary>
-        private void OnNewEgagementState()
+        private void OnNewEngagementState()
         {
             if(m_energyUI != null)
             {
-                m_energyUI.RefreshEnergyAmmount();
+                m_energyUI.RefreshEnergyAmount();
             }
         }
         /// <summary>
@@ -121,7 +121,7 @@ namespace Goth
 
             m_freeRunBanner.SetActive(m_levelSelectController.IsFreeRunAvailable());
             m_wolfpupUI.Refresh(targetZone);
-            ShowLoowtBoxNotification(m_levelSelectController.GetLootBoxNotificationType());
+            ShowLootBoxNotification(m_levelSelectController.GetLootBoxNotificationType());
         }
 
         public void SetHotelButtonState(bool state)
@@ -154,7 +154,7 @@ namespace Goth
             m_currencyUIGrind.gameObject.SetActive(true);
             m_currencyUIPremium.gameObject.SetActive(true);
             m_containerButtons.SetActive(true);
-            ShowLoowtBoxNotification(m_levelSelectController.GetLootBoxNotificationType());
+            ShowLootBoxNotification(m_levelSelectController.GetLootBoxNotificationType());
         }
 
         /// <summary>
@@ -278,10 +278,9 @@ namespace Goth
                 string uiLocation = string.Format("{0}_{1}", "lobbyHotel", name);
                 m_analyticsService.LogParameter("UILocation", uiLocation);
                 m_analyticsService.LogParameter("UIType", "button");
-                JsonDictionary parameters = null;
                 // rvImpression is 1 when a loot box badge (one or more) is showing at the moment
                 // of the tap, and 0 otherwise.
-                parameters = new JsonDictionary
+                JsonDictionary parameters = new JsonDictionary
                 {
                     { "rvImpression",m_levelSelectController.GetLootBoxNotificationType() != LootBoxNotificationType.None ? 1 : 0 }
                 };
@@ -400,7 +399,7 @@ namespace Goth
         /// "Notification" trigger and clears the text. Any other enum value leaves the badge as it
         /// was.
         /// </summary>
-        private void ShowLoowtBoxNotification(LootBoxNotificationType notificationType)
+        private void ShowLootBoxNotification(LootBoxNotificationType notificationType)
         {
             switch (notificationType)
             {

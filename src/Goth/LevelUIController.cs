@@ -176,7 +176,7 @@ namespace Goth
         {
             m_boostSelectionView.gameObject.SetActive(true);
             m_boostSelectionView.Show();
-            m_backgroundObject.gameObject.SetActive(true);
+            m_backgroundObject.SetActive(true);
         }
 
         /// <summary>

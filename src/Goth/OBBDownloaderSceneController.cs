@@ -68,7 +68,7 @@ namespace Goth
             OBB,
         }
 
-        private AsyncOperation operation;
+        private AsyncOperation m_operation;
         [SerializeField]
         private Slider m_slider;
         [SerializeField]
@@ -85,7 +85,7 @@ namespace Goth
 
         private Text m_authText = null;
         private State m_state = State.NONE;
-        private string m_currentLanaguage;
+        private string m_currentLanguage;
 
         void Start()
         {
@@ -98,9 +98,9 @@ namespace Goth
 
             m_authText = m_authoriseButton.GetComponentInChildren<Text>();
 
-            string languageIndex = PreciseLocale.GetLanguage();
-            string regionIndex = PreciseLocale.GetRegion();
-            m_currentLanaguage = LocalisationLanguages.BuildLanguageKey(languageIndex, regionIndex);
+            string language = PreciseLocale.GetLanguage();
+            string region = PreciseLocale.GetRegion();
+            m_currentLanguage = LocalisationLanguages.BuildLanguageKey(language, region);
 
             // The general font is applied even though a Russian font is assigned; it is never
             // selected here.
@@ -108,13 +108,13 @@ namespace Goth
             m_text.font = m_generalFont;
 
             string phrase;
-            if (!k_authButtonText.TryGetValue(m_currentLanaguage, out phrase))
+            if (!k_authButtonText.TryGetValue(m_currentLanguage, out phrase))
             {
                 phrase = k_authButtonText[k_keyDefaultLanguage];
             }
             m_authText.text = phrase;
 
-            if (!k_downloadingText.TryGetValue(m_currentLanaguage, out phrase))
+            if (!k_downloadingText.TryGetValue(m_currentLanguage, out phrase))
             {
                 phrase = k_downloadingText[k_keyDefaultLanguage];
             }
@@ -131,15 +131,15 @@ namespace Goth
 
         IEnumerator BeginLoad(string sceneName)
         {
-            operation = SceneManager.LoadSceneAsync(sceneName);
-            while (!operation.isDone)
+            m_operation = SceneManager.LoadSceneAsync(sceneName);
+            while (!m_operation.isDone)
             {
-                UpdateProgressUI(operation.progress);
+                UpdateProgressUI(m_operation.progress);
                 yield return null;
             }
 
-            UpdateProgressUI(operation.progress);
-            operation = null;
+            UpdateProgressUI(m_operation.progress);
+            m_operation = null;
         }
 
         void UpdateProgressUI(float progress)
@@ -179,7 +179,7 @@ namespace Goth
             m_state = State.OBB;
 
             string phrase;
-            if (!k_downloadingText.TryGetValue(m_currentLanaguage, out phrase))
+            if (!k_downloadingText.TryGetValue(m_currentLanguage, out phrase))
             {
                 phrase = k_downloadingText[k_keyDefaultLanguage];
             }

@@ -2,7 +2,6 @@ namespace Goth
 {
 	using System;
     using CoreFramework;
-    using CoreFramework.Json;
     using TabTale.Plugins.PSDK;
     using TMPro;
     using UnityEngine;
@@ -55,9 +54,9 @@ namespace Goth
             m_pauseService = localDirector.GetService<PauseService>();
             m_dialogService = GlobalDirector.Service<DialogService>() as GothDialogService;
             m_audioService = GlobalDirector.Service<AudioService>() as GothAudioService;
-            m_analyticsService = GlobalDirector.Service<AnalyticsService>() as AnalyticsService;
-            m_locationService = GlobalDirector.Service<LocationService>() as LocationService;
-            m_notificationService = GlobalDirector.Service<NotificationService>() as NotificationService;
+            m_analyticsService = GlobalDirector.Service<AnalyticsService>();
+            m_locationService = GlobalDirector.Service<LocationService>();
+            m_notificationService = GlobalDirector.Service<NotificationService>();
             m_backButtonService = GlobalDirector.Service<BackButtonService>();
 
             // Subscribed here rather than in Awake, so OnDestroy checks for null in case
@@ -187,7 +186,7 @@ namespace Goth
 
             // Runs after the optional interstitial; the callback marks the level-select scene as
             // entered from a level once that scene has loaded.
-            Action OnComplete = () =>
+            Action onComplete = () =>
             {
                 GothSceneService scene = GlobalDirector.Service<SceneService>() as GothSceneService;
                 scene.SwitchToScene("LevelSelect", () =>
@@ -202,11 +201,11 @@ namespace Goth
 
             if (InterstitialConfig.ShouldShowInterstitialOnQuit())
             {
-                m_locationService.TryShowLocation(InterstitialLocation.FAIL, OnComplete);
+                m_locationService.TryShowLocation(InterstitialLocation.FAIL, onComplete);
             }
             else
             {
-                OnComplete();
+                onComplete();
             }
         }
 

@@ -24,14 +24,14 @@ namespace Goth
         public int  m_score { get; private set; }
         public float m_levelTime { get; private set; }
         public int  m_shrunkenHeads { get; private set; }
-        public int  m_grindcollected { get; private set; }
+        public int  m_grindCollected { get; private set; }
 
         // For initialisation
         public SuccessUIController(LocalDirector localDirector, SuccessUIView view, LevelUIController levelUIController) : base(localDirector)
         {
             m_view = view;
             m_objectivesService = localDirector.GetService<ObjectivesService>();
-            m_notificationService = GlobalDirector.Service<NotificationService>() as NotificationService;
+            m_notificationService = GlobalDirector.Service<NotificationService>();
             m_levelUIController = levelUIController;
         }
 
@@ -87,7 +87,7 @@ namespace Goth
 
             m_shrunkenHeads = account.GetBalance("ShrunkenHead");
 
-            m_grindcollected = account.GetBalance("Grind");
+            m_grindCollected = account.GetBalance("Grind");
 
             m_view.Refresh(this, m_objectivesService.GetObjectives(), levelNumber);
         }
@@ -101,8 +101,8 @@ namespace Goth
             GlobalDirector.Service<ProgressionService>().RecordLevelResult(levelNumber, m_score, m_view.NumStars, m_wolfpupCollected);
 
             BankService bankService = GlobalDirector.Service<BankService>();
-            bankService.GetAccount("LevelAccount").Withdraw("Grind", m_grindcollected);
-            bankService.GetAccount("DefaultPlayerBank").Deposit("Grind", m_grindcollected);
+            bankService.GetAccount("LevelAccount").Withdraw("Grind", m_grindCollected);
+            bankService.GetAccount("DefaultPlayerBank").Deposit("Grind", m_grindCollected);
         }
 
         /// <summary>

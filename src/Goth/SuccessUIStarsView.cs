@@ -68,7 +68,7 @@ namespace Goth
 
         private void OnDestroy()
         {
-            CoreFramework.TweenUtils.Stop(m_sequence, false);
+            TweenUtils.Stop(m_sequence, false);
         }
 
         public void Refresh(List<ISubObjective> objectives)
@@ -154,7 +154,7 @@ namespace Goth
         /// </summary>
         public void Trigger(Action callback)
         {
-            CoreFramework.TweenUtils.Stop(m_sequence, false);
+            TweenUtils.Stop(m_sequence, false);
             m_sequence = DOTween.Sequence();
 
             m_sequence.AppendCallback(() =>
@@ -196,7 +196,7 @@ namespace Goth
                 callback();
             });
 
-            m_sequence.Play<Sequence>();
+            m_sequence.Play();
 
             // This runs at once rather than in the sequence, so active stars show before their
             // animation starts.

@@ -58,7 +58,7 @@ namespace Goth
 			m_textScore.text = "0";
 			m_textTime.text = TimeUtils.GetFormattedTime(controller.m_levelTime);
 			m_textHeads.text = controller.m_shrunkenHeads.ToString();
-			m_textGrind.text = controller.m_grindcollected.ToString();
+			m_textGrind.text = controller.m_grindCollected.ToString();
 
 			m_objectHighScoreBadge.SetActive(false);
 			m_objectWolfpup.SetActive(controller.m_wolfpupInLevel);

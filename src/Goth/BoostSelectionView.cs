@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using CoreFramework;
-using CoreFramework.Json;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -173,7 +171,7 @@ namespace Goth
             }
             
             m_boostIconContainer.gameObject.SetActive(!showInfo);
-            m_buttonMain.enabled = (!showInfo);
+            m_buttonMain.enabled = !showInfo;
             m_textDescription.gameObject.SetActive(showInfo);
         }
 
@@ -219,7 +217,6 @@ namespace Goth
         /// </summary>
         public void Initialise(LocalDirector localDirector, LevelController levelController)
         {
-            bool defaultState = true;
             BoostDataLoader boostDataLoader = GlobalDirector.Service<MetadataService>().GetLoader<BoostData>() as BoostDataLoader;
             List<BoostData> boostData = boostDataLoader.GetAllItems() ;
             m_analyticsService   = GlobalDirector.Service<AnalyticsService>();
@@ -236,7 +233,7 @@ namespace Goth
             //Get Current Level
             int currentLevel = levelController.GetLevelNumber();
             
-            bool currentLevelhasBoost = false;
+            bool currentLevelHasBoost = false;
             // See if current level has boost
             foreach (var boostItem in boostData)
             {
@@ -244,25 +241,25 @@ namespace Goth
                 // unlocked is shown but cannot be used on that level.
                 if (boostItem.m_levelUnlocked == currentLevel)
                 {
-                    currentLevelhasBoost = true;
+                    currentLevelHasBoost = true;
                     break;
                 }
             }
             
-            List<BoostType> lastSelectedBlunts = m_progressionService.ProgressionData.m_lastSelectedBoosts;
+            List<BoostType> lastSelectedBoosts = m_progressionService.ProgressionData.m_lastSelectedBoosts;
             
             // Stored last-used boosts with a zero balance are removed from the progression data.
-            // The list is edited during the loop, so i and ii are both moved back after each
-            // removal.
-            if (lastSelectedBlunts.Count > 0)  //Sanity check whether the players has a booster count of 0 or not. 
+            // The list is edited during the loop, so the count and the index both step back after
+            // each removal.
+            if (lastSelectedBoosts.Count > 0)  //Sanity check whether the players has a booster count of 0 or not. 
             {
-                for (int i =  lastSelectedBlunts.Count, ii = 0; ii < i; ii++)
+                for (int count =  lastSelectedBoosts.Count, index = 0; index < count; index++)
                 {
-                    if (m_account.GetBalance(lastSelectedBlunts[ii].ToString()) == 0)
+                    if (m_account.GetBalance(lastSelectedBoosts[index].ToString()) == 0)
                     {
-                        m_progressionService.ProgressionData.m_lastSelectedBoosts.RemoveAt(ii);
-                        i--;
-                        ii--;
+                        m_progressionService.ProgressionData.m_lastSelectedBoosts.RemoveAt(index);
+                        count--;
+                        index--;
                     }
                 }
             }
@@ -273,10 +270,10 @@ namespace Goth
             {
                 // A boost is unlocked if it unlocks on the current level, or if the progression
                 // data already has an entry for its unlock level.
-                bool isLevelUnlocked = item.m_levelUnlocked == currentLevel ||  m_progressionService.ProgressionData.m_levelData.ContainsKey(item.m_levelUnlocked) == defaultState;
+                bool isLevelUnlocked = item.m_levelUnlocked == currentLevel ||  m_progressionService.ProgressionData.m_levelData.ContainsKey(item.m_levelUnlocked);
 
                 bool useable = true;
-                if (isLevelUnlocked && currentLevelhasBoost)
+                if (isLevelUnlocked && currentLevelHasBoost)
                 {
                     useable = item.m_levelUnlocked == currentLevel;
                 }
