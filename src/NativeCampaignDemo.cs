@@ -1,5 +1,4 @@
 using UnityEngine;
-using TabTale;
 using TabTale.Plugins.PSDK;
 
 public class NativeCampaignDemo : MonoBehaviour {

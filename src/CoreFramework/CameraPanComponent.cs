@@ -85,36 +85,36 @@ namespace CoreFramework {
             if (m_firstTimeActive) {
                 m_firstTimeActive = false;
             } else {
-                Vector3 velocity = m_cameraTransform.position - m_positionWhenDisabled;
+                Vector3 cameraMovement = m_cameraTransform.position - m_positionWhenDisabled;
 
                 // Each axis takes the length of the movement projected on it, and the dot
-                // product's sign restores the direction. For an axis of (1,0,0) and a velocity of
+                // product's sign restores the direction. For an axis of (1,0,0) and a movement of
                 // (-2,0,5), x is -2.
-                float x = Mathf.Abs(Vector3.Dot(m_horizontalVector, velocity));
-                if (Vector3.Dot(m_horizontalVector, velocity) < 0.0f) {
+                float x = Mathf.Abs(Vector3.Dot(m_horizontalVector, cameraMovement));
+                if (Vector3.Dot(m_horizontalVector, cameraMovement) < 0.0f) {
                     x = -x;
                 }
 
-                float y = Mathf.Abs(Vector3.Dot(m_verticalVector, velocity));
-                if (Vector3.Dot(m_verticalVector, velocity) < 0.0f) {
+                float y = Mathf.Abs(Vector3.Dot(m_verticalVector, cameraMovement));
+                if (Vector3.Dot(m_verticalVector, cameraMovement) < 0.0f) {
                     y = -y;
                 }
 
-                Vector2 oldVelocity = new Vector2(x, y);
-                Vector2 savedVelocity = oldVelocity;
+                Vector2 movement = new Vector2(x, y);
+                Vector2 unclampedMovement = movement;
 
                 // Movement is clamped so the total stays in bounds. With a total of 0.8, an upper
                 // bound of 1 and a move of 0.5, the move becomes 0.2.
-                oldVelocity.x = Mathf.Clamp(m_movementTotal.x + oldVelocity.x, m_horizontalBounds.Lower, m_horizontalBounds.Upper) - m_movementTotal.x;
-                oldVelocity.y = Mathf.Clamp(m_movementTotal.y + oldVelocity.y, m_verticalBounds.Lower, m_verticalBounds.Upper) - m_movementTotal.y;
+                movement.x = Mathf.Clamp(m_movementTotal.x + movement.x, m_horizontalBounds.Lower, m_horizontalBounds.Upper) - m_movementTotal.x;
+                movement.y = Mathf.Clamp(m_movementTotal.y + movement.y, m_verticalBounds.Lower, m_verticalBounds.Upper) - m_movementTotal.y;
 
-                m_movementTotal.x += oldVelocity.x;
-                m_movementTotal.y += oldVelocity.y;
+                m_movementTotal.x += movement.x;
+                m_movementTotal.y += movement.y;
 
                 // The part removed by clamping, subtracted from the camera to pull it back inside.
-                Vector2 correctVelocity = savedVelocity - oldVelocity;
-                Vector3 position = m_horizontalVector * correctVelocity.x;
-                position += m_verticalVector * correctVelocity.y;
+                Vector2 excess = unclampedMovement - movement;
+                Vector3 position = m_horizontalVector * excess.x;
+                position += m_verticalVector * excess.y;
 
                 m_cameraTransform.position = m_cameraTransform.position - position;
             }
@@ -138,18 +138,18 @@ namespace CoreFramework {
                     if (ScreenToCollider(screenPosition, out newPosition)) {
                         Vector3 oldPosition = m_touchingPointers[m_activePointer];
                         // World delta since the last frame, projected onto each pan axis.
-                        Vector3 position = newPosition - oldPosition;
+                        Vector3 worldDelta = newPosition - oldPosition;
 
                         Vector2 delta;
-                        delta.x = Vector3.Dot(m_horizontalVector, position);
-                        delta.y = Vector3.Dot(m_verticalVector, position);
+                        delta.x = Vector3.Dot(m_horizontalVector, worldDelta);
+                        delta.y = Vector3.Dot(m_verticalVector, worldDelta);
 
                         // ApplyDrag moves the camera opposite to the finger, so the point under it
                         // stays put.
                         ApplyDrag(delta);
 
                         m_previousDeltas.Add(delta);
-                        if (m_previousDeltas.Count() > k_numAverageFrames) {
+                        if (m_previousDeltas.Count > k_numAverageFrames) {
                             m_previousDeltas.RemoveAt(0);
                         }
 
@@ -181,10 +181,10 @@ namespace CoreFramework {
                 // A multi-touch stops dragging, and pointers released without an up event are
                 // pruned here so a single pointer can take over the drag.
                 if (m_touchingPointers.Count > 1) {
-                    int[] pointerIds = m_touchingPointers.Keys.ToArray<int>();
-                    foreach (int i in pointerIds) {
-                        if (!InputService.IsPointerActive(i)) {
-                            m_touchingPointers.Remove(i);
+                    int[] pointerIds = m_touchingPointers.Keys.ToArray();
+                    foreach (int pointerId in pointerIds) {
+                        if (!InputService.IsPointerActive(pointerId)) {
+                            m_touchingPointers.Remove(pointerId);
                         }
                     }
 
@@ -205,7 +205,7 @@ namespace CoreFramework {
                 m_touchingPointers[eventData.pointerId] = position;
                 // Only the first pointer starts a drag. A second pointer makes UpdateActivePointer
                 // end it.
-                if ((m_touchingPointers.Count == 1) && (!m_dragged)) {
+                if (m_touchingPointers.Count == 1 && !m_dragged) {
                     m_dragged = true;
                     m_activePointer = eventData.pointerId;
                 }
@@ -253,10 +253,9 @@ namespace CoreFramework {
             m_horizontalBounds = horizontalBounds;
 
             // Calculate new position shift
-            float positionShift = 0.0f;
             // Shifts the camera by only the amount needed to bring the current total back inside
             // the new bounds.
-            positionShift = Mathf.Clamp(m_movementTotal.x, m_horizontalBounds.Lower, m_horizontalBounds.Upper) - m_movementTotal.x;
+            float positionShift = Mathf.Clamp(m_movementTotal.x, m_horizontalBounds.Lower, m_horizontalBounds.Upper) - m_movementTotal.x;
 
             m_movementTotal.x += positionShift;
 
@@ -274,8 +273,7 @@ namespace CoreFramework {
             m_verticalBounds = verticalBounds;
 
             // Calculate new position shift
-            float positionShift = 0.0f;
-            positionShift = Mathf.Clamp(m_movementTotal.y, m_verticalBounds.Lower, m_verticalBounds.Upper) - m_movementTotal.y;
+            float positionShift = Mathf.Clamp(m_movementTotal.y, m_verticalBounds.Lower, m_verticalBounds.Upper) - m_movementTotal.y;
 
             m_movementTotal.y += positionShift;
 
@@ -296,34 +294,33 @@ namespace CoreFramework {
                 position = m_positionWhenDisabled;
             }
 
-            Vector2 currentTime = Vector2.zero;
-            float newVelocityX = 0.0f;
-            float newVelocityY = 0.0f;
+            Vector2 currentRatio = Vector2.zero;
+            float offsetX = 0.0f;
+            float offsetY = 0.0f;
 
             if (m_horizontalBounds.Length() > 0) {
                 // The ratio is measured from the lower bound, as a drag keeps the total between
                 // the bounds.
-                currentTime.x = ((m_movementTotal.x - m_horizontalBounds.Lower) / m_horizontalBounds.Length());
+                currentRatio.x = (m_movementTotal.x - m_horizontalBounds.Lower) / m_horizontalBounds.Length();
 
-                newVelocityX = (axisXRatio - currentTime.x) * m_horizontalBounds.Length();
+                offsetX = (axisXRatio - currentRatio.x) * m_horizontalBounds.Length();
             }
 
             if (m_verticalBounds.Length() > 0) {
-                currentTime.y = ((m_movementTotal.y - m_verticalBounds.Lower) / m_verticalBounds.Length());
+                currentRatio.y = (m_movementTotal.y - m_verticalBounds.Lower) / m_verticalBounds.Length();
 
-                newVelocityY = (axisYRatio - currentTime.y) * m_verticalBounds.Length();
+                offsetY = (axisYRatio - currentRatio.y) * m_verticalBounds.Length();
             }
 
-            Vector3 move = m_horizontalVector * newVelocityX;
-            move += m_verticalVector * newVelocityY;
+            Vector3 move = m_horizontalVector * offsetX;
+            move += m_verticalVector * offsetY;
             position += move;
 
             return position;
         }
 
         public void ResetToAxisRatio(float axisXRatio, float axisYRatio) {
-            Vector3 newPos = GetPositionOnAxis(axisXRatio, axisYRatio);
-            m_cameraTransform.position = newPos;
+            m_cameraTransform.position = GetPositionOnAxis(axisXRatio, axisYRatio);
 
             // A ratio of 0 maps to the lower bound and 1 to the upper.
             m_movementTotal.x = m_horizontalBounds.Lower + axisXRatio * m_horizontalBounds.Length();
@@ -393,7 +390,6 @@ namespace CoreFramework {
                 Vector3 position;
                 if (ScreenToCollider(InputService.GetPointerPosition(m_activePointer), out position)) {
                     m_dragged = true;
-                    m_activePointer = m_touchingPointers.First().Key;
 
                     m_touchingPointers[m_activePointer] = position;
                     m_previousDeltas.Clear();

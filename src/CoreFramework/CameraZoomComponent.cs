@@ -57,7 +57,7 @@ namespace CoreFramework {
 
         void OnPinchZoom(float pixelDistance) {
             // Make sure the cap works from rescaling
-            float movement = m_movementScalar * ScreenUtils.PixelsToCentimerers(pixelDistance);
+            float movement = m_movementScalar * ScreenUtils.PixelsToCentimetres(pixelDistance);
             // Clamp the accumulated total, then apply only the difference. At a total of 0.9, an
             // upper bound of 1 and a move of 0.5, the camera moves 0.1.
             movement = Mathf.Clamp(m_movementTotal + movement, m_movementBounds.Lower, m_movementBounds.Upper) - m_movementTotal;

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace CoreFramework {
@@ -13,8 +12,8 @@ namespace CoreFramework {
 
         bool m_canExecuteCommands;
 
-        public CommandProcessingService() : base() {
-            m_commandProcessor = Activator.CreateInstance<T>();
+        public CommandProcessingService() {
+            m_commandProcessor = new T();
             RegisterClearable();
         }
 

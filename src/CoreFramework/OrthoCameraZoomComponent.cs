@@ -50,7 +50,7 @@ namespace CoreFramework {
 
         void OnPinchZoom(float pixelDistance) {
             // Make sure the cap works from rescaling
-            float movement = -m_zoomScalar * ScreenUtils.PixelsToCentimerers(pixelDistance);
+            float movement = -m_zoomScalar * ScreenUtils.PixelsToCentimetres(pixelDistance);
             // With a size of 2.5, a lower bound of 2 and a movement of -1, the size becomes 2.
             movement = Mathf.Clamp(m_currentSize + movement, m_sizeBounds.Lower, m_sizeBounds.Upper) - m_currentSize;
             m_currentSize += movement;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 
-using CoreFramework;
 using UnityEngine;
 
 namespace CoreFramework {

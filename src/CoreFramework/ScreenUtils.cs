@@ -4,7 +4,7 @@ namespace CoreFramework {
     public static class ScreenUtils {
         const float k_centimetresPerInch = 2.54f;
 
-        public static float PixelsToCentimerers(float pixels) {
+        public static float PixelsToCentimetres(float pixels) {
             return pixels / Screen.dpi * k_centimetresPerInch;
         }
 

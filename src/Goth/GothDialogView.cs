@@ -1,6 +1,5 @@
 using System.Collections;
 using CoreFramework;
-using UnityEngine;
 
 namespace Goth
 {

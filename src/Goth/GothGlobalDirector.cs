@@ -34,7 +34,7 @@ namespace Goth
             m_serviceProvider.RegisterService<GothTimeService>(typeof(TimeService));
             m_serviceProvider.RegisterService<ProgressionService>();
             m_serviceProvider.RegisterService<GothDialogService>(typeof(DialogService));
-            m_serviceProvider.RegisterService<RewardsService>(typeof(RewardsService));
+            m_serviceProvider.RegisterService<RewardsService>();
             m_serviceProvider.RegisterService<GothLocalisationService>(typeof(LocalisationService));
             m_serviceProvider.RegisterService<TaggedResourceService>();
             m_serviceProvider.RegisterService<GothLanguageService>(typeof(LanguageService));
@@ -100,7 +100,7 @@ namespace Goth
             dialogService.InitialiseAudio();
             
             // A failed PSDK start is only logged; save data still loads.
-            if (PsdkService.Instance.Initialise() == false)
+            if (!PsdkService.Instance.Initialise())
             {
                 Debug.LogError("GothGlobalDirector : Unable to initialise the PSDK");
             }

@@ -146,7 +146,7 @@ namespace Goth.Tests {
             Vector2 start = new Vector2(540.0f, 960.0f);
             Input.mouseHeld = true;
             Input.mousePosition = start;
-            pan.OnPointerDown(new PointerEventData(null) { pointerId = -1, position = start });
+            pan.OnPointerDown(new PointerEventData(null) { pointerId = InputService.k_mousePointerId, position = start });
             for (int i = 1; i <= 2; ++i) {
                 Input.mousePosition = start + new Vector2(192.0f * i, 0.0f);
                 TestScene.Frames(1);
@@ -182,7 +182,7 @@ namespace Goth.Tests {
             Time.timeScale = 0.0f;
             Input.mouseHeld = true;
             Input.mousePosition = start;
-            pan.OnPointerDown(new PointerEventData(null) { pointerId = -1, position = start });
+            pan.OnPointerDown(new PointerEventData(null) { pointerId = InputService.k_mousePointerId, position = start });
             Input.mousePosition = start - new Vector2(192.0f, 0.0f);
             TestScene.Frames(1);
             Input.mouseHeld = false;
