@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Text;
 using CoreFramework;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Goth
@@ -43,7 +41,7 @@ namespace Goth
 
         private StringBuilder m_stringBuilder;
 
-        private Action _onToolTipDismissed;
+        private Action m_onToolTipDismissed;
 
         private void Awake()
         {
@@ -93,9 +91,9 @@ namespace Goth
             // The dismiss callback runs only after the dismiss request, so it sees the tooltip
             // already leaving.
             DialogService.DismissDialog(this);
-            if (_onToolTipDismissed != null)
+            if (m_onToolTipDismissed != null)
             {
-                _onToolTipDismissed();
+                m_onToolTipDismissed();
             }
         }
 
@@ -128,7 +126,7 @@ namespace Goth
         {
             m_stringBuilder = new StringBuilder();
             
-            _onToolTipDismissed = toolTip.onToolTipDismissed;
+            m_onToolTipDismissed = toolTip.onToolTipDismissed;
 
             // Title is optional; an empty title leaves only the body.
             if (toolTip.title != string.Empty)

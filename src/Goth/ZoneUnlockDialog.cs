@@ -2,7 +2,6 @@ using System;
 using CoreFramework;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Goth
