@@ -65,8 +65,7 @@ namespace Goth
 
         public override void HandleCollisionEnter2D(Collider2D targetCollider)
         {
-            CorgiController corgiController = targetCollider.GetComponent(typeof(CorgiController))
-              as CorgiController;
+            CorgiController corgiController = targetCollider.GetComponent<CorgiController>();
 
             if (corgiController != null)
             {
@@ -78,8 +77,7 @@ namespace Goth
 
         public override void HandleCollisionExit2D(Collider2D targetCollider)
         {
-            CorgiController corgiController = targetCollider.GetComponent(typeof(CorgiController))
-              as CorgiController;
+            CorgiController corgiController = targetCollider.GetComponent<CorgiController>();
 
             if (corgiController != null)
             {

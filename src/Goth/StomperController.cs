@@ -48,7 +48,7 @@ namespace Goth
         private bool m_stompingDown = false;
         private float m_timeMovingCompleted = 0f;
 
-        private float m_timeEnteredIdle = 0f;
+        private float m_timeEnteredInitialDelay = 0f;
 
         /// <summary>
         /// Reused per landing; the magnitude entries are overwritten before each post.
@@ -137,13 +137,13 @@ namespace Goth
             }
             else
             {
-                m_timeEnteredIdle = Time.time;
+                m_timeEnteredInitialDelay = Time.time;
             }
         }
 
         private void UpdateInitialDelayState()
         {
-            if ((Time.time - m_timeEnteredIdle) > m_importData.m_initialDelay)
+            if ((Time.time - m_timeEnteredInitialDelay) > m_importData.m_initialDelay)
             {
                 m_fsm.ExecuteAction(StomperFSMDescriptor.Action.Stomp);
             }
